@@ -122,7 +122,7 @@ public class GameTimeObject
 	/// <summary>
     /// Apply ease in based on time
 	/// </summary>
-	public float GetEaseInValue( float easeValue_p )
+	public float GetEaseInValue( float easeValue_p = 1f )
 	{
 		if( IsEndTime() )
 		{			
@@ -137,7 +137,7 @@ public class GameTimeObject
 	/// <summary>
     /// Apply ease out based on time
 	/// </summary>
-	public float GetEaseOutValue( float easeValue_p )
+	public float GetEaseOutValue( float easeValue_p = 1f )
 	{
 		if( IsEndTime() )
 		{			

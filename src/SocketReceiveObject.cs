@@ -7,11 +7,11 @@ using WR3.Protocol;
 class SocketReceiveObject
 {
 	private MessageId _messageId;
-	private FlatBuffers.ByteBuffer _buffer;
+	private Google.FlatBuffers.ByteBuffer _buffer;
 	private string _eventName;
 	private string _type;
 
-	public SocketReceiveObject(MessageId messageId_p, FlatBuffers.ByteBuffer buffer_p, string type_p, string eventName_p = "")
+	public SocketReceiveObject(MessageId messageId_p, Google.FlatBuffers.ByteBuffer buffer_p, string type_p, string eventName_p = "")
 	{
 		this._messageId = messageId_p;
 		this._buffer = buffer_p;
@@ -20,7 +20,7 @@ class SocketReceiveObject
 	}
 
 	public MessageId messageId { get => this._messageId; }
-	public FlatBuffers.ByteBuffer buffer { get => this._buffer; }
+	public Google.FlatBuffers.ByteBuffer buffer { get => this._buffer; }
 
 	public string eventName { get => this._eventName; }
 	public string type { get => this._type; }

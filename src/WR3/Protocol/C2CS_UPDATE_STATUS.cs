@@ -6,7 +6,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2CS_UPDATE_STATUS : IFlatbufferObject
 {
@@ -14,7 +14,7 @@ public struct C2CS_UPDATE_STATUS : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2CS_UPDATE_STATUS GetRootAsC2CS_UPDATE_STATUS(ByteBuffer _bb) { return GetRootAsC2CS_UPDATE_STATUS(_bb, new C2CS_UPDATE_STATUS()); }
   public static C2CS_UPDATE_STATUS GetRootAsC2CS_UPDATE_STATUS(ByteBuffer _bb, C2CS_UPDATE_STATUS obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2CS_UPDATE_STATUS __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string Status { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -26,15 +26,15 @@ public struct C2CS_UPDATE_STATUS : IFlatbufferObject
 
   public static Offset<WR3.Protocol.C2CS_UPDATE_STATUS> CreateC2CS_UPDATE_STATUS(FlatBufferBuilder builder,
       StringOffset statusOffset = default(StringOffset)) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2CS_UPDATE_STATUS.AddStatus(builder, statusOffset);
     return C2CS_UPDATE_STATUS.EndC2CS_UPDATE_STATUS(builder);
   }
 
-  public static void StartC2CS_UPDATE_STATUS(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2CS_UPDATE_STATUS(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddStatus(FlatBufferBuilder builder, StringOffset statusOffset) { builder.AddOffset(0, statusOffset.Value, 0); }
   public static Offset<WR3.Protocol.C2CS_UPDATE_STATUS> EndC2CS_UPDATE_STATUS(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.C2CS_UPDATE_STATUS>(o);
   }
 };

@@ -6,7 +6,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2GS_NOTIFY_ACTION : IFlatbufferObject
 {
@@ -14,7 +14,7 @@ public struct C2GS_NOTIFY_ACTION : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2GS_NOTIFY_ACTION GetRootAsC2GS_NOTIFY_ACTION(ByteBuffer _bb) { return GetRootAsC2GS_NOTIFY_ACTION(_bb, new C2GS_NOTIFY_ACTION()); }
   public static C2GS_NOTIFY_ACTION GetRootAsC2GS_NOTIFY_ACTION(ByteBuffer _bb, C2GS_NOTIFY_ACTION obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_NOTIFY_ACTION __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public WR3.Protocol.Pos? Pos { get { int o = __p.__offset(4); return o != 0 ? (WR3.Protocol.Pos?)(new WR3.Protocol.Pos()).__assign(o + __p.bb_pos, __p.bb) : null; } }
@@ -29,7 +29,7 @@ public struct C2GS_NOTIFY_ACTION : IFlatbufferObject
   public WR3.Protocol.KeyValuePair? Options(int j) { int o = __p.__offset(12); return o != 0 ? (WR3.Protocol.KeyValuePair?)(new WR3.Protocol.KeyValuePair()).__assign(__p.__indirect(__p.__vector(o) + j * 4), __p.bb) : null; }
   public int OptionsLength { get { int o = __p.__offset(12); return o != 0 ? __p.__vector_len(o) : 0; } }
 
-  public static void StartC2GS_NOTIFY_ACTION(FlatBufferBuilder builder) { builder.StartObject(5); }
+  public static void StartC2GS_NOTIFY_ACTION(FlatBufferBuilder builder) { builder.StartTable(5); }
   public static void AddPos(FlatBufferBuilder builder, Offset<WR3.Protocol.Pos> posOffset) { builder.AddStruct(0, posOffset.Value, 0); }
   public static void AddSpeed(FlatBufferBuilder builder, float speed) { builder.AddFloat(1, speed, 0.0); }
   public static void AddAction(FlatBufferBuilder builder, WR3.Protocol.ActionType action) { builder.AddUshort(2, (ushort)action, 0); }
@@ -38,7 +38,7 @@ public struct C2GS_NOTIFY_ACTION : IFlatbufferObject
   public static VectorOffset CreateOptionsVector(FlatBufferBuilder builder, Offset<WR3.Protocol.KeyValuePair>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartOptionsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<WR3.Protocol.C2GS_NOTIFY_ACTION> EndC2GS_NOTIFY_ACTION(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.C2GS_NOTIFY_ACTION>(o);
   }
 };

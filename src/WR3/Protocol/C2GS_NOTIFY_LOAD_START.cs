@@ -6,7 +6,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2GS_NOTIFY_LOAD_START : IFlatbufferObject
 {
@@ -14,13 +14,13 @@ public struct C2GS_NOTIFY_LOAD_START : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2GS_NOTIFY_LOAD_START GetRootAsC2GS_NOTIFY_LOAD_START(ByteBuffer _bb) { return GetRootAsC2GS_NOTIFY_LOAD_START(_bb, new C2GS_NOTIFY_LOAD_START()); }
   public static C2GS_NOTIFY_LOAD_START GetRootAsC2GS_NOTIFY_LOAD_START(ByteBuffer _bb, C2GS_NOTIFY_LOAD_START obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_NOTIFY_LOAD_START __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
 
-  public static void StartC2GS_NOTIFY_LOAD_START(FlatBufferBuilder builder) { builder.StartObject(0); }
+  public static void StartC2GS_NOTIFY_LOAD_START(FlatBufferBuilder builder) { builder.StartTable(0); }
   public static Offset<WR3.Protocol.C2GS_NOTIFY_LOAD_START> EndC2GS_NOTIFY_LOAD_START(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.C2GS_NOTIFY_LOAD_START>(o);
   }
 };

@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 /// <summary>
 /// Read-only view over a serialized table. Every getter reads the buffer on each call, so the view
@@ -20,7 +20,7 @@ public struct C2GS_NOTIFY_SYSTEM_ACTION : IFlatbufferObject
   /// position is added back to find the table start.
   /// </summary>
   public static C2GS_NOTIFY_SYSTEM_ACTION GetRootAsC2GS_NOTIFY_SYSTEM_ACTION(ByteBuffer _bb, C2GS_NOTIFY_SYSTEM_ACTION obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_NOTIFY_SYSTEM_ACTION __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -38,7 +38,7 @@ public struct C2GS_NOTIFY_SYSTEM_ACTION : IFlatbufferObject
   public KeyValuePair? Options(int j) { int o = __p.__offset(12); return o != 0 ? (KeyValuePair?)(new KeyValuePair()).__assign(__p.__indirect(__p.__vector(o) + j * 4), __p.bb) : null; }
   public int OptionsLength { get { int o = __p.__offset(12); return o != 0 ? __p.__vector_len(o) : 0; } }
 
-  public static void StartC2GS_NOTIFY_SYSTEM_ACTION(FlatBufferBuilder builder) { builder.StartObject(5); }
+  public static void StartC2GS_NOTIFY_SYSTEM_ACTION(FlatBufferBuilder builder) { builder.StartTable(5); }
   /// <summary>
   /// Write Pos immediately before this call while the object is open, or the builder rejects it.
   /// </summary>
@@ -54,7 +54,7 @@ public struct C2GS_NOTIFY_SYSTEM_ACTION : IFlatbufferObject
   public static VectorOffset CreateOptionsVector(FlatBufferBuilder builder, Offset<KeyValuePair>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartOptionsVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
   public static Offset<C2GS_NOTIFY_SYSTEM_ACTION> EndC2GS_NOTIFY_SYSTEM_ACTION(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2GS_NOTIFY_SYSTEM_ACTION>(o);
   }
 };

@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2GS_PING : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2GS_PING : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2GS_PING GetRootAsC2GS_PING(ByteBuffer _bb) { return GetRootAsC2GS_PING(_bb, new C2GS_PING()); }
   public static C2GS_PING GetRootAsC2GS_PING(ByteBuffer _bb, C2GS_PING obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_PING __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -23,7 +23,7 @@ public struct C2GS_PING : IFlatbufferObject
 
   public static Offset<C2GS_PING> CreateC2GS_PING(FlatBufferBuilder builder,
       long pingSendTime = 0) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2GS_PING.AddPingSendTime(builder, pingSendTime);
     return C2GS_PING.EndC2GS_PING(builder);
   }
@@ -32,10 +32,10 @@ public struct C2GS_PING : IFlatbufferObject
   /// The count passed to StartObject must equal the number of fields. Slot 0 is read back at vtable
   /// offset 4.
   /// </summary>
-  public static void StartC2GS_PING(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2GS_PING(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPingSendTime(FlatBufferBuilder builder, long pingSendTime) { builder.AddLong(0, pingSendTime, 0); }
   public static Offset<C2GS_PING> EndC2GS_PING(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2GS_PING>(o);
   }
 };

@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2GS_REQUEST_LOGIN : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2GS_REQUEST_LOGIN : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2GS_REQUEST_LOGIN GetRootAsC2GS_REQUEST_LOGIN(ByteBuffer _bb) { return GetRootAsC2GS_REQUEST_LOGIN(_bb, new C2GS_REQUEST_LOGIN()); }
   public static C2GS_REQUEST_LOGIN GetRootAsC2GS_REQUEST_LOGIN(ByteBuffer _bb, C2GS_REQUEST_LOGIN obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_REQUEST_LOGIN __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -23,15 +23,15 @@ public struct C2GS_REQUEST_LOGIN : IFlatbufferObject
 
   public static Offset<C2GS_REQUEST_LOGIN> CreateC2GS_REQUEST_LOGIN(FlatBufferBuilder builder,
       Offset<Login> loginInfoOffset = default(Offset<Login>)) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2GS_REQUEST_LOGIN.AddLoginInfo(builder, loginInfoOffset);
     return C2GS_REQUEST_LOGIN.EndC2GS_REQUEST_LOGIN(builder);
   }
 
-  public static void StartC2GS_REQUEST_LOGIN(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2GS_REQUEST_LOGIN(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddLoginInfo(FlatBufferBuilder builder, Offset<Login> loginInfoOffset) { builder.AddOffset(0, loginInfoOffset.Value, 0); }
   public static Offset<C2GS_REQUEST_LOGIN> EndC2GS_REQUEST_LOGIN(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2GS_REQUEST_LOGIN>(o);
   }
 };

@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2GS_TEST : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2GS_TEST : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2GS_TEST GetRootAsC2GS_TEST(ByteBuffer _bb) { return GetRootAsC2GS_TEST(_bb, new C2GS_TEST()); }
   public static C2GS_TEST GetRootAsC2GS_TEST(ByteBuffer _bb, C2GS_TEST obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2GS_TEST __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -20,14 +20,14 @@ public struct C2GS_TEST : IFlatbufferObject
   /// </summary>
   public Pos? Pos { get { int o = __p.__offset(4); return o != 0 ? (Pos?)(new Pos()).__assign(o + __p.bb_pos, __p.bb) : null; } }
 
-  public static void StartC2GS_TEST(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2GS_TEST(FlatBufferBuilder builder) { builder.StartTable(1); }
   /// <summary>
   /// Create Pos immediately before this call while the object is open. A struct cannot be built
   /// ahead and referenced later.
   /// </summary>
   public static void AddPos(FlatBufferBuilder builder, Offset<Pos> posOffset) { builder.AddStruct(0, posOffset.Value, 0); }
   public static Offset<C2GS_TEST> EndC2GS_TEST(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2GS_TEST>(o);
   }
 };

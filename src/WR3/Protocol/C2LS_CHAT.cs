@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_CHAT : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2LS_CHAT : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_CHAT GetRootAsC2LS_CHAT(ByteBuffer _bb) { return GetRootAsC2LS_CHAT(_bb, new C2LS_CHAT()); }
   public static C2LS_CHAT GetRootAsC2LS_CHAT(ByteBuffer _bb, C2LS_CHAT obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_CHAT __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -26,7 +26,7 @@ public struct C2LS_CHAT : IFlatbufferObject
   public static Offset<C2LS_CHAT> CreateC2LS_CHAT(FlatBufferBuilder builder,
       ChatType type = ChatType.ChatType_None,
       StringOffset msgOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     // The four-byte offset is added before the two-byte type so the wider field comes first and
     // less padding is needed. Reading does not depend on this order.
     C2LS_CHAT.AddMsg(builder, msgOffset);
@@ -34,11 +34,11 @@ public struct C2LS_CHAT : IFlatbufferObject
     return C2LS_CHAT.EndC2LS_CHAT(builder);
   }
 
-  public static void StartC2LS_CHAT(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartC2LS_CHAT(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddType(FlatBufferBuilder builder, ChatType type) { builder.AddUshort(0, (ushort)type, 0); }
   public static void AddMsg(FlatBufferBuilder builder, StringOffset msgOffset) { builder.AddOffset(1, msgOffset.Value, 0); }
   public static Offset<C2LS_CHAT> EndC2LS_CHAT(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_CHAT>(o);
   }
 };

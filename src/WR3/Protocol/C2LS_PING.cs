@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_PING : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2LS_PING : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_PING GetRootAsC2LS_PING(ByteBuffer _bb) { return GetRootAsC2LS_PING(_bb, new C2LS_PING()); }
   public static C2LS_PING GetRootAsC2LS_PING(ByteBuffer _bb, C2LS_PING obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_PING __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -27,15 +27,15 @@ public struct C2LS_PING : IFlatbufferObject
   /// </summary>
   public static Offset<C2LS_PING> CreateC2LS_PING(FlatBufferBuilder builder,
       long pingSendTime = 0) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2LS_PING.AddPingSendTime(builder, pingSendTime);
     return C2LS_PING.EndC2LS_PING(builder);
   }
 
-  public static void StartC2LS_PING(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2LS_PING(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPingSendTime(FlatBufferBuilder builder, long pingSendTime) { builder.AddLong(0, pingSendTime, 0); }
   public static Offset<C2LS_PING> EndC2LS_PING(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_PING>(o);
   }
 };

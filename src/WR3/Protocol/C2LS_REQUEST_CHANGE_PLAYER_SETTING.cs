@@ -4,7 +4,7 @@ namespace WR3.Protocol
 {
 
 using global::System;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_REQUEST_CHANGE_PLAYER_SETTING : IFlatbufferObject
 {
@@ -12,7 +12,7 @@ public struct C2LS_REQUEST_CHANGE_PLAYER_SETTING : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_REQUEST_CHANGE_PLAYER_SETTING GetRootAsC2LS_REQUEST_CHANGE_PLAYER_SETTING(ByteBuffer _bb) { return GetRootAsC2LS_REQUEST_CHANGE_PLAYER_SETTING(_bb, new C2LS_REQUEST_CHANGE_PLAYER_SETTING()); }
   public static C2LS_REQUEST_CHANGE_PLAYER_SETTING GetRootAsC2LS_REQUEST_CHANGE_PLAYER_SETTING(ByteBuffer _bb, C2LS_REQUEST_CHANGE_PLAYER_SETTING obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_REQUEST_CHANGE_PLAYER_SETTING __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -29,7 +29,7 @@ public struct C2LS_REQUEST_CHANGE_PLAYER_SETTING : IFlatbufferObject
   public static Offset<C2LS_REQUEST_CHANGE_PLAYER_SETTING> CreateC2LS_REQUEST_CHANGE_PLAYER_SETTING(FlatBufferBuilder builder,
       Offset<GamePlayer> playerOffset = default(Offset<GamePlayer>),
       Offset<PlayerSetting> playerSettingOffset = default(Offset<PlayerSetting>)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     // Fields are added in reverse slot order. Readers find them through the vtable, so this order
     // does not change what is read back.
     C2LS_REQUEST_CHANGE_PLAYER_SETTING.AddPlayerSetting(builder, playerSettingOffset);
@@ -40,11 +40,11 @@ public struct C2LS_REQUEST_CHANGE_PLAYER_SETTING : IFlatbufferObject
   /// <summary>
   /// Pass 2 to match the two slots: slot 0 is read at vtable offset 4 and slot 1 at offset 6.
   /// </summary>
-  public static void StartC2LS_REQUEST_CHANGE_PLAYER_SETTING(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartC2LS_REQUEST_CHANGE_PLAYER_SETTING(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddPlayer(FlatBufferBuilder builder, Offset<GamePlayer> playerOffset) { builder.AddOffset(0, playerOffset.Value, 0); }
   public static void AddPlayerSetting(FlatBufferBuilder builder, Offset<PlayerSetting> playerSettingOffset) { builder.AddOffset(1, playerSettingOffset.Value, 0); }
   public static Offset<C2LS_REQUEST_CHANGE_PLAYER_SETTING> EndC2LS_REQUEST_CHANGE_PLAYER_SETTING(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_REQUEST_CHANGE_PLAYER_SETTING>(o);
   }
 };

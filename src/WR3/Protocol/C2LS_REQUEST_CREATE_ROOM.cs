@@ -7,7 +7,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_REQUEST_CREATE_ROOM : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct C2LS_REQUEST_CREATE_ROOM : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_REQUEST_CREATE_ROOM GetRootAsC2LS_REQUEST_CREATE_ROOM(ByteBuffer _bb) { return GetRootAsC2LS_REQUEST_CREATE_ROOM(_bb, new C2LS_REQUEST_CREATE_ROOM()); }
   public static C2LS_REQUEST_CREATE_ROOM GetRootAsC2LS_REQUEST_CREATE_ROOM(ByteBuffer _bb, C2LS_REQUEST_CREATE_ROOM obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_REQUEST_CREATE_ROOM __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public GamePlayer? Player { get { int o = __p.__offset(4); return o != 0 ? (GamePlayer?)(new GamePlayer()).__assign(__p.__indirect(o + __p.bb_pos), __p.bb) : null; } }
@@ -27,19 +27,19 @@ public struct C2LS_REQUEST_CREATE_ROOM : IFlatbufferObject
       Offset<GamePlayer> playerOffset = default(Offset<GamePlayer>),
       RoomType roomType = WR3.Protocol.RoomType.RoomType_None,
       StringOffset gameTypeOffset = default(StringOffset)) {
-    builder.StartObject(3);
+    builder.StartTable(3);
     C2LS_REQUEST_CREATE_ROOM.AddGameType(builder, gameTypeOffset);
     C2LS_REQUEST_CREATE_ROOM.AddPlayer(builder, playerOffset);
     C2LS_REQUEST_CREATE_ROOM.AddRoomType(builder, roomType);
     return C2LS_REQUEST_CREATE_ROOM.EndC2LS_REQUEST_CREATE_ROOM(builder);
   }
 
-  public static void StartC2LS_REQUEST_CREATE_ROOM(FlatBufferBuilder builder) { builder.StartObject(3); }
+  public static void StartC2LS_REQUEST_CREATE_ROOM(FlatBufferBuilder builder) { builder.StartTable(3); }
   public static void AddPlayer(FlatBufferBuilder builder, Offset<GamePlayer> playerOffset) { builder.AddOffset(0, playerOffset.Value, 0); }
   public static void AddRoomType(FlatBufferBuilder builder, RoomType roomType) { builder.AddUshort(1, (ushort)roomType, 0); }
   public static void AddGameType(FlatBufferBuilder builder, StringOffset gameTypeOffset) { builder.AddOffset(2, gameTypeOffset.Value, 0); }
   public static Offset<C2LS_REQUEST_CREATE_ROOM> EndC2LS_REQUEST_CREATE_ROOM(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_REQUEST_CREATE_ROOM>(o);
   }
 };

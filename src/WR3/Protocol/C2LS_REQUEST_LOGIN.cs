@@ -7,7 +7,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_REQUEST_LOGIN : IFlatbufferObject
 {
@@ -15,22 +15,22 @@ public struct C2LS_REQUEST_LOGIN : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_REQUEST_LOGIN GetRootAsC2LS_REQUEST_LOGIN(ByteBuffer _bb) { return GetRootAsC2LS_REQUEST_LOGIN(_bb, new C2LS_REQUEST_LOGIN()); }
   public static C2LS_REQUEST_LOGIN GetRootAsC2LS_REQUEST_LOGIN(ByteBuffer _bb, C2LS_REQUEST_LOGIN obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_REQUEST_LOGIN __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public Login? LoginInfo { get { int o = __p.__offset(4); return o != 0 ? (Login?)(new Login()).__assign(__p.__indirect(o + __p.bb_pos), __p.bb) : null; } }
 
   public static Offset<C2LS_REQUEST_LOGIN> CreateC2LS_REQUEST_LOGIN(FlatBufferBuilder builder,
       Offset<Login> loginInfoOffset = default(Offset<Login>)) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2LS_REQUEST_LOGIN.AddLoginInfo(builder, loginInfoOffset);
     return C2LS_REQUEST_LOGIN.EndC2LS_REQUEST_LOGIN(builder);
   }
 
-  public static void StartC2LS_REQUEST_LOGIN(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2LS_REQUEST_LOGIN(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddLoginInfo(FlatBufferBuilder builder, Offset<Login> loginInfoOffset) { builder.AddOffset(0, loginInfoOffset.Value, 0); }
   public static Offset<C2LS_REQUEST_LOGIN> EndC2LS_REQUEST_LOGIN(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_REQUEST_LOGIN>(o);
   }
 };

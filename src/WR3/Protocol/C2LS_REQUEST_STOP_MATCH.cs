@@ -7,7 +7,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2LS_REQUEST_STOP_MATCH : IFlatbufferObject
 {
@@ -15,13 +15,13 @@ public struct C2LS_REQUEST_STOP_MATCH : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2LS_REQUEST_STOP_MATCH GetRootAsC2LS_REQUEST_STOP_MATCH(ByteBuffer _bb) { return GetRootAsC2LS_REQUEST_STOP_MATCH(_bb, new C2LS_REQUEST_STOP_MATCH()); }
   public static C2LS_REQUEST_STOP_MATCH GetRootAsC2LS_REQUEST_STOP_MATCH(ByteBuffer _bb, C2LS_REQUEST_STOP_MATCH obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2LS_REQUEST_STOP_MATCH __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
 
-  public static void StartC2LS_REQUEST_STOP_MATCH(FlatBufferBuilder builder) { builder.StartObject(0); }
+  public static void StartC2LS_REQUEST_STOP_MATCH(FlatBufferBuilder builder) { builder.StartTable(0); }
   public static Offset<C2LS_REQUEST_STOP_MATCH> EndC2LS_REQUEST_STOP_MATCH(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2LS_REQUEST_STOP_MATCH>(o);
   }
 };

@@ -7,7 +7,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2SS_CHAT : IFlatbufferObject
 {
@@ -15,7 +15,7 @@ public struct C2SS_CHAT : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2SS_CHAT GetRootAsC2SS_CHAT(ByteBuffer _bb) { return GetRootAsC2SS_CHAT(_bb, new C2SS_CHAT()); }
   public static C2SS_CHAT GetRootAsC2SS_CHAT(ByteBuffer _bb, C2SS_CHAT obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2SS_CHAT __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public ChatType Type { get { int o = __p.__offset(4); return o != 0 ? (ChatType)__p.bb.GetUshort(o + __p.bb_pos) : ChatType.ChatType_None; } }
@@ -25,17 +25,17 @@ public struct C2SS_CHAT : IFlatbufferObject
   public static Offset<C2SS_CHAT> CreateC2SS_CHAT(FlatBufferBuilder builder,
       ChatType type = ChatType.ChatType_None,
       StringOffset msgOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     C2SS_CHAT.AddMsg(builder, msgOffset);
     C2SS_CHAT.AddType(builder, type);
     return C2SS_CHAT.EndC2SS_CHAT(builder);
   }
 
-  public static void StartC2SS_CHAT(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartC2SS_CHAT(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddType(FlatBufferBuilder builder, ChatType type) { builder.AddUshort(0, (ushort)type, 0); }
   public static void AddMsg(FlatBufferBuilder builder, StringOffset msgOffset) { builder.AddOffset(1, msgOffset.Value, 0); }
   public static Offset<C2SS_CHAT> EndC2SS_CHAT(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2SS_CHAT>(o);
   }
 };

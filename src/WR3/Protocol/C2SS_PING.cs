@@ -7,7 +7,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct C2SS_PING : IFlatbufferObject
 {
@@ -15,22 +15,22 @@ public struct C2SS_PING : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2SS_PING GetRootAsC2SS_PING(ByteBuffer _bb) { return GetRootAsC2SS_PING(_bb, new C2SS_PING()); }
   public static C2SS_PING GetRootAsC2SS_PING(ByteBuffer _bb, C2SS_PING obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2SS_PING __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public long PingSendTime { get { int o = __p.__offset(4); return o != 0 ? __p.bb.GetLong(o + __p.bb_pos) : (long)0; } }
 
   public static Offset<C2SS_PING> CreateC2SS_PING(FlatBufferBuilder builder,
       long pingSendTime = 0) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2SS_PING.AddPingSendTime(builder, pingSendTime);
     return C2SS_PING.EndC2SS_PING(builder);
   }
 
-  public static void StartC2SS_PING(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2SS_PING(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPingSendTime(FlatBufferBuilder builder, long pingSendTime) { builder.AddLong(0, pingSendTime, 0); }
   public static Offset<C2SS_PING> EndC2SS_PING(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2SS_PING>(o);
   }
 };

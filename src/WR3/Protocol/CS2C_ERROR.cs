@@ -2,7 +2,7 @@ namespace WR3.Protocol
 {
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 /// <summary>
 /// Read-only view over a FlatBuffers table; holds only a buffer reference and position, so it is
@@ -18,7 +18,7 @@ public struct CS2C_ERROR : IFlatbufferObject
   /// 8 holding 12 places the table at 20.
   /// </summary>
   public static CS2C_ERROR GetRootAsCS2C_ERROR(ByteBuffer _bb, CS2C_ERROR obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public CS2C_ERROR __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -37,7 +37,7 @@ public struct CS2C_ERROR : IFlatbufferObject
       StringOffset errDataOffset = default(StringOffset)) {
     // Fields are added in reverse slot order; the vtable still maps slot 0 to Command, 1 to
     // ErrCode, 2 to ErrData.
-    builder.StartObject(3);
+    builder.StartTable(3);
     // All string offsets must be created before StartObject, because strings cannot be written
     // while a table is open.
     CS2C_ERROR.AddErrData(builder, errDataOffset);
@@ -46,7 +46,7 @@ public struct CS2C_ERROR : IFlatbufferObject
     return CS2C_ERROR.EndCS2C_ERROR(builder);
   }
 
-  public static void StartCS2C_ERROR(FlatBufferBuilder builder) { builder.StartObject(3); }
+  public static void StartCS2C_ERROR(FlatBufferBuilder builder) { builder.StartTable(3); }
   /// <summary>
   /// A zero offset equals the default and is not written, so an unset string reads back as null.
   /// </summary>
@@ -54,7 +54,7 @@ public struct CS2C_ERROR : IFlatbufferObject
   public static void AddErrCode(FlatBufferBuilder builder, StringOffset errCodeOffset) { builder.AddOffset(1, errCodeOffset.Value, 0); }
   public static void AddErrData(FlatBufferBuilder builder, StringOffset errDataOffset) { builder.AddOffset(2, errDataOffset.Value, 0); }
   public static Offset<CS2C_ERROR> EndCS2C_ERROR(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<CS2C_ERROR>(o);
   }
 };

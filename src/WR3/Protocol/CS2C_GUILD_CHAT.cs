@@ -2,7 +2,7 @@ namespace WR3.Protocol
 {
 
 using System;
-using FlatBuffers;
+using Google.FlatBuffers;
 
 /// <summary>
 /// Read-only view over the buffer holding the guild chat reply; copying the struct shares the same
@@ -14,7 +14,7 @@ public struct CS2C_GUILD_CHAT : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static CS2C_GUILD_CHAT GetRootAsCS2C_GUILD_CHAT(ByteBuffer _bb) { return GetRootAsCS2C_GUILD_CHAT(_bb, new CS2C_GUILD_CHAT()); }
   public static CS2C_GUILD_CHAT GetRootAsCS2C_GUILD_CHAT(ByteBuffer _bb, CS2C_GUILD_CHAT obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public CS2C_GUILD_CHAT __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -27,15 +27,15 @@ public struct CS2C_GUILD_CHAT : IFlatbufferObject
       StringOffset chatDataOffset = default(StringOffset)) {
     // chatDataOffset must be built beforehand; nesting a string inside an open table is not
     // allowed.
-    builder.StartObject(1);
+    builder.StartTable(1);
     CS2C_GUILD_CHAT.AddChatData(builder, chatDataOffset);
     return CS2C_GUILD_CHAT.EndCS2C_GUILD_CHAT(builder);
   }
 
-  public static void StartCS2C_GUILD_CHAT(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartCS2C_GUILD_CHAT(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddChatData(FlatBufferBuilder builder, StringOffset chatDataOffset) { builder.AddOffset(0, chatDataOffset.Value, 0); }
   public static Offset<CS2C_GUILD_CHAT> EndCS2C_GUILD_CHAT(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<CS2C_GUILD_CHAT>(o);
   }
 };

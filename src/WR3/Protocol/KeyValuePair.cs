@@ -3,7 +3,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct KeyValuePair : IFlatbufferObject
 {
@@ -11,7 +11,7 @@ public struct KeyValuePair : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static KeyValuePair GetRootAsKeyValuePair(ByteBuffer _bb) { return GetRootAsKeyValuePair(_bb, new KeyValuePair()); }
   public static KeyValuePair GetRootAsKeyValuePair(ByteBuffer _bb, KeyValuePair obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public KeyValuePair __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string Key { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -30,17 +30,17 @@ public struct KeyValuePair : IFlatbufferObject
   public static Offset<WR3.Protocol.KeyValuePair> CreateKeyValuePair(FlatBufferBuilder builder,
       StringOffset keyOffset = default(StringOffset),
       StringOffset valueOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     KeyValuePair.AddValue(builder, valueOffset);
     KeyValuePair.AddKey(builder, keyOffset);
     return KeyValuePair.EndKeyValuePair(builder);
   }
 
-  public static void StartKeyValuePair(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartKeyValuePair(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddKey(FlatBufferBuilder builder, StringOffset keyOffset) { builder.AddOffset(0, keyOffset.Value, 0); }
   public static void AddValue(FlatBufferBuilder builder, StringOffset valueOffset) { builder.AddOffset(1, valueOffset.Value, 0); }
   public static Offset<WR3.Protocol.KeyValuePair> EndKeyValuePair(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.KeyValuePair>(o);
   }
 };

@@ -3,7 +3,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct LS2C_CHARACTER_SLOT_APPEAR : IFlatbufferObject
 {
@@ -11,7 +11,7 @@ public struct LS2C_CHARACTER_SLOT_APPEAR : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static LS2C_CHARACTER_SLOT_APPEAR GetRootAsLS2C_CHARACTER_SLOT_APPEAR(ByteBuffer _bb) { return GetRootAsLS2C_CHARACTER_SLOT_APPEAR(_bb, new LS2C_CHARACTER_SLOT_APPEAR()); }
   public static LS2C_CHARACTER_SLOT_APPEAR GetRootAsLS2C_CHARACTER_SLOT_APPEAR(ByteBuffer _bb, LS2C_CHARACTER_SLOT_APPEAR obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public LS2C_CHARACTER_SLOT_APPEAR __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -24,15 +24,15 @@ public struct LS2C_CHARACTER_SLOT_APPEAR : IFlatbufferObject
       Offset<WR3.Protocol.GamePlayer> playerOffset = default(Offset<WR3.Protocol.GamePlayer>)) {
     // The GamePlayer table must already be finished in this builder, because the builder cannot
     // start a nested table while this one is open.
-    builder.StartObject(1);
+    builder.StartTable(1);
     LS2C_CHARACTER_SLOT_APPEAR.AddPlayer(builder, playerOffset);
     return LS2C_CHARACTER_SLOT_APPEAR.EndLS2C_CHARACTER_SLOT_APPEAR(builder);
   }
 
-  public static void StartLS2C_CHARACTER_SLOT_APPEAR(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartLS2C_CHARACTER_SLOT_APPEAR(FlatBufferBuilder builder) { builder.StartTable(1); }
   public static void AddPlayer(FlatBufferBuilder builder, Offset<WR3.Protocol.GamePlayer> playerOffset) { builder.AddOffset(0, playerOffset.Value, 0); }
   public static Offset<WR3.Protocol.LS2C_CHARACTER_SLOT_APPEAR> EndLS2C_CHARACTER_SLOT_APPEAR(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.LS2C_CHARACTER_SLOT_APPEAR>(o);
   }
 };

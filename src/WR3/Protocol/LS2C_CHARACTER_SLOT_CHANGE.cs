@@ -3,7 +3,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 public struct LS2C_CHARACTER_SLOT_CHANGE : IFlatbufferObject
 {
@@ -15,26 +15,26 @@ public struct LS2C_CHARACTER_SLOT_CHANGE : IFlatbufferObject
   /// Position to it, so Position must point at the start of this message.
   /// </summary>
   public static LS2C_CHARACTER_SLOT_CHANGE GetRootAsLS2C_CHARACTER_SLOT_CHANGE(ByteBuffer _bb, LS2C_CHARACTER_SLOT_CHANGE obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public LS2C_CHARACTER_SLOT_CHANGE __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public GamePlayer? Player { get { int o = __p.__offset(4); return o != 0 ? (GamePlayer?)(new GamePlayer()).__assign(__p.__indirect(o + __p.bb_pos), __p.bb) : null; } }
 
   public static Offset<WR3.Protocol.LS2C_CHARACTER_SLOT_CHANGE> CreateLS2C_CHARACTER_SLOT_CHANGE(FlatBufferBuilder builder,
       Offset<WR3.Protocol.GamePlayer> playerOffset = default(Offset<WR3.Protocol.GamePlayer>)) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     LS2C_CHARACTER_SLOT_CHANGE.AddPlayer(builder, playerOffset);
     return LS2C_CHARACTER_SLOT_CHANGE.EndLS2C_CHARACTER_SLOT_CHANGE(builder);
   }
 
-  public static void StartLS2C_CHARACTER_SLOT_CHANGE(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartLS2C_CHARACTER_SLOT_CHANGE(FlatBufferBuilder builder) { builder.StartTable(1); }
   /// <summary>
   /// Passing the default offset of 0 matches the default argument, so the library skips the field
   /// and readers see Player as null.
   /// </summary>
   public static void AddPlayer(FlatBufferBuilder builder, Offset<WR3.Protocol.GamePlayer> playerOffset) { builder.AddOffset(0, playerOffset.Value, 0); }
   public static Offset<WR3.Protocol.LS2C_CHARACTER_SLOT_CHANGE> EndLS2C_CHARACTER_SLOT_CHANGE(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<WR3.Protocol.LS2C_CHARACTER_SLOT_CHANGE>(o);
   }
 };

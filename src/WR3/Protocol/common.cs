@@ -5,7 +5,7 @@ namespace WR3.Protocol
 
 using global::System;
 using global::System.Collections.Generic;
-using global::FlatBuffers;
+using global::Google.FlatBuffers;
 
 /// <summary>
 /// Read-only view over a FlatBuffers table with one string field. Values are read from the buffer
@@ -21,7 +21,7 @@ public struct C2CS_GUILD_CHAT : IFlatbufferObject
   /// Position 8 holding 12 puts the table at 20.
   /// </summary>
   public static C2CS_GUILD_CHAT GetRootAsC2CS_GUILD_CHAT(ByteBuffer _bb, C2CS_GUILD_CHAT obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2CS_GUILD_CHAT __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   /// <summary>
@@ -39,19 +39,19 @@ public struct C2CS_GUILD_CHAT : IFlatbufferObject
   /// while a table is open in the builder.
   /// </summary>
   public static Offset<C2CS_GUILD_CHAT> CreateC2CS_GUILD_CHAT(FlatBufferBuilder builder, StringOffset msgOffset = default(StringOffset)) {
-    builder.StartObject(1);
+    builder.StartTable(1);
     C2CS_GUILD_CHAT.AddMsg(builder, msgOffset);
     return C2CS_GUILD_CHAT.EndC2CS_GUILD_CHAT(builder);
   }
 
-  public static void StartC2CS_GUILD_CHAT(FlatBufferBuilder builder) { builder.StartObject(1); }
+  public static void StartC2CS_GUILD_CHAT(FlatBufferBuilder builder) { builder.StartTable(1); }
   /// <summary>
   /// The trailing 0 is the default value. A default(StringOffset) equals it and is skipped unless
   /// the builder forces defaults, so Msg then reads back null.
   /// </summary>
   public static void AddMsg(FlatBufferBuilder builder, StringOffset msgOffset) { builder.AddOffset(0, msgOffset.Value, 0); }
   public static Offset<C2CS_GUILD_CHAT> EndC2CS_GUILD_CHAT(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2CS_GUILD_CHAT>(o);
   }
 };
@@ -65,12 +65,12 @@ public struct C2CS_HEARTBEAT : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2CS_HEARTBEAT GetRootAsC2CS_HEARTBEAT(ByteBuffer _bb) { return GetRootAsC2CS_HEARTBEAT(_bb, new C2CS_HEARTBEAT()); }
   public static C2CS_HEARTBEAT GetRootAsC2CS_HEARTBEAT(ByteBuffer _bb, C2CS_HEARTBEAT obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2CS_HEARTBEAT __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
-  public static void StartC2CS_HEARTBEAT(FlatBufferBuilder builder) { builder.StartObject(0); }
+  public static void StartC2CS_HEARTBEAT(FlatBufferBuilder builder) { builder.StartTable(0); }
   public static Offset<C2CS_HEARTBEAT> EndC2CS_HEARTBEAT(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2CS_HEARTBEAT>(o);
   }
 }
@@ -81,12 +81,12 @@ public struct C2CS_REQ_GUILD_ROOM : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2CS_REQ_GUILD_ROOM GetRootAsC2CS_REQ_GUILD_ROOM(ByteBuffer _bb) { return GetRootAsC2CS_REQ_GUILD_ROOM(_bb, new C2CS_REQ_GUILD_ROOM()); }
   public static C2CS_REQ_GUILD_ROOM GetRootAsC2CS_REQ_GUILD_ROOM(ByteBuffer _bb, C2CS_REQ_GUILD_ROOM obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2CS_REQ_GUILD_ROOM __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
-  public static void StartC2CS_REQ_GUILD_ROOM(FlatBufferBuilder builder) { builder.StartObject(0); }
+  public static void StartC2CS_REQ_GUILD_ROOM(FlatBufferBuilder builder) { builder.StartTable(0); }
   public static Offset<C2CS_REQ_GUILD_ROOM> EndC2CS_REQ_GUILD_ROOM(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2CS_REQ_GUILD_ROOM>(o);
   }
 }
@@ -97,7 +97,7 @@ public struct C2CS_REQ_LOGIN : IFlatbufferObject
   public ByteBuffer ByteBuffer { get { return __p.bb; } }
   public static C2CS_REQ_LOGIN GetRootAsC2CS_REQ_LOGIN(ByteBuffer _bb) { return GetRootAsC2CS_REQ_LOGIN(_bb, new C2CS_REQ_LOGIN()); }
   public static C2CS_REQ_LOGIN GetRootAsC2CS_REQ_LOGIN(ByteBuffer _bb, C2CS_REQ_LOGIN obj) { return (obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }
-  public void __init(int _i, ByteBuffer _bb) { __p.bb_pos = _i; __p.bb = _bb; }
+  public void __init(int _i, ByteBuffer _bb) { __p = new Table(_i, _bb); }
   public C2CS_REQ_LOGIN __assign(int _i, ByteBuffer _bb) { __init(_i, _bb); return this; }
 
   public string PlayerId { get { int o = __p.__offset(4); return o != 0 ? __p.__string(o + __p.bb_pos) : null; } }
@@ -108,7 +108,7 @@ public struct C2CS_REQ_LOGIN : IFlatbufferObject
   public static Offset<C2CS_REQ_LOGIN> CreateC2CS_REQ_LOGIN(FlatBufferBuilder builder,
       StringOffset playerIdOffset = default(StringOffset),
       StringOffset statusOffset = default(StringOffset)) {
-    builder.StartObject(2);
+    builder.StartTable(2);
     // Each field is placed by its slot index, so adding Status before PlayerId does not change the
     // layout that readers see.
     C2CS_REQ_LOGIN.AddStatus(builder, statusOffset);
@@ -116,14 +116,14 @@ public struct C2CS_REQ_LOGIN : IFlatbufferObject
     return C2CS_REQ_LOGIN.EndC2CS_REQ_LOGIN(builder);
   }
 
-  public static void StartC2CS_REQ_LOGIN(FlatBufferBuilder builder) { builder.StartObject(2); }
+  public static void StartC2CS_REQ_LOGIN(FlatBufferBuilder builder) { builder.StartTable(2); }
   public static void AddPlayerId(FlatBufferBuilder builder, StringOffset playerIdOffset) { builder.AddOffset(0, playerIdOffset.Value, 0); }
   /// <summary>
   /// Slot 1 maps to vtable offset 6, which is what Status reads.
   /// </summary>
   public static void AddStatus(FlatBufferBuilder builder, StringOffset statusOffset) { builder.AddOffset(1, statusOffset.Value, 0); }
   public static Offset<C2CS_REQ_LOGIN> EndC2CS_REQ_LOGIN(FlatBufferBuilder builder) {
-    int o = builder.EndObject();
+    int o = builder.EndTable();
     return new Offset<C2CS_REQ_LOGIN>(o);
   }
 };

@@ -1,0 +1,3 @@
+// Stand-in for outside namespaces that the game's files import and from which nothing is used.
+namespace UnityEngine.UI { }
+namespace UnityEngine.SceneManagement { }

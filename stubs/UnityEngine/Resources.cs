@@ -1,0 +1,179 @@
+// Stand-in for the game engine's (Unity's) Resources: text assets are read from the Resources
+// folder beside the program; a prefab asked for by component type is a blank prefab, the
+// component on an object with each serialized reference field filled by a blank child carrying
+// that component; art (textures, clips, materials, fonts) is a blank placeholder.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        /// <summary>Stand-in only: the folder that text assets are read from.</summary>
+        public static string directory = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        /// <summary>Stand-in only: how many entries a blank prefab gives an array or list of objects.</summary>
+        public static int blankArrayLength = 4;
+
+        const int MaxDepth = 5;
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", "" };
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static Object Load(string path, Type type)
+        {
+            string key = type.FullName + ":" + path;
+            Object asset;
+            if (assets.TryGetValue(key, out asset) && asset) return asset;
+            asset = Make(path, type);
+            if (asset != null) assets[key] = asset;
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            T one = Load<T>(path);
+            return one != null ? new[] { one } : new T[0];
+        }
+
+        public static void UnloadAsset(Object asset) { }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+
+        static string LastSegment(string path)
+        {
+            int i = path.LastIndexOf('/');
+            return i >= 0 ? path.Substring(i + 1) : path;
+        }
+
+        static Object Make(string path, Type type)
+        {
+            string name = LastSegment(path);
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                foreach (string ext in TextExtensions)
+                {
+                    string file = Path.Combine(directory, path + ext);
+                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = name };
+                }
+                if (type == typeof(TextAsset)) return null;
+            }
+            if (typeof(Component).IsAssignableFrom(type)) return BlankPrefab(type, name);
+            if (type == typeof(GameObject) || type == typeof(Object)) return BlankPrefab(typeof(Transform), name).gameObject;
+            return Placeholder(type, name);
+        }
+
+        static Object Placeholder(Type type, string name)
+        {
+            if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                return null;
+            Object o = (Object)Activator.CreateInstance(type, true);
+            o.name = name;
+            return o;
+        }
+
+        /// <summary>A prefab asset: an object named name carrying type, its serialized fields filled with blank parts.</summary>
+        internal static Component BlankPrefab(Type type, string name)
+        {
+            bool building = EngineLoop.buildingAssets;
+            EngineLoop.buildingAssets = true;
+            try
+            {
+                GameObject go = new GameObject(name);
+                Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+                Fill(c, 0, new List<Type> { type });
+                return c;
+            }
+            finally
+            {
+                EngineLoop.buildingAssets = building;
+            }
+        }
+
+        static void Fill(Component c, int depth, List<Type> path)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != Cloner.StubAssembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Cloner.IsSerialized(f) || !Cloner.IsSerializable(f.FieldType)) continue;
+                    object value = f.GetValue(c);
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) { if (value == null) f.SetValue(c, ""); continue; }
+                    if (ft.IsArray)
+                    {
+                        Type et = ft.GetElementType();
+                        if (value != null && ((Array)value).Length > 0) continue;
+                        int n = Fillable(et) ? blankArrayLength : 0;
+                        Array a = Array.CreateInstance(et, n);
+                        for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path), i);
+                        f.SetValue(c, a);
+                        continue;
+                    }
+                    if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        Type et = ft.GetGenericArguments()[0];
+                        IList list = (IList)(value ?? Activator.CreateInstance(ft));
+                        if (list.Count == 0 && Fillable(et))
+                            for (int i = 0; i < blankArrayLength; i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path));
+                        f.SetValue(c, list);
+                        continue;
+                    }
+                    if (value != null) continue;
+                    if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Part(c, ft, f.Name, depth, path));
+                    else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
+        static bool Fillable(Type t)
+        {
+            if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return false;
+            return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        // The blank part a field of type t holds: a child object for objects and components
+        // (filled in turn unless its type is already on the path), a placeholder for art.
+        static Object Part(Component owner, Type t, string name, int depth, List<Type> path)
+        {
+            if (!Fillable(t)) return null;
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                GameObject go = new GameObject(name.StartsWith("m_") ? name.Substring(2) : name);
+                go.transform.SetParent(owner.transform, false);
+                if (t == typeof(GameObject)) return go;
+                Component part = t == typeof(Transform) ? go.transform : go.AddComponent(t);
+                if (depth + 1 < MaxDepth && !path.Contains(t))
+                {
+                    path.Add(t);
+                    Fill(part, depth + 1, path);
+                    path.RemoveAt(path.Count - 1);
+                }
+                return part;
+            }
+            return Placeholder(t, name);
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] data;
+        public TextAsset() : this(new byte[0]) { }
+        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
+        internal TextAsset(byte[] data) { this.data = data; }
+        public byte[] bytes { get { return data; } }
+        public string text
+        {
+            get
+            {
+                string s = System.Text.Encoding.UTF8.GetString(data);
+                return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+            }
+        }
+        public override string ToString() { return text; }
+    }
+}
