@@ -145,6 +145,15 @@ namespace UnityEngine
             foreach (KeyValuePair<string, object> p in block.values) dest.values[p.Key] = p.Value;
         }
 
+        public override string Describe()
+        {
+            if (block.values.Count == 0) return null;
+            List<string> parts = new List<string>();
+            foreach (KeyValuePair<string, object> p in block.values)
+                parts.Add(p.Key + "=" + (p.Value is float ? ((float)p.Value).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) : p.Value));
+            return "shader(" + string.Join(" ", parts) + ")";
+        }
+
         public void SetPropertyBlock(MaterialPropertyBlock source)
         {
             block.values.Clear();
