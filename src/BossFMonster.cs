@@ -188,8 +188,8 @@ public class BossFMonster : FieldCharacter {
 	private void RefreshItemPos()
 	{
 		if (isMouthOpen) {
-			bossFItem.SetX (GetX () + itemBone.worldX );
-			bossFItem.SetY (GetY () + itemBone.worldY);
+			bossFItem.SetX (GetX () + itemBone.WorldX );
+			bossFItem.SetY (GetY () + itemBone.WorldY);
 			bossFItem.RenderPos ();
 
 			// Once closing starts, shots no longer hit the item.
