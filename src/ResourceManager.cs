@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// Loads prefabs, text tables, textures and other assets by name. Asset-bundle content is read
+/// from the same Resources folder as the built-in assets.
+/// </summary>
+public class ResourceManager : MonoBehaviour
+{
+	private static ResourceManager _instance;
+
+	public static ResourceManager instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("ResourceManager");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<ResourceManager>();
+			}
+			return _instance;
+		}
+	}
+
+	/// <summary>
+	/// Makes a new instance of the prefab at path in the scene and returns its component.
+	/// </summary>
+	public T LoadResource<T>(string path_p) where T : Component
+	{
+		T prefab = Resources.Load<T>(path_p);
+		if (prefab == null)
+		{
+			Debug.LogError("LoadResource fail : " + path_p);
+			return null;
+		}
+		T result = Instantiate(prefab);
+		result.name = prefab.name;
+		return result;
+	}
+
+	/// <summary>
+	/// A prefab or asset kept in a downloaded bundle; unload_p frees the bundle after loading.
+	/// </summary>
+	public T GetAssetResource<T>(string name_p, bool unload_p) where T : Object
+	{
+		return Resources.Load<T>(name_p);
+	}
+
+	public TextAsset LoadResourceTextAsset(string name_p)
+	{
+		return Resources.Load<TextAsset>(name_p);
+	}
+
+	public TextAsset LoadAssetText(string name_p, bool unload_p)
+	{
+		return GetAssetResource<TextAsset>(name_p, unload_p);
+	}
+
+	public Texture LoadResourceTexture(string name_p)
+	{
+		return Resources.Load<Texture>(name_p);
+	}
+
+	public void UnloadClearSceneAllAssets()
+	{
+		Resources.UnloadUnusedAssets();
+	}
+}
