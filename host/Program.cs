@@ -1,7 +1,7 @@
 // The start: does the engine's part and no more. It loads the first scene, runs frames, and
 // reads typed commands on standard input as a player's screen and finger would be:
 //   show           prints the active objects (paths, positions, what their widgets display)
-//   click PATH     touches the object at PATH (press, release, click)
+//   click PATH     touches the object at PATH (press, release, click, delivered as NGUI's UICamera does)
 //   key NAME       presses a key (KeyCode name, e.g. Escape for the back button)
 //   wait SECONDS   runs frames for that much game time
 //   quit
@@ -120,9 +120,7 @@ static class Program
             Console.WriteLine("click: no active object at " + path);
             return;
         }
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+        if (!UICamera.Tap(go)) Console.WriteLine("click: " + path + " takes no touch (turned off)");
         RunFrames(1);
     }
 
