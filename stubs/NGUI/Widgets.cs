@@ -121,12 +121,3 @@ public class AnimatedAlpha : MonoBehaviour
     }
 }
 
-public class AnimatedSlideValue : MonoBehaviour
-{
-    public float value = 1f;
-
-    void LateUpdate()
-    {
-        foreach (UIProgressBar p in GetComponents<UIProgressBar>()) p.value = value;
-    }
-}
