@@ -189,7 +189,7 @@ public class SocketConnector
             // state is taken from the async result and written back to the field that Receive
             // reuses.
             state = (StateObject) ar.AsyncState;
-            if (state == null || state.workSocket == null || state.workSocket.Connected == false)
+            if (state == null || state.workSocket == null)
                 return;
 
             workClient = state.workSocket;
@@ -261,6 +261,8 @@ public class SocketConnector
                     Receive();
                 }
             }
+            else
+                Exception(new SocketException((int) SocketError.ConnectionReset));
         }
         catch (Exception ex)
         {
@@ -412,8 +414,8 @@ public class SocketConnector
             socketEx = ex_p as SocketException;
             // These codes are treated as a lost connection. Listeners get onDisconnect first, and
             // then the connector is torn down.
-            if (socketEx.ErrorCode == 10054 || socketEx.ErrorCode == 10053 || socketEx.ErrorCode == 10060 ||
-                socketEx.ErrorCode == 10061) //10054 : WSAECONNRESET
+            if ((int) socketEx.SocketErrorCode == 10054 || (int) socketEx.SocketErrorCode == 10053 || (int) socketEx.SocketErrorCode == 10060 ||
+                (int) socketEx.SocketErrorCode == 10061) //10054 : WSAECONNRESET
             {
                 isClose = true;
 

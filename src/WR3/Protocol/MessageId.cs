@@ -42,6 +42,8 @@ public enum MessageId : ushort
   LS2C_CharacterSlotDisappear = 1007,
   LS2C_Chat = 1008,
   GS2C_NotifyError = 1009,
+  GS2C_NotifyAction = 1010,
+  GS2C_NotifySystemAction = 1011,
 };
 
 

@@ -8,6 +8,7 @@ namespace WR3.Protocol
 public enum RoomState : ushort
 {
   RoomState_None = 0,
+  RoomState_Playing = 1,
 };
 
 

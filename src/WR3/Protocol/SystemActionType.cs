@@ -8,6 +8,7 @@ namespace WR3.Protocol
 public enum SystemActionType : ushort
 {
   SystemActionType_None = 0,
+  SystemActionType_Retire = 1,
 };
 
 
