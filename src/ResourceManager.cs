@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
@@ -64,5 +66,43 @@ public class ResourceManager : MonoBehaviour
 	public void UnloadClearSceneAllAssets()
 	{
 		Resources.UnloadUnusedAssets();
+	}
+
+	/// <summary>
+	/// Resources/ChampionshipData.json: the warp stages, the league cut-line scores (ascending) and
+	/// the party bonus ranks (ascending).
+	/// </summary>
+	private class ChampionshipTable
+	{
+		public List<ChampionshipData> stages = new List<ChampionshipData>();
+		public List<float> cutLineScores = new List<float>();
+		public List<ChampionshipPartyBonusRank> partyBonusRanks = new List<ChampionshipPartyBonusRank>();
+	}
+
+	private ChampionshipTable championshipTable;
+
+	private ChampionshipTable GetChampionshipTable()
+	{
+		if (championshipTable == null)
+		{
+			TextAsset text = LoadResourceTextAsset("ChampionshipData");
+			championshipTable = text != null ? JsonReader.Deserialize<ChampionshipTable>(text.text) : new ChampionshipTable();
+		}
+		return championshipTable;
+	}
+
+	public List<ChampionshipData> GetChampionshipDataList()
+	{
+		return GetChampionshipTable().stages;
+	}
+
+	public List<float> GetChampionshipCutLineScores()
+	{
+		return GetChampionshipTable().cutLineScores;
+	}
+
+	public List<ChampionshipPartyBonusRank> GetChampionshipPartyBonusRanks()
+	{
+		return GetChampionshipTable().partyBonusRanks;
 	}
 }
