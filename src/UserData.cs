@@ -712,6 +712,7 @@ public class MissionData
         _goal = (int)data_p.goal;
         _missionIcon = data_p.icon;
         _progress = (int)data_p.prog;
+        _leftSec = (int)data_p.leftSec + (int)UnityEngine.Time.realtimeSinceStartup;
         _action = string.Empty;
     }
 
