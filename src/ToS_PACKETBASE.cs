@@ -16,6 +16,7 @@ public class ToS_PACKETBASE
 public class ToS_AUTH : ToS_PACKETBASE                    // 인증 (auth address)
 {
 	public string clientVersion;
+	public DeviceInfo deviceInfo;
 }
 
 public class ToS_INIT : ToS_PACKETBASE                    // 유저 데이터 전체

@@ -11,7 +11,7 @@ using UnityEngine;
 /// accessToken), with Content-Type application/json. SendAuth posts to the address in the
 /// GAME_SERVER setting + "/auth" and its reply (ToC_AUTH) gives the game URL that every other
 /// request is posted to. A reply is the ToC_ packet's JSON with HTTP 200, or {"errorPopup":
-/// {"title", "text", ...}} (ToC_ERROR) when the server refuses. INIT replaces GameData, any other
+/// {"title", "text", ...}} (ToC_ERROR, with any HTTP status) when the server refuses. INIT replaces GameData, any other
 /// reply's C_ maps are merged into it; then the reply's own fields are taken and the callback runs,
 /// on the main thread. A refusal goes to the request's error callback or, without one, shows its
 /// text; a failed request shows the ErrorMsg text.
@@ -65,11 +65,11 @@ public class WebServer : MonoBehaviour
 	}
 
 	#region Requests
-	public void SendAuth(string userID_p, OnCompleteRequest onComplete_p)
+	public void SendAuth(string userID_p, DeviceInfo deviceInfo_p, OnCompleteRequest onComplete_p)
 	{
 		userID = userID_p;
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER") ?? string.Empty;
-		Send<ToC_AUTH>(server.TrimEnd('/') + "/auth", new ToS_AUTH { clientVersion = GetClientVersion() }, r => {
+		Send<ToC_AUTH>(server.TrimEnd('/') + "/auth", new ToS_AUTH { clientVersion = GetClientVersion(), deviceInfo = deviceInfo_p }, r => {
 			authData = r;
 			accessToken = r.accessToken;
 		}, onComplete_p);
@@ -274,11 +274,6 @@ public class WebServer : MonoBehaviour
 		request.cmd = packet_p.cmd;
 		request.data = packet_p;
 		request.reqComplete = (errCode_p, result_p) => {
-			if (errCode_p != ErrCode.DEFAULT)
-			{
-				OpenSystemPopup(ErrorMsg.GetErrStr(errCode_p));
-				return;
-			}
 			ToC_ERROR error = null;
 			T reply = null;
 			try
@@ -296,9 +291,9 @@ public class WebServer : MonoBehaviour
 				else OpenSystemPopup(error.errorPopup.text);
 				return;
 			}
-			if (reply == null)
+			if (errCode_p != ErrCode.DEFAULT || reply == null)
 			{
-				OpenSystemPopup(ErrorMsg.GetErrStr(ErrCode.DATA_FORMAT_ERROR));
+				OpenSystemPopup(ErrorMsg.GetErrStr(errCode_p != ErrCode.DEFAULT ? errCode_p : ErrCode.DATA_FORMAT_ERROR));
 				return;
 			}
 			if (reply is ToC_INIT) GameData.SetInitData(reply as ToC_INIT);

@@ -78,12 +78,13 @@ public class WebServerTests : EngineTest
 			string playerId = KakaoManager.instance.player.PlayerId;
 
 			bool done = false;
-			WebServer.instance.SendAuth(playerId, () => WebServer.instance.SendInit(() => done = true));
+			WebServer.instance.SendAuth(playerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
 			RunUntil(() => done);
 
 			Assert.Equal(new[] { "/auth", "/game" }, server.paths);
 			Assert.Equal("AUTH", (string)server.bodies[0]["cmd"]);
 			Assert.Equal(playerId, (string)server.bodies[0]["userId"]);
+			Assert.Equal("test", (string)server.bodies[0]["deviceInfo"]["Model"]);
 			Assert.Equal("INIT", (string)server.bodies[1]["cmd"]);
 			Assert.Equal("tok-1", (string)server.bodies[1]["accessToken"]);
 			Assert.Equal("http://qna", WebServer.instance.GetQnA_URL());
