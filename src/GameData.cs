@@ -239,14 +239,15 @@ public class GameData
 
 	static void UpdatePlayerDatas(Dictionary<string, string> datas_p)
 	{
-		changed_Exp = UpdateCurrency(datas_p, "EXP", ref exp);
-		changed_Gold = UpdateCurrency(datas_p, "GOLD", ref gold);
-		changed_Ruby = UpdateCurrency(datas_p, "RUBY", ref ruby);
-		changed_Crystal = UpdateCurrency(datas_p, "CRYSTAL", ref crystal);
-		changed_Shoes = UpdateCurrency(datas_p, "SHOE", ref shoe);
-		UpdateCurrency(datas_p, "LEVEL", ref level);
-		UpdateCurrency(datas_p, "BESTBOXTICKET", ref bestboxticket);
-		UpdateCurrency(datas_p, "MSGCNT", ref messageCount);
+		changed_Exp = UpdateValue(datas_p, "EXP", ref exp);
+		changed_Gold = UpdateValue(datas_p, "GOLD", ref gold);
+		changed_Ruby = UpdateValue(datas_p, "RUBY", ref ruby);
+		changed_Crystal = UpdateValue(datas_p, "CRYSTAL", ref crystal);
+		changed_Shoes = UpdateValue(datas_p, "SHOE", ref shoe);
+		isChangedCurrency = changed_Exp != 0 || changed_Gold != 0 || changed_Ruby != 0 || changed_Crystal != 0 || changed_Shoes != 0;
+		UpdateValue(datas_p, "LEVEL", ref level);
+		UpdateValue(datas_p, "BESTBOXTICKET", ref bestboxticket);
+		UpdateValue(datas_p, "MSGCNT", ref messageCount);
 		if (datas_p.ContainsKey("NICKNAME")) {
 			nickname = datas_p["NICKNAME"];
 		}
@@ -256,18 +257,15 @@ public class GameData
 	}
 
 	/// <summary>
-	/// Sets value_p from its key, if present, and returns the change; a currency change is flagged.
+	/// Sets value_p from its key, if present, and returns the change.
 	/// </summary>
-	static int UpdateCurrency(Dictionary<string, string> datas_p, string key_p, ref int value_p)
+	static int UpdateValue(Dictionary<string, string> datas_p, string key_p, ref int value_p)
 	{
 		if (datas_p.ContainsKey(key_p) == false) {
 			return 0;
 		}
 		int before = value_p;
 		value_p = Util.ParseInt(datas_p[key_p]);
-		if (value_p != before && key_p != "LEVEL" && key_p != "MSGCNT") {
-			isChangedCurrency = true;
-		}
 		return value_p - before;
 	}
 
