@@ -17,7 +17,7 @@ using UnityEngine;
 
 static class Program
 {
-    const string FirstScene = "TitleAnimationController";
+    const string FirstScene = "Title";
     static bool fast;
 
     static int Main(string[] args)

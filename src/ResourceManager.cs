@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
@@ -39,11 +41,19 @@ public class ResourceManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A prefab or asset kept in a downloaded bundle; unload_p frees the bundle after loading.
+	/// A prefab or asset kept in a downloaded bundle; unload_p frees the bundle after loading. A
+	/// component comes as a new instance in the scene, named as its prefab.
 	/// </summary>
 	public T GetAssetResource<T>(string name_p, bool unload_p) where T : Object
 	{
-		return Resources.Load<T>(name_p);
+		T asset = Resources.Load<T>(name_p);
+		if (asset is Component)
+		{
+			T result = Instantiate(asset);
+			result.name = asset.name;
+			return result;
+		}
+		return asset;
 	}
 
 	public TextAsset LoadResourceTextAsset(string name_p)
@@ -64,5 +74,44 @@ public class ResourceManager : MonoBehaviour
 	public void UnloadClearSceneAllAssets()
 	{
 		Resources.UnloadUnusedAssets();
+	}
+
+	/// <summary>
+	/// unloadBundles_p also drops the loaded bundles; assets here come from Resources, with no
+	/// bundles kept, so both forms free the unused assets.
+	/// </summary>
+	public void UnloadClearSceneAllAssets(bool unloadBundles_p)
+	{
+		UnloadClearSceneAllAssets();
+	}
+
+	/// <summary>
+	/// A full-screen picture of the loading screens and shop banners, from LoadingImage/.
+	/// </summary>
+	public Texture GetLoadingImage(string name_p, bool unload_p = true)
+	{
+		return GetAssetResource<Texture>("LoadingImage/" + name_p, unload_p);
+	}
+
+	private Dictionary<string, string[]> loadingTips;
+
+	/// <summary>
+	/// A text id picked at random among the tips for this loading (data_loading_tip: keyed
+	/// "modeId_key") and the tips for every loading ("COMMON"); null when there are none.
+	/// </summary>
+	public string GetRandomLoadingTip(int modeId_p, string key_p)
+	{
+		if (loadingTips == null)
+		{
+			TextAsset table = LoadResourceTextAsset("data_loading_tip");
+			loadingTips = table != null ? JsonReader.Deserialize<Dictionary<string, string[]>>(table.text) : new Dictionary<string, string[]>();
+		}
+
+		List<string> tips = new List<string>();
+		string[] found;
+		if (loadingTips.TryGetValue(modeId_p + "_" + key_p, out found)) tips.AddRange(found);
+		if (loadingTips.TryGetValue("COMMON", out found)) tips.AddRange(found);
+
+		return tips.Count > 0 ? tips[Random.Range(0, tips.Count)] : null;
 	}
 }

@@ -105,7 +105,10 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
-            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
+            // The engine serializes the game's own [Serializable] classes, never the runtime's
+            // collections (a Dictionary is marked [Serializable] for .NET but not kept by the engine).
+            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
+                && t.Assembly != typeof(object).Assembly;
         }
 
         static object CopyValue(object v, Dictionary<object, object> map, bool stub)
