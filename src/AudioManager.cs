@@ -183,6 +183,7 @@ public class AudioManager : MonoBehaviour
         {
             return;
         }
+        StopCoroutine("FadeOutBgm");
         
         // Switching to a different track frees the copied clip. Replaying the same name keeps the
         // existing copy.
@@ -227,7 +228,7 @@ public class AudioManager : MonoBehaviour
 
 	public void StopBgm()
 	{
-		StartCoroutine(FadeOutBgm());
+		StartCoroutine("FadeOutBgm");
 	}
     public void StopBgm_Immediate()
     {
