@@ -67,7 +67,14 @@ public class UITexture : UIBasicSprite
 {
     public Texture mainTexture;
     public Material material;
-    public Shader shader;
+    [SerializeField] Shader mShader;
+
+    /// <summary>NGUI draws a texture with its default shader until another is set.</summary>
+    public Shader shader
+    {
+        get { if (mShader == null) mShader = Shader.Find("Unlit/Transparent Colored"); return mShader; }
+        set { mShader = value; }
+    }
 
     public override string Describe()
     {
