@@ -50,8 +50,7 @@ public class WebServer : MonoBehaviour
 	/// </summary>
 	public static void OpenSystemPopup(string text_p)
 	{
-		// SYSTEM POPUP: becomes UISystemPopup.instance.Open(text_p) once UISystemPopup is written.
-		Debug.LogError(text_p);
+		UISystemPopup.instance.Open(text_p);
 	}
 
 	public string GetClientVersion()
