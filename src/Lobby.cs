@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The lobby scene's root. It holds the lobby's panels under its main camera, opens them (Go*)
+/// and keeps the stack of menus that the back button walks down.
+/// </summary>
+public class Lobby : MonoBehaviour
+{
+	public enum MenuState
+	{
+		Lobby,
+		Camp,
+		Shop,
+		Guild,
+		Special,
+		Battle,
+		Thema,
+		Story,
+		Championship,
+		ChampWating,
+	}
+
+	public static Lobby instance;
+
+	public Camera lobbyMainCamera;
+	public AudioManager audioManager;
+
+	private List<MenuState> menuStates = new List<MenuState>();
+	private Dictionary<MenuState, UIPanelBase> menuPanels = new Dictionary<MenuState, UIPanelBase>();
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+
+	public MenuState GetMenuState()
+	{
+		return menuStates.Count > 0 ? menuStates[menuStates.Count - 1] : MenuState.Lobby;
+	}
+
+	/// <summary>
+	/// Puts state_p on top of the menu stack; panel_p is what GoBack closes when it leaves that menu.
+	/// </summary>
+	private void PushMenu(MenuState state_p, UIPanelBase panel_p)
+	{
+		menuStates.Remove(state_p);
+		menuStates.Add(state_p);
+		menuPanels[state_p] = panel_p;
+	}
+
+	/// <summary>
+	/// Closes the menu on top and shows the one under it again.
+	/// </summary>
+	public void GoBack()
+	{
+		if (menuStates.Count == 0)
+		{
+			return;
+		}
+		MenuState state = menuStates[menuStates.Count - 1];
+		menuStates.RemoveAt(menuStates.Count - 1);
+		if (menuPanels[state] != null)
+		{
+			menuPanels[state].Close();
+		}
+		UIPanelBase under = menuStates.Count > 0 ? menuPanels[GetMenuState()] : null;
+		if (under != null)
+		{
+			under.gameObject.SetActive(true);
+			under.RefreshPanel();
+		}
+		RefreshMenuDatas();
+	}
+
+	/// <summary>
+	/// Closes every open menu.
+	/// </summary>
+	public void GoLobby()
+	{
+		while (menuStates.Count > 0)
+		{
+			GoBack();
+		}
+	}
+
+	public void RefreshMenuDatas()
+	{
+	}
+}
