@@ -220,7 +220,14 @@ public class WebServer : MonoBehaviour
 
 	public void SendFindLobbyServer(string battleType_p, string roomNumber_p, OnCompleteRequest onComplete_p)
 	{
-		Send<ToC_FIND_LOBBY_SERVER>(new ToS_FIND_LOBBY_SERVER { battleType = battleType_p, roomNumber = roomNumber_p }, r => lobbyServerData = r, onComplete_p);
+		Send<ToC_FIND_LOBBY_SERVER>(new ToS_FIND_LOBBY_SERVER { battleType = battleType_p, roomNumber = roomNumber_p }, r => {
+			lobbyServerData = r;
+			if (SocketManager.instance != null) {
+				SocketManager.instance.lobbySvrAddr = r.lobbySvrAddr;
+				SocketManager.instance.lobbySvrKey = r.lobbySvrKey;
+				SocketManager.instance.battleType = r.battleType;
+			}
+		}, onComplete_p);
 	}
 
 	public void SendPlayGame(P_PlaySetting playSetting_p, int selectPlaySetting_p, string mode_p, int sq_p, OnCompleteRequest onComplete_p)

@@ -1,48 +1,32 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>The web client against the server stand-in, started in-process on free ports with a copy of the account file.</summary>
 public class WebServerTests : EngineTest
 {
-	/// <summary>Answers each POST with reply(path, body) and keeps what was asked.</summary>
-	sealed class LoopbackServer : IDisposable
+	readonly GameServer.Server server = new GameServer.Server();
+	readonly string accountFile = Path.GetTempFileName();
+	readonly JObject account;
+
+	public WebServerTests()
 	{
-		readonly HttpListener listener = new HttpListener();
-		public readonly string url;
-		public readonly List<string> paths = new List<string>();
-		public readonly List<JObject> bodies = new List<JObject>();
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+		account = JObject.Parse(File.ReadAllText(accountFile));
+		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
+		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+	}
 
-		public LoopbackServer(Func<string, JObject, string> reply)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			listener.Prefixes.Add(url + "/");
-			listener.Start();
-			new Thread(() =>
-			{
-				while (listener.IsListening)
-				{
-					HttpListenerContext context;
-					try { context = listener.GetContext(); } catch (Exception) { return; }
-					JObject body = JObject.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
-					lock (bodies) { paths.Add(context.Request.Url.AbsolutePath); bodies.Add(body); }
-					byte[] bytes = Encoding.UTF8.GetBytes(reply(context.Request.Url.AbsolutePath, body));
-					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-					context.Response.Close();
-				}
-			}) { IsBackground = true }.Start();
-		}
-
-		public void Dispose() { listener.Close(); }
+	public override void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		server.Stop();
+		File.Delete(accountFile);
+		base.Dispose();
 	}
 
 	static void RunUntil(Func<bool> done)
@@ -55,63 +39,75 @@ public class WebServerTests : EngineTest
 		Assert.True(done());
 	}
 
-	public override void Dispose()
+	void SignIn()
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		base.Dispose();
+		KakaoResult signIn = KakaoResult.NotAuthorized;
+		KakaoManager.instance.Login((result, msg, desc) => signIn = result);
+		Assert.Equal(KakaoResult.Success, signIn);
+		bool done = false;
+		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
+		RunUntil(() => done);
+	}
+
+	int Player(string key) { return (int)account["player"][key]; }
+
+	[Fact]
+	public void SignInThenAuthAndInitFillGameDataFromTheAccount()
+	{
+		SignIn();
+
+		Assert.Equal(server.CommAddress, WebServer.instance.authData.commSvrAddr);
+		Assert.Equal((string)account["auth"]["supportUrl"], WebServer.instance.GetQnA_URL());
+		Assert.Equal((string)account["player"]["NICKNAME"], GameData.nickname);
+		Assert.Equal(new[] { Player("LEVEL"), Player("GOLD"), Player("RUBY"), Player("CRYSTAL"), Player("SHOE") },
+			new[] { GameData.level, GameData.gold, GameData.ruby, GameData.crystal, GameData.shoe });
+		Assert.Equal((string)account["playSetting"][0]["character"], GameData.curPlaySetting.character);
+		Assert.NotNull(GameData.guildData.GetGuildMemberData(WebServer.instance.userID));
+
+		SocketManager sockets = new GameObject("SocketManager").AddComponent<SocketManager>();
+		bool found = false;
+		WebServer.instance.SendFindLobbyServer("COOP", "-1", () => found = true);
+		RunUntil(() => found);
+		Assert.Equal(server.LobbyAddress, sockets.lobbySvrAddr);
+		Assert.Equal(server.LobbyKey, sockets.lobbySvrKey);
 	}
 
 	[Fact]
-	public void SignInThenAuthAndInitGoOverHttpAndFillGameData()
+	public void AGameCurrencyPurchaseSpendsThePriceAndAShortOneIsRefused()
 	{
-		string gameUrl = null;
-		using (LoopbackServer server = new LoopbackServer((path, body) => path == "/auth"
-			? "{\"gameUrl\": \"" + gameUrl + "\", \"accessToken\": \"tok-1\", \"supportUrl\": \"http://qna\"}"
-			: "{\"C_PlayerDatas\": {\"GOLD\": \"777\", \"LEVEL\": \"3\"}, \"playSetting\": [{\"character\": \"C001_C1\"}], \"selectPlaySetting\": 0}"))
-		{
-			gameUrl = server.url + "/game";
-			Environment.SetEnvironmentVariable("GAME_SERVER", server.url);
-			KakaoResult signIn = KakaoResult.NotAuthorized;
-			KakaoManager.instance.Login((result, msg, desc) => signIn = result);
-			Assert.Equal(KakaoResult.Success, signIn);
-			Assert.True(KakaoManager.instance.IsGuest());
-			string playerId = KakaoManager.instance.player.PlayerId;
+		SignIn();
+		PriceData box = GameData.GetPriceData(GameData.PRICE_SHOP_PRODUCT, "GOLDBOX");
+		int gold = GameData.gold;
+		bool bought = false;
+		WebServer.instance.SendPurchaseProduct(GameData.PRICE_SHOP_PRODUCT, box.id, box.priceData, () => bought = true);
+		RunUntil(() => bought);
+		Assert.Equal(gold - box.priceValue, GameData.gold);
+		Assert.Single(GameData.openBoxResultDatas);
 
-			bool done = false;
-			WebServer.instance.SendAuth(playerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-			RunUntil(() => done);
-
-			Assert.Equal(new[] { "/auth", "/game" }, server.paths);
-			Assert.Equal("AUTH", (string)server.bodies[0]["cmd"]);
-			Assert.Equal(playerId, (string)server.bodies[0]["userId"]);
-			Assert.Equal("test", (string)server.bodies[0]["deviceInfo"]["Model"]);
-			Assert.Equal("INIT", (string)server.bodies[1]["cmd"]);
-			Assert.Equal("tok-1", (string)server.bodies[1]["accessToken"]);
-			Assert.Equal("http://qna", WebServer.instance.GetQnA_URL());
-			Assert.Equal(777, GameData.gold);
-			Assert.Equal(3, GameData.level);
-			Assert.Equal("C001_C1", GameData.curPlaySetting.character);
-		}
+		string refusal = null;
+		WebServer.instance.SendPlayStory("A03", GameData.curPlaySetting.GetPlaySetting(), GameData.shoe + 1, () => refusal = "played", popup => refusal = popup.text);
+		RunUntil(() => refusal != null);
+		Assert.StartsWith("Not enough SHOE", refusal);
+		Assert.Equal(Player("SHOE"), GameData.shoe);
 	}
 
 	[Fact]
-	public void RequestsGoOneAtATimeAndARefusalReachesTheErrorCallback()
+	public void ARewardIsGrantedOnceThenRefused()
 	{
-		using (LoopbackServer server = new LoopbackServer((path, body) => (string)body["cmd"] == "PLAY_STORY"
-			? "{\"errorPopup\": {\"title\": \"\", \"text\": \"NOT ENOUGH SHOE\"}}"
-			: "{\"C_PlayerDatas\": {\"SHOE\": \"4\"}, \"completedTutorials\": [\"TUTO_CAMP\"]}"))
-		{
-			WebServer.instance.authData = new ToC_AUTH { gameUrl = server.url + "/game" };
-			List<string> calls = new List<string>();
-			WebServer.instance.SendPlayStory("A01", new P_PlaySetting(), 5, () => calls.Add("played"), popup => calls.Add(popup.text));
-			WebServer.instance.SendTutorialClear("TUTO_CAMP", () => calls.Add("tutorial"));
-			RunUntil(() => calls.Count == 2);
+		SignIn();
+		AttendanceEventData attendance = (AttendanceEventData)GameData.eventDataDic[EventData.EVT_ATTENDANCE];
+		ToS_EVENT claim = attendance.CreateSendEventPacket();
+		AttendanceReward reward = attendance.rewards[attendance.recieveIndex];
+		int before = GameData.GetCurrency(reward.rewardTypes[0]);
+		List<string> calls = new List<string>();
+		WebServer.instance.SendEvent(claim, () => calls.Add("first"), true);
+		WebServer.instance.SendEvent(claim, () => calls.Add("second"), true);
+		WebServer.instance.SendTutorialClear("TUTO_SHOP", () => calls.Add("tutorial"));
+		RunUntil(() => calls.Contains("tutorial"));
 
-			Assert.Equal(new[] { "NOT ENOUGH SHOE", "tutorial" }, calls);
-			Assert.Equal(5, (int)server.bodies[0]["useShoe"]);
-			Assert.Equal("TUTO_CAMP", (string)server.bodies[1]["tutorialStep"]);
-			Assert.True(GameData.IsCompletedTutorial("TUTO_CAMP"));
-			Assert.Equal(4, GameData.shoe);
-		}
+		Assert.Equal(new[] { "first", "tutorial" }, calls);
+		Assert.Equal(before + reward.rewardCounts[0], GameData.GetCurrency(reward.rewardTypes[0]));
+		Assert.Equal(0, GameData.GetAttendanceEventReceptibleCount());
+		Assert.True(GameData.IsCompletedTutorial("TUTO_SHOP"));
 	}
 }

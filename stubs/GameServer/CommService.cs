@@ -23,8 +23,8 @@ namespace GameServer
         readonly Dictionary<string, List<string>> history = new Dictionary<string, List<string>>();
 
         /// <summary>
-        /// The guild of a player. The socket stand-in knows no guilds of its own: until the web part
-        /// tells, everyone online shares one guild room.
+        /// The guild of a player; the server takes it from the web part's account. Players in no
+        /// guild share one room.
         /// </summary>
         public Func<string, string> guildOf = id => "";
 

@@ -1,6 +1,8 @@
 // Stand-in for the game's servers: starts the stand-in server and prints where it listens, then
 // runs until "quit" on standard input, Ctrl+C or the end of the process.
 using System;
+using System.IO;
+using System.Text.Json;
 using System.Threading;
 
 namespace GameServer
@@ -24,7 +26,13 @@ namespace GameServer
 
             Server server = new Server();
             try { server.Start(options); }
-            catch (ArgumentException ex) { Console.Error.WriteLine(ex.Message); Console.Error.WriteLine(ServerOptions.Usage); return 2; }
+            catch (Exception ex) when (ex is ArgumentException || ex is IOException || ex is JsonException)
+            {
+                Console.Error.WriteLine(ex.Message);
+                Console.Error.WriteLine(ServerOptions.Usage);
+                return 2;
+            }
+            Console.WriteLine("web   " + server.web.Address);
             Console.WriteLine("comm  " + server.CommAddress + " key " + server.CommKey);
             Console.WriteLine("lobby " + server.LobbyAddress + " key " + server.LobbyKey);
             Console.WriteLine("game  " + server.GameAddress + " key " + server.GameKey);

@@ -1,7 +1,9 @@
-// Stand-in for the game's servers: the socket servers (Comm, Lobby, Game) on loopback ports,
-// sharing one in-memory state. Start(options)/Stop(); the web API part can be added beside them
-// and read the addresses and keys here (ToC_AUTH.commSvrAddr/commSvrKey,
+// Stand-in for the game's servers: the web API and the socket servers (Comm, Lobby, Game) on
+// loopback ports, sharing one in-memory state. Start(options)/Stop(); the web replies give the
+// socket servers' addresses and keys (ToC_AUTH.commSvrAddr/commSvrKey,
 // ToC_FIND_LOBBY_SERVER.lobbySvrAddr/lobbySvrKey).
+using System;
+using System.IO;
 using System.Net;
 
 namespace GameServer
@@ -13,6 +15,7 @@ namespace GameServer
         public readonly CommService comm = new CommService();
         public readonly LobbyService lobby = new LobbyService();
         public readonly GameService game = new GameService();
+        public readonly WebService web;
 
         SocketListener commListener, lobbyListener, gameListener;
         IPAddress host;
@@ -30,6 +33,8 @@ namespace GameServer
         {
             lobby.onMatchStart = game.StartMatch;
             game.onMatchEnd = lobby.EndMatch;
+            web = new WebService(this);
+            comm.guildOf = web.GuildOf;
         }
 
         public void Start(ServerOptions options)
@@ -38,6 +43,7 @@ namespace GameServer
             CommKey = options.CommKey ?? ServerOptions.NewKey();
             LobbyKey = options.LobbyKey ?? ServerOptions.NewKey();
             GameKey = options.GameKey ?? ServerOptions.NewKey();
+            web.Start(host, options.PortOrFree(options.WebPort, "web"), options.AccountFile ?? Path.Combine(AppContext.BaseDirectory, "account.json"));
             commListener = new SocketListener("comm", host, options.PortOrFree(options.CommPort, "comm"), CommKey, sync, comm.OnMessage, comm.OnClose);
             lobbyListener = new SocketListener("lobby", host, options.PortOrFree(options.LobbyPort, "lobby"), LobbyKey, sync, lobby.OnMessage, lobby.OnClose);
             gameListener = new SocketListener("game", host, options.PortOrFree(options.GamePort, "game"), GameKey, sync, game.OnMessage, game.OnClose);
@@ -52,6 +58,7 @@ namespace GameServer
             if (commListener != null) commListener.Stop();
             if (lobbyListener != null) lobbyListener.Stop();
             if (gameListener != null) gameListener.Stop();
+            web.Stop();
         }
 
         string Address(SocketListener listener)

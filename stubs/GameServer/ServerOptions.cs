@@ -12,6 +12,9 @@ namespace GameServer
         public int CommPort = -1;
         public int LobbyPort = -1;
         public int GamePort = -1;
+        public int WebPort = -1;
+        /// <summary>The account file; the account.json beside the program when unset.</summary>
+        public string AccountFile;
         public string CommKey;
         public string LobbyKey;
         public string GameKey;
@@ -24,6 +27,8 @@ namespace GameServer
             "  --comm-port N      GAME_SERVER_COMM_PORT   Comm server port\n" +
             "  --lobby-port N     GAME_SERVER_LOBBY_PORT  Lobby server port\n" +
             "  --game-port N      GAME_SERVER_GAME_PORT   Game server port\n" +
+            "  --web-port N       GAME_SERVER_WEB_PORT    web API port (the game's GAME_SERVER is http://host:N)\n" +
+            "  --account FILE     GAME_SERVER_ACCOUNT     the player's account (default: account.json beside the program)\n" +
             "  --free-ports       GAME_SERVER_FREE_PORTS=1  pick free ports for those not set\n" +
             "  --comm-key K       GAME_SERVER_COMM_KEY    hash keys (default: random, printed at start)\n" +
             "  --lobby-key K      GAME_SERVER_LOBBY_KEY\n" +
@@ -37,6 +42,8 @@ namespace GameServer
             o.Set("comm-port", Environment.GetEnvironmentVariable("GAME_SERVER_COMM_PORT"));
             o.Set("lobby-port", Environment.GetEnvironmentVariable("GAME_SERVER_LOBBY_PORT"));
             o.Set("game-port", Environment.GetEnvironmentVariable("GAME_SERVER_GAME_PORT"));
+            o.Set("web-port", Environment.GetEnvironmentVariable("GAME_SERVER_WEB_PORT"));
+            o.Set("account", Environment.GetEnvironmentVariable("GAME_SERVER_ACCOUNT"));
             o.Set("comm-key", Environment.GetEnvironmentVariable("GAME_SERVER_COMM_KEY"));
             o.Set("lobby-key", Environment.GetEnvironmentVariable("GAME_SERVER_LOBBY_KEY"));
             o.Set("game-key", Environment.GetEnvironmentVariable("GAME_SERVER_GAME_KEY"));
@@ -62,6 +69,8 @@ namespace GameServer
                 case "comm-port": CommPort = int.Parse(value); break;
                 case "lobby-port": LobbyPort = int.Parse(value); break;
                 case "game-port": GamePort = int.Parse(value); break;
+                case "web-port": WebPort = int.Parse(value); break;
+                case "account": AccountFile = value; break;
                 case "comm-key": CommKey = value; break;
                 case "lobby-key": LobbyKey = value; break;
                 case "game-key": GameKey = value; break;

@@ -1,0 +1,460 @@
+// Stand-in for the game's web API server: HTTP on a loopback port. POST /auth signs a player in
+// (ToS_AUTH -> ToC_AUTH: the game URL, a new access token, the Comm server's address and key);
+// every other request (ToS_ packet JSON, by cmd, with userId and that token) is POSTed to /game
+// and answered from the account and the request, one at a time under the server's lock. A
+// refusal is {"errorPopup": {"title", "text", "link", "options"}} and leaves the account as it was.
+// A shop price may carry "then": the price it becomes after a FREE use or when the player can no
+// longer pay it (a FREE one without it becomes SOLD_OUT).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using static GameServer.Account;
+
+namespace GameServer
+{
+    public class WebService
+    {
+        readonly Server server;
+        readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+        HttpListener listener;
+        Account account;
+
+        /// <summary>"http://host:port", the game's GAME_SERVER.</summary>
+        public string Address { get; private set; }
+        /// <summary>The player signed in last; the account is his.</summary>
+        public string UserId { get; private set; }
+
+        public WebService(Server server_p) { server = server_p; }
+
+        public void Start(IPAddress host, int port, string accountFile)
+        {
+            account = new Account(accountFile);
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(host, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Address = "http://" + (host.AddressFamily == AddressFamily.InterNetworkV6 ? "[" + host + "]" : host.ToString()) + ":" + port;
+            listener = new HttpListener();
+            listener.Prefixes.Add(Address + "/");
+            listener.Start();
+            new Thread(Loop) { IsBackground = true }.Start();
+        }
+
+        public void Stop() { if (listener != null) listener.Close(); }
+
+        /// <summary>The guild room of a player on the Comm server: the account's guild for its members.</summary>
+        public string GuildOf(string playerId)
+        {
+            JsonObject guild = account == null ? null : account.data["guild"] as JsonObject;
+            if (guild == null || (playerId != UserId && guild["members"]?[playerId] == null)) return "";
+            return Str(guild["guildId"]);
+        }
+
+        void Loop()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (Exception) { return; }
+                try
+                {
+                    string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    string path = context.Request.Url.AbsolutePath;
+                    string reply;
+                    lock (server.sync) reply = Handle(path, body);
+                    if (reply == null) { context.Response.StatusCode = 404; reply = Error("No such page " + path).ToJsonString(); }
+                    byte[] bytes = Encoding.UTF8.GetBytes(reply);
+                    context.Response.ContentType = "application/json";
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception ex) when (ex is IOException || ex is HttpListenerException) { }
+            }
+        }
+
+        static JsonObject Error(string text)
+        {
+            return new JsonObject { ["errorPopup"] = new JsonObject { ["title"] = "", ["text"] = text, ["link"] = "", ["options"] = new JsonObject() } };
+        }
+
+        string Handle(string path, string body)
+        {
+            if (path != "/auth" && path != "/game") return null;
+            account.Begin();
+            try
+            {
+                JsonObject q = JsonNode.Parse(body).AsObject();
+                string cmd = Str(q["cmd"]), userId = Str(q["userId"]), token;
+                JsonObject r;
+                if (path == "/auth") r = Auth(cmd, userId);
+                else if (tokens.TryGetValue(userId, out token) && token == Str(q["accessToken"])) r = Answer(cmd, q, userId);
+                else throw new Refusal("Not signed in: sign in again.");
+                account.Flush(r);
+                return r.ToJsonString();
+            }
+            catch (Exception ex)
+            {
+                account.Undo();
+                if (!(ex is Refusal)) Console.Error.WriteLine("[web] " + path + ": " + ex.GetType().Name + ": " + ex.Message);
+                return Error(ex is Refusal ? ex.Message : "Bad request.").ToJsonString();
+            }
+        }
+
+        JsonObject Auth(string cmd, string userId)
+        {
+            if (cmd != "AUTH" || userId == "") throw new Refusal("Sign in first.");
+            tokens[userId] = ServerOptions.NewKey();
+            UserId = userId;
+            JsonObject r = account.Section("auth").DeepClone().AsObject();
+            r["gameUrl"] = Address + "/game";
+            r["accessToken"] = tokens[userId];
+            r["commSvrAddr"] = server.CommAddress;
+            r["commSvrKey"] = server.CommKey;
+            return r;
+        }
+
+        static readonly string[] InitKeys = { "playSetting", "selectPlaySetting", "memberGrade", "guildInviteCount", "battleInfo",
+            "themeRunInfo", "gameNotices", "eventNotices", "leftBannerIcons", "bannerIcons", "sentMsgFriendList", "sendMsgLeftCount",
+            "completedTutorials" };
+
+        JsonObject Answer(string cmd, JsonObject q, string userId)
+        {
+            JsonObject a = account.data, r = new JsonObject();
+            switch (cmd)
+            {
+                case "INIT":
+                    foreach (string map in Account.Maps.Keys)
+                        foreach (string id in account.Section(map).Select(e => e.Key).ToList()) account.Touch(map, id);
+                    foreach (string key in InitKeys) r[key] = a[key]?.DeepClone();
+                    r["C_PlayerDatas"] = new JsonObject { ["MSGCNT"] = account.Section("messages").Count.ToString() };
+                    r["initOptions"] = account.Section("options").DeepClone();
+                    r["guildInfo"] = GuildInfo(userId);
+                    r["bossStage"] = account.Section("story")["bossStage"]?.DeepClone();
+                    break;
+                case "CHANGE_PLAY_SETTING":
+                {
+                    JsonArray settings = q["playSetting"].AsArray(), costumes = q["costumeSetting"]?.AsArray() ?? new JsonArray();
+                    foreach (JsonNode s in settings) foreach (KeyValuePair<string, JsonNode> code in s.AsObject()) account.CheckOwned(Str(code.Value));
+                    for (int team = 0; team < costumes.Count; team++)
+                        foreach (KeyValuePair<string, JsonNode> list in costumes[team].AsObject())
+                            foreach (JsonNode code in list.Value?.AsArray() ?? new JsonArray()) SelectCostume(team, Str(code));
+                    a["playSetting"] = settings.DeepClone();
+                    a["selectPlaySetting"] = Int(q["selectPlaySetting"]);
+                    r["playSetting"] = settings.DeepClone();
+                    r["selectPlaySetting"] = a["selectPlaySetting"].DeepClone();
+                    r["costumeSetting"] = costumes.DeepClone();
+                    break;
+                }
+                case "TUTORIAL_COMPLETE":
+                {
+                    if (a["completedTutorials"] == null) a["completedTutorials"] = new JsonArray();
+                    JsonArray done = a["completedTutorials"].AsArray();
+                    if (!done.Any(t => Str(t) == Str(q["tutorialStep"]))) done.Add(Str(q["tutorialStep"]));
+                    r["completedTutorials"] = done.DeepClone();
+                    break;
+                }
+                case "CHAMP_INVITE_FRIEND":
+                case "CHAMP_INVITE_GUILD_MEMBER":
+                    if (server.lobby.FindRoom(Str(q["roomNumber"])) == null) throw new Refusal("No room " + Str(q["roomNumber"]) + ".");
+                    if (cmd == "CHAMP_INVITE_GUILD_MEMBER" && a["guild"] == null) throw new Refusal("You are in no guild.");
+                    break;
+                case "USERINFO_DETAIL":
+                    r["infoType"] = Str(q["infoType"]);
+                    r["reqUserId"] = Str(q["reqUserId"]);
+                    r["userInfo"] = League(userId, false, (id, u) => true)[Str(q["reqUserId"])]?.DeepClone();
+                    break;
+                case "SEND_MESSAGE":
+                {
+                    string friend = Str(q["friendId"]);
+                    if (a["sentMsgFriendList"] == null) a["sentMsgFriendList"] = new JsonArray();
+                    if (a["sentMsgFriendList"].AsArray().Any(f => Str(f) == friend)) throw new Refusal("A gift already went to this friend today.");
+                    if (Int(a["sendMsgLeftCount"]) <= 0) throw new Refusal("No gifts left to send today.");
+                    a["sentMsgFriendList"].AsArray().Add(friend);
+                    a["sendMsgLeftCount"] = Int(a["sendMsgLeftCount"]) - 1;
+                    r["friendId"] = friend;
+                    r["msgType"] = Str(q["msgType"]);
+                    break;
+                }
+                case "MESSAGE_LIST":
+                    r["messages"] = account.Section("messages").DeepClone();
+                    break;
+                case "GUILD_INFO_DETAIL":
+                {
+                    JsonObject guild = Guilds(userId).FirstOrDefault(g => Str(g["guildId"]) == Str(q["guildId"]));
+                    if (guild == null) throw new Refusal("No such guild.");
+                    r["guildInfo"] = guild;
+                    if (a["guild"] != null && Str(a["guild"]["guildId"]) == Str(q["guildId"]))
+                        foreach (string key in new[] { "memberGrade", "guildInviteCount" }) r[key] = a[key]?.DeepClone();
+                    break;
+                }
+                case "QUIT_GUILD":
+                    if (a["guild"] == null) throw new Refusal("You are in no guild.");
+                    a.Remove("guild");
+                    a["memberGrade"] = "";
+                    break;
+                case "WEEKLY_GUILD_DATAS":
+                    r["guildList"] = new JsonArray(Guilds(userId).Where(g => Str(g["guildName"]).Contains(Str(q["searchQuery"])))
+                        .OrderByDescending(g => Int(g["weeklyGXP"])).ToArray());
+                    break;
+                case "PURCHASE_PRODUCT":
+                {
+                    JsonObject price = account.Section("prices")[Str(q["productType"])]?[Str(q["productId"])] as JsonObject;
+                    if (price == null) throw new Refusal("No such product.");
+                    string was = Str(price["price"]);
+                    if (was == "SOLD_OUT") throw new Refusal("Sold out.");
+                    if (was != Str(q["price"])) throw new Refusal("The price has changed.");
+                    account.Spend(was);
+                    r["resultDatas"] = Strings(account.Grant(Str(price["product"])));
+                    string[] p = was.Split(':');
+                    if (price["then"] != null && (was == "FREE" || account.Get(p[0]) < long.Parse(p[1])))
+                    {
+                        price["price"] = Str(price["then"]);
+                        price.Remove("then");
+                    }
+                    else if (was == "FREE") price["price"] = "SOLD_OUT";
+                    account.Touch("prices", Str(q["productType"]));
+                    break;
+                }
+                case "PURCHASE_CARD":
+                case "SALE_CARD":
+                {
+                    string id = Str(q["objectId"]);
+                    bool buy = cmd == "PURCHASE_CARD";
+                    int count = Int(q[buy ? "purchaseCount" : "saleCount"]);
+                    int each = Int(Str(account.Section("prices")["CARD_TRADE"]?[buy ? "PURCHASE" : "SELL"]?["price"]).Split(':').Last());
+                    JsonObject o = account.Object(id);
+                    if (count <= 0) throw new Refusal("Wrong card count.");
+                    if (buy && Str(q["price"]) != "CRYSTAL:" + count * each) throw new Refusal("The price has changed.");
+                    if (!buy && Int(o["card"]) < count) throw new Refusal("Not enough cards.");
+                    if (buy) account.Spend("CRYSTAL:" + count * each);
+                    else account.Add("CRYSTAL", count * each);
+                    account.Cards(id, buy ? count : -count);
+                    r["reward"] = new JsonArray(id, MapOf(id).TrimEnd('s').ToUpper(), count.ToString());
+                    break;
+                }
+                case "EVENT":
+                    r["eventId"] = Str(q["eventId"]);
+                    r["eventVal"] = Str(q["eventVal"]);
+                    r["reward"] = Strings(Event(Str(q["eventId"]), Str(q["eventVal"])));
+                    break;
+                case "CHECK_RUBYPRODUCT":
+                {
+                    JsonNode price = account.Section("prices")["RUBY_PRODUCT"]?[Str(q["productId"])];
+                    if (price != null && Str(price["price"]) != "SOLD_OUT") r["productId"] = Str(q["productId"]);
+                    break;
+                }
+                case "REFRESH_MISSION_DATA":
+                    foreach (string id in account.Section("missions").Select(e => e.Key).ToList()) account.Touch("missions", id);
+                    r["dailyLeftSec"] = DailyLeftSec;
+                    break;
+                case "RECEIVE_MISSION_REWARD":
+                    r["result"] = Strings(account.Claim("missions", Str(q["missionId"])));
+                    break;
+                case "RECEIVE_ACHIEVEMENT_REWARD":
+                    r["result"] = Strings(account.Claim("achievements", Str(q["achievementId"])));
+                    break;
+                case "TOP_RANKING":
+                {
+                    JsonObject top = new JsonObject();
+                    foreach (KeyValuePair<string, JsonNode> u in League(userId, false, (id, x) => true).OrderByDescending(u => Int(u.Value["termScore"])).Take(100).ToList())
+                        top[u.Key] = u.Value.DeepClone();
+                    r["rankUserDatas"] = top;
+                    r["guildList"] = new JsonArray(Guilds(userId).OrderByDescending(g => Int(g["gxp"])).ToArray());
+                    break;
+                }
+                case "REFRESH_TERMRECORD":
+                {
+                    JsonObject league = account.Section("league");
+                    foreach (KeyValuePair<string, JsonNode> e in league) if (e.Key != "users" && e.Key != "friends") r[e.Key] = e.Value?.DeepClone();
+                    List<string> friends = (league["friends"]?.AsArray() ?? new JsonArray()).Select(Str).ToList();
+                    r["termLeagueDatas"] = League(userId, false, (id, u) => Int(u["termClass"]) == Int(league["termGrade"]));
+                    r["lastTermLeagueDatas"] = League(userId, true, (id, u) => Int(u["lastTermClass"]) == Int(league["lastTermGrade"]));
+                    r["termFriendDatas"] = League(userId, false, (id, u) => friends.Contains(id));
+                    r["lastTermFriendDatas"] = League(userId, true, (id, u) => friends.Contains(id));
+                    r["termGuildMemberDatas"] = GuildInfo(userId)?["members"]?.DeepClone();
+                    break;
+                }
+                case "CHANGE_OPTION":
+                    foreach (KeyValuePair<string, JsonNode> o in q["options"]?.AsObject() ?? new JsonObject()) account.Section("options")[o.Key] = Str(o.Value);
+                    break;
+                case "CHANGE_PROFILE":
+                    account.Section("player")["PHOTO"] = Str(q["userpic"]);
+                    account.Touch("player", "PHOTO");
+                    r["userpic"] = Str(q["userpic"]);
+                    r["nickname"] = Str(account.Section("player")["NICKNAME"]);
+                    break;
+                case "FIND_LOBBY_SERVER":
+                {
+                    string room = Str(q["roomNumber"]);
+                    if (room != "-1" && server.lobby.FindRoom(room) == null) throw new Refusal("No room " + room + ".");
+                    r["lobbySvrAddr"] = server.LobbyAddress;
+                    r["lobbySvrKey"] = server.LobbyKey;
+                    r["battleType"] = Str(q["battleType"]);
+                    break;
+                }
+                case "PLAY_GAME":
+                {
+                    JsonObject setting = q["playerSetting"].AsObject();
+                    int team = Int(q["selectPlaySetting"]);
+                    foreach (KeyValuePair<string, JsonNode> code in setting) account.CheckOwned(Str(code.Value));
+                    JsonArray settings = a["playSetting"]?.AsArray();
+                    if (settings == null || team < 0 || team >= settings.Count) throw new Refusal("No team " + team + ".");
+                    settings[team] = setting.DeepClone();
+                    a["selectPlaySetting"] = team;
+                    r["mode"] = Str(q["mode"]);
+                    r["playerSetting"] = setting.DeepClone();
+                    r["selectPlaySetting"] = team;
+                    break;
+                }
+                case "PLAY_STORY":
+                    foreach (KeyValuePair<string, JsonNode> code in q["playerSetting"]?.AsObject() ?? new JsonObject()) account.CheckOwned(Str(code.Value));
+                    account.Spend("SHOE:" + Int(q["useShoe"]));
+                    r["stageId"] = Str(q["stageId"]);
+                    r["playerSetting"] = q["playerSetting"]?.DeepClone();
+                    r["bossStage"] = account.Section("story")["bossStage"]?.DeepClone();
+                    break;
+                case "STORY_REGION_DATAS":
+                    foreach (KeyValuePair<string, JsonNode> e in account.Section("story")) r[e.Key] = e.Value?.DeepClone();
+                    break;
+                case "SPECIAL_MODE_DATAS":
+                {
+                    JsonObject themeRun = account.Section("themeRun");
+                    foreach (KeyValuePair<string, JsonNode> e in account.Section("special")) r[e.Key] = e.Value?.DeepClone();
+                    r["battleInfo"] = a["battleInfo"]?.DeepClone();
+                    r["themeRunInfo"] = a["themeRunInfo"]?.DeepClone();
+                    JsonObject league = (themeRun["league"] ?? new JsonObject()).DeepClone().AsObject();
+                    league[userId] = new JsonObject { ["nickname"] = Str(account.Section("player")["NICKNAME"]),
+                        ["picture"] = Str(account.Section("player")["PHOTO"]), ["trTermScore"] = Int(themeRun["score"]) };
+                    r["themeRunLeagueDatas"] = league;
+                    break;
+                }
+                case "THEME_RUN_HISTORY":
+                    r["themeRunHistory"] = account.Section("themeRun")["history"]?.DeepClone();
+                    break;
+                default:
+                    throw new Refusal("Unknown request " + cmd + ".");
+            }
+            return r;
+        }
+
+        void SelectCostume(int team, string code)
+        {
+            if (code == "") return;
+            account.CheckOwned(code);
+            JsonObject o = account.Object(code.Split('_')[0]);
+            if (o["selectedCostumes"] == null) o["selectedCostumes"] = new JsonArray();
+            JsonArray selected = o["selectedCostumes"].AsArray();
+            while (selected.Count <= team) selected.Add("");
+            selected[team] = code;
+            account.Touch(MapOf(code), code.Split('_')[0]);
+        }
+
+        /// <summary>The account's guild as P_GuildInfoData, the player among its members; null when in none.</summary>
+        JsonObject GuildInfo(string userId)
+        {
+            JsonObject guild = account.data["guild"]?.DeepClone() as JsonObject;
+            if (guild == null) return null;
+            JsonObject me = guild["me"] as JsonObject ?? new JsonObject();
+            guild.Remove("me");
+            me["nickname"] = Str(account.Section("player")["NICKNAME"]);
+            me["picture"] = Str(account.Section("player")["PHOTO"]);
+            me["memberGrade"] = Str(account.data["memberGrade"]);
+            if (guild["members"] == null) guild["members"] = new JsonObject();
+            guild["members"][userId] = me;
+            return guild;
+        }
+
+        List<JsonObject> Guilds(string userId)
+        {
+            List<JsonObject> list = (account.data["guilds"]?.AsArray() ?? new JsonArray()).Select(g => g.DeepClone().AsObject()).ToList();
+            if (account.data["guild"] != null) list.Insert(0, GuildInfo(userId));
+            return list;
+        }
+
+        /// <summary>League users (P_LeagueData by id) this term or last that match, and the player.</summary>
+        JsonObject League(string userId, bool last, Func<string, JsonObject, bool> match)
+        {
+            JsonObject league = account.Section("league"), player = account.Section("player"), list = new JsonObject();
+            foreach (KeyValuePair<string, JsonNode> u in league["users"]?.AsObject() ?? new JsonObject())
+            {
+                if (!match(u.Key, u.Value.AsObject())) continue;
+                JsonObject user = u.Value.DeepClone().AsObject();
+                if (last) { user["termScore"] = user["lastTermScore"]?.DeepClone(); user["termClass"] = user["lastTermClass"]?.DeepClone(); }
+                user.Remove("lastTermScore");
+                user.Remove("lastTermClass");
+                list[u.Key] = user;
+            }
+            list[userId] = new JsonObject
+            {
+                ["nickname"] = Str(player["NICKNAME"]), ["picture"] = Str(player["PHOTO"]), ["rank"] = account.Get("LEVEL"),
+                ["termScore"] = Int(league[last ? "lastTermScore" : "termScore"]),
+                ["termClass"] = Int(league[last ? "lastTermGrade" : "termGrade"]),
+                ["ext"] = new JsonObject { ["GDNAME"] = Str(account.data["guild"]?["guildName"]) },
+            };
+            return list;
+        }
+
+        /// <summary>Receives an event's reward or buys its box; refused when there is nothing (more) to receive.</summary>
+        List<string> Event(string eventId, string value)
+        {
+            JsonObject e = account.Section("events")[eventId] as JsonObject;
+            if (e == null) throw new Refusal("No such event.");
+            account.Touch("events", eventId);
+            switch (eventId)
+            {
+                case "EVT_ATTENDANCE":
+                case "EVT_SEASONATTENDANCE":
+                {
+                    int day = Int(value), received = Int(e["RCVD"]);
+                    if (day <= received) throw new Refusal("This day's reward was already received.");
+                    if (day != received + 1 || day > Int(e["DAYS"])) throw new Refusal("This day's reward is not due yet.");
+                    e["RCVD"] = day.ToString();
+                    return account.Grant(Str(e["REWARDS"]).Split('&')[day - 1].Split('=').Last());
+                }
+                case "EVT_COSTUMEBOX":
+                case "EVT_SPECIALBOX":
+                {
+                    string[] round = Str(e[value]).Split(':');
+                    List<string> closed = account.ClosedCostumes();
+                    if (value != "GOLD" && value != "RUBY" || round.Length < 2 || closed.Count == 0) throw new Refusal("Sold out.");
+                    account.Spend(value + ":" + round[1]);
+                    List<string> results = new List<string> { account.OpenCostume(account.Pick(closed)) };
+                    e[value] = Int(round[0]) + 1 + ":" + round[1];
+                    if (closed.Count == 1) foreach (string key in new[] { "GOLD", "RUBY" }) e[key] = "SOLD_OUT";
+                    return results;
+                }
+                case "EVT_SEASON2PACKAGE":
+                    if (new[] { "CHAR", "RIDE", "PET", "CAPSULE" }.Any(p => Str(e[p]) != "")) throw new Refusal("Buy all four packages first.");
+                    if (Str(e["RCVD"]) == "Y") throw new Refusal("This reward was already received.");
+                    e["RCVD"] = "Y";
+                    return account.Grant(Str(e["FINAL"]));
+                case "EVT_RANKUPBONUS":
+                {
+                    string[] v = value.Split(':');
+                    string track = v[0];
+                    int step = v.Length > 1 ? Int(v[1]) : 0, index = Int(e[track + "_IDX"]);
+                    string[] bonuses = Str(e["BONUSES"]).Split(',');
+                    if (track != "GOLD" && track != "RUBY") throw new Refusal("No such track.");
+                    if (step <= index) throw new Refusal("This reward was already received.");
+                    if (step != index + 1 || step > bonuses.Length) throw new Refusal("This reward is not due yet.");
+                    if (track == "RUBY" && Str(e["RUBY_OWNED"]) != "Y") throw new Refusal("The ruby track is not bought.");
+                    string[] bonus = bonuses[step - 1].Split(':');
+                    if (account.Get("LEVEL") < Int(bonus[0])) throw new Refusal("Rank " + bonus[0] + " is not reached yet.");
+                    e[track + "_IDX"] = step.ToString();
+                    return account.Grant(track + ":" + bonus[track == "GOLD" ? 1 : 2]);
+                }
+            }
+            throw new Refusal("Nothing to receive here.");
+        }
+    }
+}
