@@ -100,6 +100,8 @@ public class GameData
 	public static int championshipLeague;
 	public static int championshipLastLeague;
 	public static long championshipLastLeagueScore;
+	// How the last term ended for the player (PROMOTION, DEMOTION, KEEPING); empty once told.
+	public static string championshipTierResult;
 	public static float myChampionshipBestScore;
 	public static int championshipResetLeftsec;
 	public static int myChampionshipLastLeagueRanking;
@@ -389,6 +391,7 @@ public class GameData
 		championshipLeague = (int)data_p.termGrade;
 		championshipLastLeague = (int)data_p.lastTermGrade;
 		championshipLastLeagueScore = data_p.lastTermScore;
+		championshipTierResult = data_p.tierResult;
 		myChampionshipBestScore = data_p.termScore;
 		championshipResetLeftsec = (int)data_p.resetLeftsec + (int)Time.realtimeSinceStartup;
 		championshipLeagueUserDatas = ToRankingList(data_p.termLeagueDatas);

@@ -92,6 +92,134 @@ public class Lobby : MonoBehaviour
 		}
 	}
 
+	#region Special mode and championship
+	public UISpecialPanel uiSpecialPanel { get; private set; }
+	public UIBattlePanel uiBattlePanel { get; private set; }
+	public UIThemaPanel uiThemaPanel { get; private set; }
+	public UIChampPanel uiChampPanel { get; private set; }
+	public UIChampWaitingPanel uiChampWaitingPanel { get; private set; }
+
+	/// <summary>
+	/// These panels come from Resources (UIPanel/ and the class name) the first time they are needed.
+	/// </summary>
+	private T LoadPanel<T>(T panel_p) where T : UIPanelBase
+	{
+		if (panel_p == null)
+		{
+			panel_p = ResourceManager.instance.LoadResource<T>("UIPanel/" + typeof(T).Name);
+			panel_p.gameObject.SetActive(false);
+		}
+		return panel_p;
+	}
+
+	/// <summary>
+	/// Hides the menu on top, which GoBack shows again, and puts panel_p above it.
+	/// </summary>
+	private void OpenMenu(MenuState state_p, UIPanelBase panel_p)
+	{
+		UIPanelBase top;
+		if (menuStates.Count > 0 && menuPanels.TryGetValue(GetMenuState(), out top) && top != null && top != panel_p)
+		{
+			top.gameObject.SetActive(false);
+		}
+		PushMenu(state_p, panel_p);
+	}
+
+	public void GoSpecial()
+	{
+		WebServer.instance.SendSpecialModeDatas(() => {
+			uiSpecialPanel = LoadPanel(uiSpecialPanel);
+			OpenMenu(MenuState.Special, uiSpecialPanel);
+			uiSpecialPanel.Open();
+		});
+	}
+
+	public void GoBattle()
+	{
+		uiBattlePanel = LoadPanel(uiBattlePanel);
+		OpenMenu(MenuState.Battle, uiBattlePanel);
+		uiBattlePanel.Open();
+	}
+
+	public void GoThema()
+	{
+		uiThemaPanel = LoadPanel(uiThemaPanel);
+		OpenMenu(MenuState.Thema, uiThemaPanel);
+		uiThemaPanel.Open();
+	}
+
+	/// <summary>
+	/// A special mode's game (BATTLE, THEMA_RUN): the server takes a ticket, or the paid play, and
+	/// the game scene plays that mode.
+	/// </summary>
+	public void StartSpecialGame(string mode_p)
+	{
+		WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, mode_p, 1, () => {
+			PlaySetting setting = GameData.curPlaySetting;
+			GamePlayData.SetGamePlayDatas(mode_p, null, setting.character, setting.ride, setting.pet, setting.capsule);
+			SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.NORMAL, true);
+		});
+	}
+
+	public void GoChampionship()
+	{
+		WebServer.instance.SendRefreshTermRecord(() => {
+			uiChampPanel = LoadPanel(uiChampPanel);
+			uiChampWaitingPanel = LoadPanel(uiChampWaitingPanel);
+			OpenMenu(MenuState.Championship, uiChampPanel);
+			uiChampPanel.Open();
+		});
+	}
+
+	/// <summary>
+	/// The Lobby server has put the player in a room: the room's screen replaces the room popup.
+	/// </summary>
+	public void GoChampWaiting()
+	{
+		UIPopupChampRoomInfo roomInfo = FindObjectOfType<UIPopupChampRoomInfo>();
+		if (roomInfo != null)
+		{
+			roomInfo.CloseByEscape();
+		}
+		OpenMenu(MenuState.ChampWating, uiChampWaitingPanel);
+		uiChampWaitingPanel.Open();
+	}
+
+	/// <summary>
+	/// startStage_p: the warp stage (index in ChampionshipData); isSinglePlay_p: alone, else with the
+	/// players of GameData.championshipPartyRoomData.
+	/// </summary>
+	public void StartChampionshipGame(int startStage_p, bool isSinglePlay_p)
+	{
+		PlaySetting setting = GameData.curPlaySetting;
+		GamePlayData.SetGamePlayDatas(isSinglePlay_p ? "CHAMPIONSHIP" : "CHAMPIONSHIP_PARTY", null, setting.character, setting.ride, setting.pet, setting.capsule);
+		ChampionshipData stage = ResourceManager.instance.GetChampionshipDataList()[startStage_p];
+		GamePlayData.readyChampionShipLevel = startStage_p;
+		GamePlayData.readyChampionShipScoreBonus = stage.scoreBonus;
+		GamePlayData.readyChampionShipGoldBonus = stage.goldBonus;
+
+		GameData.championshipPartyPlayerDatas.Clear();
+		if (isSinglePlay_p == false)
+		{
+			List<string> others = new List<string>();
+			foreach (ChampionshipPartyReadyPlayerData player in GameData.championshipPartyRoomData.playerList.Values)
+			{
+				GameData.championshipPartyPlayerDatas[player.playerId] = new ChampionshipPartyPlayerData(player);
+				if (player.playerId != WebServer.instance.userID)
+				{
+					others.Add(player.playerId);
+				}
+			}
+			while (others.Count < 3)
+			{
+				others.Add(string.Empty);
+			}
+			GamePlayData.SetMultiGamePlayDatas(others[0], others[1], others[2]);
+		}
+		SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.CHAMPIONSHIP, true);
+	}
+	#endregion
+
 	public void RefreshMenuDatas()
 	{
 	}

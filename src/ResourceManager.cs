@@ -77,14 +77,18 @@ public class ResourceManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resources/ChampionshipData.json: the warp stages, the league cut-line scores (ascending) and
-	/// the party bonus ranks (ascending).
+	/// Resources/ChampionshipData.json: the warp stages, the league cut-line scores (ascending), the
+	/// party bonus ranks (ascending) and the term rewards. A league reward is for a LEAGUE and the
+	/// places down to RANK; a friend reward for the places down to RANK among at least FRIENDS
+	/// friends. Both lists go by RANK ascending, the friend list by FRIENDS descending first.
 	/// </summary>
 	private class ChampionshipTable
 	{
 		public List<ChampionshipData> stages = new List<ChampionshipData>();
 		public List<float> cutLineScores = new List<float>();
 		public List<ChampionshipPartyBonusRank> partyBonusRanks = new List<ChampionshipPartyBonusRank>();
+		public List<Dictionary<string, int>> leagueRewards = new List<Dictionary<string, int>>();
+		public List<Dictionary<string, int>> friendRewards = new List<Dictionary<string, int>>();
 	}
 
 	private ChampionshipTable championshipTable;
@@ -112,6 +116,30 @@ public class ResourceManager : MonoBehaviour
 	public List<ChampionshipPartyBonusRank> GetChampionshipPartyBonusRanks()
 	{
 		return GetChampionshipTable().partyBonusRanks;
+	}
+
+	/// <summary>
+	/// The term reward of rewardType_p (RUBY, EXP ...) for place ranking_p (from 1) in league_p; 0 when none.
+	/// </summary>
+	public int GetChampionshipLeagueReward(int league_p, string rewardType_p, int ranking_p)
+	{
+		Dictionary<string, int> reward = GetChampionshipTable().leagueRewards.Find(x => x["LEAGUE"] == league_p && ranking_p >= 1 && ranking_p <= x["RANK"]);
+		return GetRewardCount(reward, rewardType_p);
+	}
+
+	/// <summary>
+	/// The term reward of rewardType_p (GOLD ...) for place ranking_p (from 1) among friendCount_p friends; 0 when none.
+	/// </summary>
+	public int GetChampionshipFriendReward(int friendCount_p, string rewardType_p, int ranking_p)
+	{
+		Dictionary<string, int> reward = GetChampionshipTable().friendRewards.Find(x => friendCount_p >= x["FRIENDS"] && ranking_p >= 1 && ranking_p <= x["RANK"]);
+		return GetRewardCount(reward, rewardType_p);
+	}
+
+	private static int GetRewardCount(Dictionary<string, int> reward_p, string rewardType_p)
+	{
+		int count;
+		return reward_p != null && reward_p.TryGetValue(rewardType_p, out count) ? count : 0;
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using Google.FlatBuffers;
+using LitJson;
 using UnityEngine;
 using WR3.Protocol;
 
@@ -10,10 +11,10 @@ using WR3.Protocol;
 /// connectors call back on socket threads: their messages and events are queued there and handed
 /// to the game in Update, on the main thread. The boot makes it once the web login has named the
 /// Comm server (ToC_AUTH.commSvrAddr/commSvrKey) and it lives across scenes. Addresses are
-/// "host:port" as the web replies give them.
-/// The parts that need the player data and the screens are in SocketManagerHandlers.cs.
+/// "host:port" as the web replies give them. The room the Lobby server reports is kept in
+/// GameData.championshipPartyRoomData and shown on the lobby's UIChampWaitingPanel.
 /// </summary>
-public partial class SocketManager : MonoBehaviour
+public class SocketManager : MonoBehaviour
 {
     public delegate void OnCompleteRequest();
 
@@ -466,10 +467,109 @@ public partial class SocketManager : MonoBehaviour
         OpenErrorPopup(text_p);
     }
 
-    // In SocketManagerHandlers.cs: they need the player data, the lobby and the popups.
-    partial void RefreshMyPlayer();
+    //================================================================================
+    // GAME DATA AND SCREENS
+    //================================================================================
+    private void RefreshMyPlayer()
+    {
+        playerId = WebServer.instance.userID;
+        nickName = GameData.nickname;
+        level = GameData.level;
+        photoUrl = GameData.myPhotoURL;
+        guildName = GameData.guildData != null ? GameData.guildData.guildName : string.Empty;
+        character = GameData.curPlaySetting.character;
+        ride = GameData.curPlaySetting.ride;
+        pet = GameData.curPlaySetting.pet;
+        capsule = GameData.curPlaySetting.capsule;
+        startStage = GameOptions.GetChampionshipWarpStage();
+    }
 
-    partial void OnSocketMessage(SocketReceiveObject receive_p);
+    private void OpenErrorPopup(string text_p)
+    {
+        UISystemPopup.instance.Open(text_p, null);
+    }
 
-    partial void OpenErrorPopup(string text_p);
+    private void OnSocketMessage(SocketReceiveObject receive_p)
+    {
+        ChampionshipPartyRoomData room = GameData.championshipPartyRoomData;
+        switch (receive_p.messageId)
+        {
+            case MessageId.LS2C_NotifyChangeRoomInfo:
+                LS2C_NOTIFY_CHANGE_ROOM_INFO info = LS2C_NOTIFY_CHANGE_ROOM_INFO.GetRootAsLS2C_NOTIFY_CHANGE_ROOM_INFO(receive_p.buffer);
+                GameData.championshipPartyRoomData = new ChampionshipPartyRoomData(info.RoomInfo.Value);
+                GameData.championshipPartyRoomData.PlayerOrderListSort();
+                RefreshRoomPanel(true);
+                // The host started the match: every player of the room goes into the game.
+                if (GameData.championshipPartyRoomData.roomState == RoomState.RoomState_Playing && (room == null || room.roomState != RoomState.RoomState_Playing) && Lobby.instance != null)
+                    Lobby.instance.StartChampionshipGame(GameOptions.GetChampionshipWarpStage(), false);
+                break;
+            case MessageId.LS2C_CharacterSlotAppear:
+                GamePlayer appear = LS2C_CHARACTER_SLOT_APPEAR.GetRootAsLS2C_CHARACTER_SLOT_APPEAR(receive_p.buffer).Player.Value;
+                if (room == null)
+                    return;
+                room.AddChampionshipPartyReadyPlayer(new ChampionshipPartyReadyPlayerData(appear));
+                if (room.playerOrderList.Contains(appear.PlayerId) == false)
+                    room.playerOrderList.Add(appear.PlayerId);
+                RefreshRoomPanel(false);
+                break;
+            case MessageId.LS2C_CharacterSlotChange:
+                GamePlayer change = LS2C_CHARACTER_SLOT_CHANGE.GetRootAsLS2C_CHARACTER_SLOT_CHANGE(receive_p.buffer).Player.Value;
+                if (room == null || room.playerList.ContainsKey(change.PlayerId) == false)
+                    return;
+                room.playerList[change.PlayerId] = new ChampionshipPartyReadyPlayerData(change);
+                RefreshRoomPanel(false);
+                break;
+            case MessageId.LS2C_CharacterSlotDisappear:
+                string leaver = LS2C_CHARACTER_SLOT_DISAPPEAR.GetRootAsLS2C_CHARACTER_SLOT_DISAPPEAR(receive_p.buffer).PlayerId;
+                if (room == null)
+                    return;
+                // The server confirms our own leaving the same way.
+                if (leaver == WebServer.instance.userID)
+                {
+                    GameData.championshipPartyRoomData = null;
+                    return;
+                }
+                room.RemoveChampionshipPartyReadyPlayer(leaver);
+                room.playerOrderList.Remove(leaver);
+                RefreshRoomPanel(false);
+                break;
+            case MessageId.LS2C_Chat:
+                LS2C_CHAT chat = LS2C_CHAT.GetRootAsLS2C_CHAT(receive_p.buffer);
+                if (Lobby.instance == null || Lobby.instance.uiChampWaitingPanel == null || Lobby.instance.uiChampWaitingPanel.gameObject.activeSelf == false)
+                    return;
+                if (chat.Type == ChatType.ChatType_Normal)
+                    Lobby.instance.uiChampWaitingPanel.RefreshSpeech(chat.PlayerId, chat.Msg);
+                // Our own emoticon was shown when it was sent.
+                else if (chat.Type == ChatType.ChatType_Emoticon && chat.PlayerId != WebServer.instance.userID)
+                    Lobby.instance.uiChampWaitingPanel.UIPreviewCharacterStartAni(chat.PlayerId, chat.Msg);
+                break;
+            case MessageId.CS2C_GuildChat:
+                // chatData: {"type":"STATUS","playerId","status"} or {"type":"CHAT","playerId","msg"}.
+                JsonData data = JsonMapper.ToObject(CS2C_GUILD_CHAT.GetRootAsCS2C_GUILD_CHAT(receive_p.buffer).ChatData);
+                if ((string) data["type"] == "STATUS" && Lobby.instance != null && Lobby.instance.uiChampWaitingPanel != null)
+                    Lobby.instance.uiChampWaitingPanel.RefreshInviteFriendStatus((string) data["playerId"], Util.ParseEnum((string) data["status"], UserStatus.OFF));
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A whole new room opens the waiting screen; a change refreshes it.
+    /// </summary>
+    private void RefreshRoomPanel(bool isNewRoom_p)
+    {
+        if (Lobby.instance == null || Lobby.instance.uiChampWaitingPanel == null)
+            return;
+
+        UIChampWaitingPanel panel = Lobby.instance.uiChampWaitingPanel;
+        if (panel.gameObject.activeSelf == false)
+        {
+            if (isNewRoom_p)
+                Lobby.instance.GoChampWaiting();
+            return;
+        }
+
+        panel.RefreshUserDatas();
+        panel.RefreshPartyBonus();
+        panel.RefreshLockSlot();
+    }
 }

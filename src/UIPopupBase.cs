@@ -36,7 +36,7 @@ public class UIPopupBase : MonoBehaviour {
 		}
 	}
 
-	void						OnClickClose				(GameObject go)					{
+	protected	void			OnClickClose				(GameObject go)					{
 		Close								();
 	}
 

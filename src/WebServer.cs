@@ -256,6 +256,11 @@ public class WebServer : MonoBehaviour
 	{
 		Send<ToC_THEME_RUN_HISTORY>(new ToS_THEME_RUN_HISTORY(), r => GameData.SetThemaRunHistoryDatas(r.themeRunHistory), onComplete_p);
 	}
+
+	public void SendReceiveThemeRunReward(string themeRunId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_RECEIVE_THEME_RUN_REWARD>(new ToS_RECEIVE_THEME_RUN_REWARD { themeRunId = themeRunId_p }, null, onComplete_p);
+	}
 	#endregion
 
 	#region Queue

@@ -18,8 +18,15 @@ public class SocketManagerTests : EngineTest
 	{
 		server.Start(new GameServer.ServerOptions { FreePorts = true });
 		manager = new GameObject("SocketManager").AddComponent<SocketManager>();
+		// The player the manager tells the Lobby server of comes from the game data; errors show in
+		// the system popup.
 		manager.playerId = "host";
-		manager.nickName = "Host";
+		WebServer.instance.userID = "host";
+		GameData.nickname = "Host";
+		GameData.playSettingList = new List<PlaySetting> { new PlaySetting() };
+		GameData.curTeamIndex = 0;
+		GameData.championshipPartyRoomData = null;
+		LoadTexts();
 		manager.lobbySvrAddr = server.LobbyAddress;
 		manager.lobbySvrKey = server.LobbyKey;
 		manager.gameSvrAddr = server.GameAddress;
@@ -30,6 +37,17 @@ public class SocketManagerTests : EngineTest
 			threads.Add(Thread.CurrentThread.ManagedThreadId);
 			received.Add(new KeyValuePair<MessageId, ByteBuffer>(id, buffer));
 		};
+	}
+
+	/// <summary>The text tables, as the boot reads them.</summary>
+	public static void LoadTexts()
+	{
+		TextDataManager texts = new GameObject("TextDataManager").AddComponent<TextDataManager>();
+		if (TextDataManager.textDatas_lang.ContainsKey("KOR") == false)
+		{
+			texts.ReadSystemText();
+			texts.ReadText();
+		}
 	}
 
 	public override void Dispose()
@@ -44,7 +62,7 @@ public class SocketManagerTests : EngineTest
 		DateTime end = DateTime.Now.AddSeconds(5);
 		while (!condition_p())
 		{
-			Assert.True(DateTime.Now < end, "timed out");
+			Assert.True(DateTime.Now < end, "timed out " + string.Join("\n", EngineLoop.exceptions));
 			EngineLoop.Frame();
 			Thread.Sleep(2);
 		}

@@ -1,0 +1,82 @@
+using UnityEngine;
+
+/// <summary>
+/// The championship screen: the player's league, best score and the time left in the term, the
+/// warp stage, a play alone (the placement game while not placed, UIPopupChampionshipUnRank) and
+/// the party room (UIPopupChampRoomInfo). A league result not yet told opens UIPopupLastLeague.
+/// </summary>
+public class UIChampPanel : UIPanelBase
+{
+	private const int CHAMPIONSHIP_SHOE = 1;
+
+	public UILabel lblLeague;
+	public UISprite sprLeagueIcon;
+	public UILabel lblBestScore;
+	public UITimer uiTimer;
+	public UIChampionshipStageWarp uiStageWarp;
+	public UICustomButton btnPlay;
+	public UICustomButton btnParty;
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		lblLeague = null;
+		sprLeagueIcon = null;
+		lblBestScore = null;
+		uiTimer = null;
+		uiStageWarp = null;
+		btnPlay = null;
+		btnParty = null;
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		btnPlay.SetDelegateOnClick(OnClickPlay);
+		btnParty.SetDelegateOnClick(OnClickParty);
+	}
+
+	public void Open()
+	{
+		base.Open();
+		lblLeague.text = UIUtil.GetChampionshipLeagueText(GameData.championshipLeague);
+		sprLeagueIcon.spriteName = UIUtil.GetChampionshipLeagueIconSpriteName(GameData.championshipLeague);
+		lblBestScore.text = Util.GetCommaString((long)GameData.myChampionshipBestScore);
+		uiTimer.Init(GameData.championshipResetLeftsec - (int)Time.realtimeSinceStartup, null);
+		uiStageWarp.Init();
+		btnPlay.SetBtnText(TextDataManager.instance.GetText("TEXT_COMMON_START"));
+		btnParty.SetBtnText(TextDataManager.instance.GetText("UI_CHAMPIONSHIP_PARTY"));
+	}
+
+	public bool IsEnoughChampionshipShoe()
+	{
+		if (GameData.shoe >= CHAMPIONSHIP_SHOE)
+		{
+			return true;
+		}
+		UISystemPopup.instance.Open(TextDataManager.instance.GetText("POPUP_NOT_ENOUGH_SHOE"));
+		return false;
+	}
+
+	private void OnClickPlay(GameObject go)
+	{
+		if (GameData.championshipLeague == 0)
+		{
+			UIPopupChampionshipUnRank.instance.Open();
+		}
+		else if (IsEnoughChampionshipShoe())
+		{
+			WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, "NORMAL", 1, OnCompleteSendPlayGame);
+		}
+	}
+
+	private void OnCompleteSendPlayGame()
+	{
+		Lobby.instance.StartChampionshipGame(uiStageWarp.selectedStage, true);
+	}
+
+	private void OnClickParty(GameObject go)
+	{
+		UIPopupChampRoomInfo.instance.Open();
+	}
+}
