@@ -154,8 +154,13 @@ public class SocketManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// No web reply names the Game server: the match relay needs gameSvrAddr set by whoever knows it.
+    /// </summary>
     private void ConnectGame()
     {
+        if (string.IsNullOrEmpty(gameSvrAddr))
+            return;
         Connect(SocketConnector.TYPE_GAME, gameSvrAddr, gameSvrKey);
     }
 
@@ -481,7 +486,8 @@ public class SocketManager : MonoBehaviour
         ride = GameData.curPlaySetting.ride;
         pet = GameData.curPlaySetting.pet;
         capsule = GameData.curPlaySetting.capsule;
-        startStage = GameOptions.GetChampionshipWarpStage();
+        // The room shows the stage as the warp screen numbers it, from 1.
+        startStage = GameOptions.GetChampionshipWarpStage() + 1;
     }
 
     private void OpenErrorPopup(string text_p)

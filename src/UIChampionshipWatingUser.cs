@@ -13,7 +13,7 @@ public class UIChampionshipWatingUser : MonoBehaviour {
     /// <summary>
     /// Colors are RRGGBB or RRGGBBAA hex strings parsed by Util.HexToColor.
     /// </summary>
-    private const string BG_START_STAGE = "0000040";
+    private const string BG_START_STAGE = "00000040";
 
     private const string MY_BG_TOP_COLOR_FRONT = "ED960EFF";
     private const string MY_BG_TOP_COLOR_BACK = "FFDE00FF";

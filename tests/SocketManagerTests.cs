@@ -43,6 +43,7 @@ public class SocketManagerTests : EngineTest
 	public static void LoadTexts()
 	{
 		TextDataManager texts = new GameObject("TextDataManager").AddComponent<TextDataManager>();
+		UnityEngine.Object.DontDestroyOnLoad(texts.gameObject);
 		if (TextDataManager.textDatas_lang.ContainsKey("KOR") == false)
 		{
 			texts.ReadSystemText();

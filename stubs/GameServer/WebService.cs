@@ -282,6 +282,8 @@ namespace GameServer
                     r["termFriendDatas"] = League(userId, false, (id, u) => friends.Contains(id));
                     r["lastTermFriendDatas"] = League(userId, true, (id, u) => friends.Contains(id));
                     r["termGuildMemberDatas"] = GuildInfo(userId)?["members"]?.DeepClone();
+                    // How the last term ended is told once.
+                    league["tierResult"] = "";
                     break;
                 }
                 case "CHANGE_OPTION":
@@ -311,6 +313,17 @@ namespace GameServer
                     if (settings == null || team < 0 || team >= settings.Count) throw new Refusal("No team " + team + ".");
                     settings[team] = setting.DeepClone();
                     a["selectPlaySetting"] = team;
+                    // A special mode's play takes a ticket; without one the paid play costs 10 rubies more each time.
+                    if (Str(q["mode"]) == "BATTLE" || Str(q["mode"]) == "THEMA_RUN")
+                    {
+                        JsonObject special = account.Section("special");
+                        if (Int(special["specialTicket"]) > 0) special["specialTicket"] = Int(special["specialTicket"]) - 1;
+                        else if (Int(special["specialTicket"]) == 0)
+                        {
+                            account.Spend("RUBY:" + (Int(special["specialModeOverPlayCount"]) + 1) * 10);
+                            special["specialModeOverPlayCount"] = Int(special["specialModeOverPlayCount"]) + 1;
+                        }
+                    }
                     r["mode"] = Str(q["mode"]);
                     r["playerSetting"] = setting.DeepClone();
                     r["selectPlaySetting"] = team;
@@ -341,6 +354,15 @@ namespace GameServer
                 case "THEME_RUN_HISTORY":
                     r["themeRunHistory"] = account.Section("themeRun")["history"]?.DeepClone();
                     break;
+                case "RECEIVE_THEME_RUN_REWARD":
+                {
+                    JsonNode run = (account.Section("themeRun")["history"]?.AsArray() ?? new JsonArray()).FirstOrDefault(h => Str(h["themeRunId"]) == Str(q["themeRunId"]));
+                    if (run == null) throw new Refusal("No theme run " + Str(q["themeRunId"]) + ".");
+                    if (Str(run["reward"]) == "") throw new Refusal("This reward was already received.");
+                    r["result"] = Strings(account.Grant(Str(run["reward"])));
+                    run["reward"] = "";
+                    break;
+                }
                 default:
                     throw new Refusal("Unknown request " + cmd + ".");
             }

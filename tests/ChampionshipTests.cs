@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Google.FlatBuffers;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using WR3.Protocol;
+using Xunit;
+
+/// <summary>
+/// The championship room and the special mode screens in the lobby scene, signed in to the server
+/// stand-in (web and socket parts, in-process, on a copy of the account file). Other players are
+/// plain socket connections to the Lobby server.
+/// </summary>
+public class ChampionshipTests : EngineTest
+{
+	readonly GameServer.Server server = new GameServer.Server();
+	readonly string accountFile = Path.GetTempFileName();
+	readonly JObject account;
+	readonly List<SocketConnector> others = new List<SocketConnector>();
+
+	public ChampionshipTests()
+	{
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+		account = JObject.Parse(File.ReadAllText(accountFile));
+		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
+		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+		GameData.championshipPartyRoomData = null;
+		SocketManagerTests.LoadTexts();
+	}
+
+	public override void Dispose()
+	{
+		foreach (SocketConnector other in others)
+		{
+			other.isClose = true;
+			other.Destroy();
+		}
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		server.Stop();
+		File.Delete(accountFile);
+		base.Dispose();
+	}
+
+	static void RunUntil(Func<bool> done_p)
+	{
+		for (int i = 0; i < 1000 && !done_p(); i++)
+		{
+			EngineLoop.Frame();
+			Thread.Sleep(5);
+		}
+		Assert.True(done_p(), string.Join("\n", EngineLoop.exceptions));
+	}
+
+	/// <summary>Signs in, reads the player's data and opens the lobby scene, as the boot does.</summary>
+	void StartLobby()
+	{
+		KakaoManager.instance.Login((result, msg, desc) => { });
+		bool done = false;
+		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
+		RunUntil(() => done);
+		if (SocketManager.instance == null)
+		{
+			new GameObject("SocketManager").AddComponent<SocketManager>();
+		}
+		EngineLoop.LoadScene("Lobby");
+		EngineLoop.Frame();
+	}
+
+	UIChampWaitingPanel OpenChampionship()
+	{
+		Lobby.instance.GoChampionship();
+		RunUntil(() => Lobby.instance.uiChampPanel != null && Lobby.instance.uiChampPanel.gameObject.activeSelf);
+		return Lobby.instance.uiChampWaitingPanel;
+	}
+
+	/// <summary>Another player on the Lobby server; what reaches him is kept in got_p.</summary>
+	SocketConnector Other(string playerId_p, List<KeyValuePair<MessageId, ByteBuffer>> got_p)
+	{
+		SocketConnector other = new SocketConnector();
+		other.packetParser = (type, id, body) => { lock (got_p) got_p.Add(new KeyValuePair<MessageId, ByteBuffer>(id, new ByteBuffer(body))); };
+		string[] address = server.LobbyAddress.Split(':');
+		other.Connect(SocketConnector.TYPE_LOBBY, address[0], int.Parse(address[1]), server.LobbyKey);
+		RunUntil(() => other.isConnected);
+		others.Add(other);
+		FlatBufferBuilder b = new FlatBufferBuilder(64);
+		Offset<Login> login = Login.CreateLogin(b, b.CreateString(playerId_p), b.CreateString("t"));
+		b.Finish(C2LS_REQUEST_LOGIN.CreateC2LS_REQUEST_LOGIN(b, login).Value);
+		other.Send(MessageId.C2LS_RequestLogin, b.SizedByteArray());
+		return other;
+	}
+
+	static Offset<GamePlayer> Player(FlatBufferBuilder b_p, string playerId_p, string nickName_p)
+	{
+		Offset<PlayerSetting> setting = PlayerSetting.CreatePlayerSetting(b_p, b_p.CreateString("C002_C1"), b_p.CreateString("R001_C1"), b_p.CreateString(""), b_p.CreateString(""));
+		return GamePlayer.CreateGamePlayer(b_p, b_p.CreateString(playerId_p), b_p.CreateString(nickName_p), b_p.CreateString(""), 7, false, PlayerState.PlayerState_None, setting, 2);
+	}
+
+	static void Join(SocketConnector other_p, string playerId_p, string nickName_p, string roomNumber_p)
+	{
+		FlatBufferBuilder b = new FlatBufferBuilder(256);
+		StringOffset number = b.CreateString(roomNumber_p);
+		Offset<GamePlayer> player = Player(b, playerId_p, nickName_p);
+		b.Finish(C2LS_REQUEST_JOIN_ROOM.CreateC2LS_REQUEST_JOIN_ROOM(b, player, number).Value);
+		other_p.Send(MessageId.C2LS_RequestJoinRoom, b.SizedByteArray());
+	}
+
+	/// <summary>A tap a moment after the screen before it opened, once its Start has wired the buttons.</summary>
+	static void Tap(Component button_p)
+	{
+		Wait(0.1f);
+		Assert.True(UICamera.Tap(button_p.gameObject), button_p.name);
+	}
+
+	static void Send(SocketConnector other_p, MessageId id_p)
+	{
+		FlatBufferBuilder b = new FlatBufferBuilder(16);
+		b.StartTable(0);
+		b.Finish(b.EndTable());
+		other_p.Send(id_p, b.SizedByteArray());
+	}
+
+	static bool Got(List<KeyValuePair<MessageId, ByteBuffer>> got_p, MessageId id_p)
+	{
+		lock (got_p)
+			return got_p.Exists(m => m.Key == id_p);
+	}
+
+	/// <summary>Opens the room popup from the championship screen and creates a room.</summary>
+	UIChampWaitingPanel CreateRoom()
+	{
+		UIChampWaitingPanel panel = OpenChampionship();
+		Tap(Lobby.instance.uiChampPanel.btnParty);
+		Tap(UIPopupChampRoomInfo.instance.btnCreateRoom);
+		RunUntil(() => panel.gameObject.activeSelf);
+		return panel;
+	}
+
+	[Fact]
+	public void ACreatedRoomShowsItsSlotsAsPlayersComeChangeAndGo()
+	{
+		StartLobby();
+		UIChampWaitingPanel panel = CreateRoom();
+		string number = GameData.championshipPartyRoomData.roomNumber;
+		UIChampionshipWatingUser[] slots = panel.championshipWatingUsers;
+
+		Assert.Equal(Lobby.MenuState.ChampWating, Lobby.instance.GetMenuState());
+		Assert.False(UIPopupChampRoomInfo.instance.gameObject.activeSelf);
+		Assert.False(Lobby.instance.uiChampPanel.gameObject.activeSelf);
+		Assert.Equal(number, panel.lblRoomNumber.text);
+		Assert.Equal((string)account["player"]["NICKNAME"], slots[0].lblID.text);
+		Assert.Equal("Rank." + account["player"]["LEVEL"], slots[0].lblLevel.text);
+		Assert.Equal((string)account["guild"]["guildName"], slots[0].lblGuild.text);
+		Assert.Equal((GameOptions.GetChampionshipWarpStage() + 1).ToString(), slots[0].lblStartStage.text);
+		Assert.True(slots[1].goRandom.activeSelf);
+		Assert.False(slots[1].goUserInfo.activeSelf);
+		RunUntil(() => slots[0].uiPreviewCharacter.id == (string)account["playSetting"][0]["character"]);
+
+		List<KeyValuePair<MessageId, ByteBuffer>> got = new List<KeyValuePair<MessageId, ByteBuffer>>();
+		SocketConnector mina = Other("u_mina", got);
+		Join(mina, "u_mina", "Mina", number);
+		RunUntil(() => slots[1].goUserInfo.activeSelf);
+		Assert.Equal("Mina", slots[1].lblID.text);
+		Assert.Equal("Rank.7", slots[1].lblLevel.text);
+		Assert.Equal("2", slots[1].lblStartStage.text);
+		Assert.False(slots[1].goReady.activeSelf);
+		// Another player's start-stage badge is a translucent black like his slot's background.
+		Assert.Equal(new Color32(0, 0, 0, 64), (Color32)slots[1].sprBgStartStage.color);
+		RunUntil(() => slots[1].uiPreviewCharacter.id == "C002_C1");
+
+		Send(mina, MessageId.C2LS_RequestToggleGameReady);
+		RunUntil(() => slots[1].goReady.activeSelf);
+
+		Send(mina, MessageId.C2LS_RequestLeaveRoom);
+		RunUntil(() => slots[1].goUserInfo.activeSelf == false);
+		Assert.True(slots[1].goRandom.activeSelf);
+		Assert.Equal(1, GameData.championshipPartyRoomData.playerCount);
+	}
+
+	[Fact]
+	public void TheHostLocksTheEmptySlotsChatsAndCannotStartAlone()
+	{
+		StartLobby();
+		UIChampWaitingPanel panel = CreateRoom();
+		UIChampionshipWatingUser[] slots = panel.championshipWatingUsers;
+		Assert.True(panel.btnPlay.gameObject.activeSelf);
+		Assert.False(panel.btnReady.gameObject.activeSelf);
+		Assert.True(panel.btnLock.gameObject.activeSelf);
+
+		Tap(panel.btnLock);
+		RunUntil(() => GameData.championshipPartyRoomData.roomLock);
+		Assert.True(slots[2].goLock.activeSelf);
+		Assert.False(slots[2].goRandom.activeSelf);
+		List<KeyValuePair<MessageId, ByteBuffer>> got = new List<KeyValuePair<MessageId, ByteBuffer>>();
+		Join(Other("u_joon", got), "u_joon", "Joon", GameData.championshipPartyRoomData.roomNumber);
+		RunUntil(() => Got(got, MessageId.LS2C_NotifyError));
+		Assert.False(slots[1].goUserInfo.activeSelf);
+
+		Tap(panel.btnSpeech);
+		Assert.True(panel.speechPanel.activeSelf);
+		UIContentChampionshipSpeech line = panel.uiSpeechCustomGrid.GetComponentsInChildren<UIContentChampionshipSpeech>()[1];
+		Tap(line.btnSpeech);
+		RunUntil(() => slots[0].lblSpeech.text == TextDataManager.instance.GetText("UI_CHAMPWAITING_INIT_CHAT_LIST_2"));
+		Assert.False(panel.speechPanel.activeSelf);
+
+		Tap(panel.btnPlay);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_CHAMPWAITING_ALONE_START"), UISystemPopup.instance.lblText.text);
+		Assert.Equal(RoomState.RoomState_None, GameData.championshipPartyRoomData.roomState);
+	}
+
+	[Fact]
+	public void AGuestJoinsByNumberTogglesReadyAndGoesIntoTheGameWhenTheHostStarts()
+	{
+		List<KeyValuePair<MessageId, ByteBuffer>> got = new List<KeyValuePair<MessageId, ByteBuffer>>();
+		SocketConnector mina = Other("u_mina", got);
+		FlatBufferBuilder b = new FlatBufferBuilder(256);
+		Offset<GamePlayer> player = Player(b, "u_mina", "Mina");
+		b.Finish(C2LS_REQUEST_CREATE_ROOM.CreateC2LS_REQUEST_CREATE_ROOM(b, player, RoomType.RoomType_None, b.CreateString("COOP")).Value);
+		mina.Send(MessageId.C2LS_RequestCreateRoom, b.SizedByteArray());
+		RunUntil(() => Got(got, MessageId.LS2C_NotifyChangeRoomInfo));
+		string number;
+		lock (got)
+			number = LS2C_NOTIFY_CHANGE_ROOM_INFO.GetRootAsLS2C_NOTIFY_CHANGE_ROOM_INFO(got.Find(m => m.Key == MessageId.LS2C_NotifyChangeRoomInfo).Value).RoomInfo.Value.RoomNumber;
+
+		StartLobby();
+		ResourceManager.instance.LoadResource<SceneManager>("SceneManager");
+		UIChampWaitingPanel panel = OpenChampionship();
+		Tap(Lobby.instance.uiChampPanel.btnParty);
+		UIPopupChampRoomInfo.instance.inputRoom.value = "12345";
+		Tap(UIPopupChampRoomInfo.instance.btnJoin);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_CHAMPROOMINFO_INVALID_INPUT"), UISystemPopup.instance.lblText.text);
+		Tap(UISystemPopup.instance.btnOk);
+		UIPopupChampRoomInfo.instance.inputRoom.value = number;
+		Tap(UIPopupChampRoomInfo.instance.btnJoin);
+		RunUntil(() => panel.gameObject.activeSelf);
+
+		UIChampionshipWatingUser[] slots = panel.championshipWatingUsers;
+		Assert.Equal("Mina", slots[0].lblID.text);
+		Assert.Equal((string)account["player"]["NICKNAME"], slots[1].lblID.text);
+		Assert.False(panel.btnPlay.gameObject.activeSelf);
+		Assert.True(panel.btnReady.gameObject.activeSelf);
+		Assert.False(panel.btnLock.gameObject.activeSelf);
+		Assert.True(panel.disableLockObject.activeSelf);
+
+		Tap(panel.btnReady);
+		RunUntil(() => slots[1].goReady.activeSelf);
+		Tap(panel.btnReady);
+		RunUntil(() => slots[1].goReady.activeSelf == false);
+		Tap(panel.btnReady);
+		RunUntil(() => slots[1].goReady.activeSelf);
+
+		Send(mina, MessageId.C2LS_RequestStartMatch);
+		RunUntil(() => GamePlayData.readyPlayMode == "CHAMPIONSHIP_PARTY");
+		Assert.Equal(RoomState.RoomState_Playing, GameData.championshipPartyRoomData.roomState);
+		Assert.Equal("u_mina", GamePlayData.GetMultiPlayerPartyCode(0));
+		Assert.Equal(2, GameData.championshipPartyPlayerDatas.Count);
+		Assert.True(GameData.championshipPartyPlayerDatas["u_mina"].isHost);
+		Assert.Equal(GameOptions.GetChampionshipWarpStage(), (int)GamePlayData.readyChampionShipLevel);
+	}
+
+	[Fact]
+	public void TheThemeRunHistoryShowsEachRunsRewardWhichIsReceivedOnce()
+	{
+		StartLobby();
+		Lobby.instance.GoThema();
+		Tap(Lobby.instance.uiThemaPanel.btnHistory);
+		RunUntil(() => UIPopupThemaHistory.instance.gameObject.activeSelf && UIPopupThemaHistory.instance.GetComponentsInChildren<UIContentThemaHistory>().Length == 2);
+
+		// The latest run first.
+		UIContentThemaHistory[] rows = UIPopupThemaHistory.instance.GetComponentsInChildren<UIContentThemaHistory>();
+		JToken forest = account["themeRun"]["history"][0];
+		Assert.Equal(TextDataManager.instance.GetText("TEXT_THEMA_RUN_TITLE_FOREST"), rows[0].lblTitle.text);
+		Assert.Equal("52,000", rows[0].lblBestScore.text);
+		Assert.Equal("Ruby 10, Gold 3,000", rows[0].lblReward.text);
+		Assert.True(rows[0].btnReward.gameObject.activeSelf);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_THEMA_HISTORY_NO_REWARD"), rows[1].lblReward.text);
+		Assert.False(rows[1].btnReward.gameObject.activeSelf);
+		Assert.Equal("TR_11", (string)forest["themeRunId"]);
+
+		int ruby = GameData.ruby, gold = GameData.gold;
+		Tap(rows[0].btnReward);
+		RunUntil(() => rows[0].btnReward.gameObject.activeSelf == false);
+		Assert.Equal(ruby + 10, GameData.ruby);
+		Assert.Equal(gold + 3000, GameData.gold);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_THEMA_HISTORY_NO_REWARD"), rows[0].lblReward.text);
+
+		bool done = false;
+		WebServer.instance.SendThemeRunHistory(() => done = true);
+		RunUntil(() => done);
+		Assert.False(GameData.themaRunHistoryDatas.Find(x => x.themaRunId == "TR_11").isReceptible);
+	}
+}
