@@ -290,4 +290,50 @@ public class ChampionshipTests : EngineTest
 		RunUntil(() => done);
 		Assert.False(GameData.themaRunHistoryDatas.Find(x => x.themaRunId == "TR_11").isReceptible);
 	}
+
+	[Fact]
+	public void TheSpecialModeOpensItsCardsBehindTheCurtainAndAsksForRubiesOnceTheTicketsAreSpent()
+	{
+		StartLobby();
+		ResourceManager.instance.LoadResource<SceneManager>("SceneManager");
+		int tickets = (int)account["special"]["specialTicket"];
+		int played = 0;
+		for (int i = 0; i < tickets; i++)
+		{
+			WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, "BATTLE", 1, () => played++);
+		}
+		RunUntil(() => played == tickets);
+
+		Lobby.instance.GoSpecial();
+		RunUntil(() => Lobby.instance.uiSpecialPanel != null && Lobby.instance.uiSpecialPanel.gameObject.activeSelf);
+		UISpecialPanel special = Lobby.instance.uiSpecialPanel;
+		Assert.Equal("0/" + account["options"]["MAX_SPECIAL_TICKET"], special.lblTicket.text);
+		// The first opening plays the cards' intro, which the skip button cuts short.
+		Assert.True(special.btnSkip.gameObject.activeSelf);
+		Assert.True(special.uiBattle.objCover.activeSelf);
+		Wait(2f);
+		Assert.False(special.btnSkip.gameObject.activeSelf);
+		Assert.False(special.uiThema.objCover.activeSelf);
+		Assert.Equal(new Vector3(-350f, 0f, 0f), special.uiBattle.transform.localPosition);
+		Assert.Equal(TextDataManager.instance.GetText("TEXT_BATTLE_TYPE_" + account["special"]["todayBattleList"][0]["battleType"]), special.uiBattle.lblBattle.text);
+
+		Tap(special.uiBattle.btnSelect);
+		Assert.True(UIPopupSpecialLoading.instance.gameObject.activeSelf);
+		RunUntil(() => Lobby.instance.GetMenuState() == Lobby.MenuState.Battle);
+		Assert.True(UIPopupSpecialLoading.instance.gameObject.activeSelf);
+		RunUntil(() => UIPopupSpecialLoading.instance.gameObject.activeSelf == false);
+		Assert.False(special.gameObject.activeSelf);
+		UIBattlePanel battle = Lobby.instance.uiBattlePanel;
+		Assert.True(battle.gameObject.activeSelf);
+
+		int ruby = GameData.ruby;
+		Tap(battle.btnStart);
+		UIPopupSpecialTicket ticket = UIPopupSpecialTicket.instance;
+		Assert.True(ticket.gameObject.activeSelf);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_SPECIAL_TICKET_INFO_1", 10), ticket.lblText1.text);
+		Tap(ticket.btnOk);
+		RunUntil(() => GamePlayData.readyPlayMode == "BATTLE");
+		Assert.Equal(ruby - 10, GameData.ruby);
+		Assert.Equal((string)account["playSetting"][0]["character"], (string)GamePlayData.readyCharCode);
+	}
 }

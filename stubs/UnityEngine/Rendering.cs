@@ -3,6 +3,7 @@
 // works for real.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -326,6 +327,50 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void Rebind() { parameters.Clear(); lastState = null; }
+
+        // Stand-in only: the animation events of the state an animator plays when enabled. The
+        // clips are not here: Resources/AnimationEvents.json gives them by the name of the script
+        // they call, {"Script": {"Method": seconds, ...}}; that script, on the animator's object or
+        // above it, gets each method at its time, as the clip would call it.
+        static Dictionary<string, Dictionary<string, float>> clipEvents;
+        List<KeyValuePair<string, float>> pendingEvents;
+        MonoBehaviour eventReceiver;
+        float eventsStart;
+
+        void OnEnable()
+        {
+            if (clipEvents == null)
+            {
+                TextAsset table = Resources.Load<TextAsset>("AnimationEvents");
+                clipEvents = table != null ? Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, float>>>(table.text)
+                    : new Dictionary<string, Dictionary<string, float>>();
+            }
+            pendingEvents = null;
+            for (Transform t = transform; t != null && pendingEvents == null; t = t.parent)
+            {
+                foreach (MonoBehaviour m in t.GetComponents<MonoBehaviour>())
+                {
+                    Dictionary<string, float> events;
+                    if (!clipEvents.TryGetValue(m.GetType().Name, out events)) continue;
+                    eventReceiver = m;
+                    pendingEvents = events.OrderBy(e => e.Value).ToList();
+                    eventsStart = Time.time;
+                    break;
+                }
+            }
+        }
+
+        void Update()
+        {
+            while (pendingEvents != null && pendingEvents.Count > 0 && Time.time - eventsStart >= pendingEvents[0].Value)
+            {
+                string method = pendingEvents[0].Key;
+                pendingEvents.RemoveAt(0);
+                EngineLoop.Message(eventReceiver, method, null);
+            }
+        }
+
+        void OnDisable() { pendingEvents = null; }
     }
 
     public class AudioSource : Behaviour
