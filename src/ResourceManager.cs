@@ -56,6 +56,14 @@ public class ResourceManager : MonoBehaviour
 		return asset;
 	}
 
+	/// <summary>
+	/// A Spine character, monster or effect by its code, from Character/.
+	/// </summary>
+	public CharacterAnimation GetCharacterAnimation(string code_p, bool unload_p = true)
+	{
+		return GetAssetResource<CharacterAnimation>("Character/" + code_p, unload_p);
+	}
+
 	public TextAsset LoadResourceTextAsset(string name_p)
 	{
 		return Resources.Load<TextAsset>(name_p);

@@ -1,6 +1,6 @@
 // Stand-in for the Spine skeletal animation runtime (Spine, Spine.Unity). No skeleton is drawn:
 // SkeletonAnimation keeps the animation set on it, and bones are found by name in a skeleton
-// that places them at its root until moved.
+// that places them at its root until moved; every animation takes animationDuration seconds.
 using System.Collections.Generic;
 
 namespace Spine
@@ -34,6 +34,8 @@ namespace Spine.Unity
         public bool loop;
         public float timeScale = 1f;
         public readonly Spine.Skeleton skeleton = new Spine.Skeleton();
+        /// <summary>Stand-in only: how long one pass of any animation of the blank skeleton takes, in seconds.</summary>
+        public float animationDuration = 1f;
 
         public override string Describe() { return string.IsNullOrEmpty(AnimationName) ? null : "spine " + AnimationName; }
     }

@@ -1,0 +1,58 @@
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+
+/// <summary>
+/// A Spine character or effect: starts its animations by name and tells when the one started
+/// last has played through once. The skeleton runs on the engine's clock.
+/// </summary>
+public class CharacterAnimation : MonoBehaviour
+{
+	public SkeletonAnimation skelAni;
+
+	private string lastAniName = string.Empty;
+	private float aniStartTime;
+
+	public void Init()
+	{
+		skelAni.timeScale = 1f;
+		aniStartTime = Time.time;
+	}
+
+	public void StartAnimation(string aniName_p, bool isLoop_p = true, float timeScale_p = 1f)
+	{
+		skelAni.loop = isLoop_p;
+		skelAni.timeScale = timeScale_p;
+		skelAni.AnimationName = aniName_p;
+		lastAniName = aniName_p;
+		aniStartTime = Time.time;
+	}
+
+	/// <summary>
+	/// True once the last animation has played through once; a looping one counts its first pass
+	/// unless isLoopEnd_p is false. A time scale of 0 holds it.
+	/// </summary>
+	public bool IsAniEndTime(bool isLoopEnd_p = true)
+	{
+		if (skelAni.loop && !isLoopEnd_p)
+		{
+			return false;
+		}
+		return (Time.time - aniStartTime) * skelAni.timeScale >= skelAni.animationDuration;
+	}
+
+	public string GetLastAnimationName()
+	{
+		return lastAniName;
+	}
+
+	public SkeletonAnimation GetNowSkelAni()
+	{
+		return skelAni;
+	}
+
+	public Bone GetBone(string boneName_p)
+	{
+		return skelAni.skeleton.FindBone(boneName_p);
+	}
+}
