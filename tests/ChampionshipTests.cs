@@ -207,6 +207,16 @@ public class ChampionshipTests : EngineTest
 		Tap(panel.btnPlay);
 		Assert.Equal(TextDataManager.instance.GetText("POPUP_CHAMPWAITING_ALONE_START"), UISystemPopup.instance.lblText.text);
 		Assert.Equal(RoomState.RoomState_None, GameData.championshipPartyRoomData.roomState);
+		Tap(UISystemPopup.instance.btnOk);
+
+		// The host is asked before he leaves; the championship screen shows again.
+		Tap(panel.btnBack);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_CHAMPWAITING_ROOM_CLOSE_DESC"), UISystemPopup.instance.lblText.text);
+		Tap(UISystemPopup.instance.btnOk);
+		RunUntil(() => GameData.championshipPartyRoomData == null);
+		Assert.False(panel.gameObject.activeSelf);
+		Assert.True(Lobby.instance.uiChampPanel.gameObject.activeSelf);
+		Assert.Equal(Lobby.MenuState.Championship, Lobby.instance.GetMenuState());
 	}
 
 	[Fact]
