@@ -85,6 +85,29 @@ public class ResourceManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The asset catalogue (Resources/AssetVersion.json): the bundles and the sound packs each part
+	/// of the game loads. Empty until the boot reads it after the sign-in.
+	/// </summary>
+	public AssetVersion assetVersion = new AssetVersion();
+
+	public void LoadAssetVersion()
+	{
+		TextAsset text = LoadResourceTextAsset("AssetVersion");
+		if (text != null)
+		{
+			assetVersion = JsonReader.Deserialize<AssetVersion>(text.text);
+		}
+	}
+
+	/// <summary>
+	/// Plays a movie of StreamingAssets full screen; isSkippable_p lets a touch stop it.
+	/// </summary>
+	public void PlayStreamingAssetMovie(string name_p, bool isSkippable_p)
+	{
+		Handheld.PlayFullScreenMovie(name_p, Color.black, isSkippable_p ? FullScreenMovieControlMode.CancelOnInput : FullScreenMovieControlMode.Hidden);
+	}
+
+	/// <summary>
 	/// Resources/ChampionshipData.json: the warp stages, the league cut-line scores (ascending) and
 	/// the party bonus ranks (ascending).
 	/// </summary>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -49,9 +50,47 @@ public class Title : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The title is ready and the player has agreed: sign-in, auth, INIT and the lobby go on from
-	/// here.
+	/// The title is ready and the player has agreed: sign-in (Kakao), auth (the GAME_SERVER
+	/// setting), the asset catalogue, INIT, the Comm socket session, then the lobby.
 	/// </summary>
 	void						OnReadyToLogin				()								{
+		KakaoManager.instance.Login			(OnKakaoLogin);
+	}
+
+	/// <summary>
+	/// A failed sign-in is told and tried again from its popup.
+	/// </summary>
+	void						OnKakaoLogin				(KakaoResult result_p, string msg_p, string description_p)	{
+		if (result_p != KakaoResult.Success) {
+			UISystemPopup.instance.Open		(KakaoManager.instance.GetErrorText(result_p), OnReadyToLogin);
+			return;
+		}
+
+		DeviceInfo		deviceInfo			= new DeviceInfo {
+			AdvertisingId					= string.Empty,
+			Language						= CultureInfo.CurrentCulture.TwoLetterISOLanguageName,
+			Model							= SystemInfo.deviceModel,
+			Country							= RegionInfo.CurrentRegion.TwoLetterISORegionName,
+			AndroidVersion					= SystemInfo.operatingSystem,
+		};
+		WebServer.instance.SendAuth			(KakaoManager.instance.player.PlayerId, deviceInfo, OnAuth);
+	}
+
+	void						OnAuth						()								{
+		ResourceManager.instance.LoadAssetVersion	();
+		WebServer.instance.SendInit			(OnInit);
+	}
+
+	/// <summary>
+	/// The socket session lives across scenes; a new login reconnects the one already made.
+	/// </summary>
+	void						OnInit						()								{
+		SocketManager	socketManager		= SocketManager.instance != null ? SocketManager.instance : new GameObject("SocketManager").AddComponent<SocketManager>();
+		socketManager.playerId				= WebServer.instance.userID;
+		socketManager.accessToken			= WebServer.instance.accessToken;
+		socketManager.nickName				= GameData.nickname;
+		socketManager.ConnectComm			(WebServer.instance.authData.commSvrAddr, WebServer.instance.authData.commSvrKey);
+
+		SceneManager.instance.LoadLobbyScene	(SceneManager.LOADING_TYPE.NORMAL);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -61,5 +62,24 @@ public static class UIUtil {
 
 	public static string GetThemaIconSpriteName(string themaType_p) {
 		return "Icon_Thema_" + themaType_p;
+	}
+
+	// Lists of rows
+
+	/// <summary>
+	/// Makes rows_p hold count_p rows or more, copying its first row beside it (named as it, with
+	/// the row's index in brackets), stacks them downwards rowHeight_p apart and shows the first
+	/// count_p of them. rows_p holds one row at least.
+	/// </summary>
+	public static void FillRows<T>(List<T> rows_p, int count_p, float rowHeight_p) where T : Component {
+		while (rows_p.Count < count_p) {
+			T row = Object.Instantiate(rows_p[0], rows_p[0].transform.parent);
+			row.name = rows_p[0].name.Split('[')[0] + "[" + rows_p.Count + "]";
+			rows_p.Add(row);
+		}
+		for (int i = 0; i < rows_p.Count; ++i) {
+			rows_p[i].transform.localPosition = new Vector3(0f, -rowHeight_p * i, 0f);
+			rows_p[i].gameObject.SetActive(i < count_p);
+		}
 	}
 }

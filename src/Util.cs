@@ -54,7 +54,7 @@ public static class Util
 		return result;
 	}
 
-	public static string GetCommaString(long value_p)
+	public static string GetCommaString(double value_p)
 	{
 		return value_p.ToString("#,0", CultureInfo.InvariantCulture);
 	}

@@ -1,4 +1,5 @@
-// Stand-in for the game engine's (Unity's) runtime services: Debug, Application, Screen,
+// Stand-in for the game engine's (Unity's) runtime services: Debug, Application, SystemInfo,
+// Handheld (movies recorded), Screen,
 // Input (fed by the host), PlayerPrefs (kept in a file), Random, LayerMask and the attributes
 // that the scripts carry.
 using System;
@@ -58,6 +59,23 @@ namespace UnityEngine
         /// <summary>Stand-in only: true once Quit was called.</summary>
         public static bool quitRequested;
         public static void Quit() { quitRequested = true; }
+    }
+
+    /// <summary>The device's details; on this machine a desktop and its operating system.</summary>
+    public static class SystemInfo
+    {
+        public static string deviceModel = "PC";
+        public static string operatingSystem = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+    }
+
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+    /// <summary>The device's full-screen movie player; nothing is shown, the movies asked for are recorded.</summary>
+    public static class Handheld
+    {
+        /// <summary>Stand-in only: every movie path given to PlayFullScreenMovie, in order.</summary>
+        public static readonly List<string> playedMovies = new List<string>();
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { playedMovies.Add(path); return true; }
     }
 
     public static class Screen
