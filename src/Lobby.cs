@@ -95,4 +95,30 @@ public class Lobby : MonoBehaviour
 	public void RefreshMenuDatas()
 	{
 	}
+
+	#region Guild
+	/// <summary>
+	/// The guild chat window over the lobby's screens, in the lobby scene.
+	/// </summary>
+	public UIGuildChatPanel uiGuildChatPanel;
+	private UIGuildPanel uiGuildPanel;
+
+	/// <summary>
+	/// Opens the guild window on its info tab; a player in no guild is told so.
+	/// </summary>
+	public void GoGuild()
+	{
+		if (GameData.guildData == null)
+		{
+			UISystemPopup.instance.Open(TextDataManager.instance.GetText("UI_GUILD_NO_GUILD"), null);
+			return;
+		}
+		if (uiGuildPanel == null)
+		{
+			uiGuildPanel = ResourceManager.instance.LoadResource<UIGuildPanel>("UIPanel/UIGuildPanel");
+		}
+		PushMenu(MenuState.Guild, uiGuildPanel);
+		uiGuildPanel.Open();
+	}
+	#endregion Guild
 }

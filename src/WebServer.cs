@@ -142,6 +142,12 @@ public class WebServer : MonoBehaviour
 		Send<ToC_QUIT_GUILD>(new ToS_QUIT_GUILD(), r => GameData.SetGuildData(null), onComplete_p);
 	}
 
+	public void SendChangeGuildInfo(string guildId_p, string guildDesc_p, string guildType_p, int requireRank_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_CHANGE_GUILD_INFO>(new ToS_CHANGE_GUILD_INFO { guildId = guildId_p, guildDesc = guildDesc_p, guildType = guildType_p, requireRank = requireRank_p },
+			r => GameData.SetGuildData(r.guildInfo), onComplete_p);
+	}
+
 	public void SendRequestWeeklyGuildDatas(string searchQuery_p, OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_WEEKLY_GUILD_DATAS>(new ToS_WEEKLY_GUILD_DATAS { searchQuery = searchQuery_p }, r => GameData.SetGuildDataList(r.guildList), onComplete_p);
