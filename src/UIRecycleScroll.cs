@@ -7,6 +7,7 @@ using System.Collections.Generic;
 /// height, and a row crossing a guide line above or below the clip area is moved to the other end
 /// and refilled through the callback.
 /// </summary>
+[RequireComponent(typeof(UIScrollView))]
 public class UIRecycleScroll : MonoBehaviour 
 {
     private UISprite sprFirstContent;

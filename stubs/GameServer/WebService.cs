@@ -202,6 +202,15 @@ namespace GameServer
                     a.Remove("guild");
                     a["memberGrade"] = "";
                     break;
+                case "CHANGE_GUILD_INFO":
+                {
+                    JsonObject guild = a["guild"] as JsonObject;
+                    if (guild == null || Str(guild["guildId"]) != Str(q["guildId"])) throw new Refusal("You are in no such guild.");
+                    if (Str(a["memberGrade"]) != "master" && Str(a["memberGrade"]) != "manager") throw new Refusal("Only the master and managers change the guild.");
+                    foreach (string key in new[] { "guildDesc", "guildType", "requireRank" }) guild[key] = q[key]?.DeepClone();
+                    r["guildInfo"] = GuildInfo(userId);
+                    break;
+                }
                 case "WEEKLY_GUILD_DATAS":
                     r["guildList"] = new JsonArray(Guilds(userId).Where(g => Str(g["guildName"]).Contains(Str(q["searchQuery"])))
                         .OrderByDescending(g => Int(g["weeklyGXP"])).ToArray());

@@ -93,6 +93,7 @@ public class UIInput : MonoBehaviour
     public override string Describe() { return "input \"" + mValue + "\""; }
 }
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
     public void ResetPosition() { }

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The guild window from the lobby, against the server stand-in (web and Comm) with a copy of the account file.</summary>
+public class GuildTests : EngineTest
+{
+	readonly GameServer.Server server = new GameServer.Server();
+	readonly string accountFile = Path.GetTempFileName();
+
+	public GuildTests()
+	{
+		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
+		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+	}
+
+	public override void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		base.Dispose();
+		server.Stop();
+		File.Delete(accountFile);
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+		{
+			EngineLoop.Frame();
+			Thread.Sleep(5);
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>Signs in, loads the lobby (with the Comm link when asked) and opens the guild window.</summary>
+	static UIGuildPanel OpenGuild(bool withComm_p = false)
+	{
+		Assert.NotNull(EssentialObjectManager.instance);
+		KakaoManager.instance.Login((result, msg, desc) => { });
+		bool done = false;
+		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
+		RunUntil(() => done);
+		if (withComm_p)
+		{
+			SocketManager sockets = new GameObject("SocketManager").AddComponent<SocketManager>();
+			sockets.playerId = WebServer.instance.userID;
+			sockets.ConnectComm(WebServer.instance.authData.commSvrAddr, WebServer.instance.authData.commSvrKey);
+		}
+		EngineLoop.LoadScene("Lobby");
+		EngineLoop.Frame();
+		Lobby.instance.GoGuild();
+		EngineLoop.Run(0.1f);
+		return UnityEngine.Object.FindObjectOfType<UIGuildPanel>();
+	}
+
+	static List<string> MemberNames(UIGuildInfo info_p)
+	{
+		return info_p.uiGuildMembers.Take(GameData.guildData.GetGuildMemberCount()).Select(x => x.lblUserName.text).ToList();
+	}
+
+	[Fact]
+	public void MembersAreListedByWeeklyGxpAndTheSortButtonsReorderThemByGoldOrCards()
+	{
+		OpenGuild();
+		UIGuildInfo info = UnityEngine.Object.FindObjectOfType<UIGuildInfo>();
+
+		Assert.Equal("Night Runners", info.lblGuildName.text);
+		Assert.Equal("Mina", info.lblGuildMasterUserName.text);
+		Assert.Equal("4 / 30", info.lblGuildMemberCount.text);
+		Assert.Equal(new[] { "Mina", "Joon", "Sol", "Dash" }, MemberNames(info));
+		Assert.Equal("5,300", info.uiGuildMembers[0].lblValue.text);
+		Assert.Equal("4", info.uiGuildMember_Me.lblRanking.text);
+
+		UICamera.Tap(info.btnSortingGuildGold.gameObject);
+		EngineLoop.Run(0.1f);
+		Assert.Equal(new[] { "Sol", "Mina", "Joon", "Dash" }, MemberNames(info));
+		Assert.Equal("9,500", info.uiGuildMembers[0].lblValue.text);
+
+		UICamera.Tap(info.btnSortingDonationCard.gameObject);
+		EngineLoop.Run(0.1f);
+		Assert.Equal(new[] { "Joon", "Mina", "Dash", "Sol" }, MemberNames(info));
+		Assert.Equal("3", info.uiGuildMember_Me.lblRanking.text);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void LeavingTheGuildAsksQuitsOnTheServerAndGoesBackToTheLobby()
+	{
+		OpenGuild();
+		UIGuildInfo info = UnityEngine.Object.FindObjectOfType<UIGuildInfo>();
+
+		UICamera.Tap(info.btnGuildLeave.gameObject);
+		Assert.Equal("Leave the guild?", UISystemPopup.instance.lblText.text);
+		UICamera.Tap(UISystemPopup.instance.btnOk.gameObject);
+		RunUntil(() => GameData.guildData == null);
+
+		Assert.Equal(Lobby.MenuState.Lobby, Lobby.instance.GetMenuState());
+		Assert.False(info.gameObject.activeInHierarchy);
+		Assert.False(Lobby.instance.uiGuildChatPanel.btnOpenGuildChat.gameObject.activeSelf);
+		Assert.Equal(string.Empty, server.web.GuildOf(WebServer.instance.userID));
+
+		Lobby.instance.GoGuild();
+		Assert.Equal("You are in no guild yet.", UISystemPopup.instance.lblText.text);
+		Assert.Equal(Lobby.MenuState.Lobby, Lobby.instance.GetMenuState());
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheWeeklyTabFillsFromItsReplyRankedByWeeklyGxp()
+	{
+		UIGuildPanel panel = OpenGuild();
+		UIGuildInfo info = UnityEngine.Object.FindObjectOfType<UIGuildInfo>();
+
+		UICamera.Tap(panel.tabGuildWeekly.gameObject);
+		UIGuildWeekly weekly = null;
+		RunUntil(() => (weekly = UnityEngine.Object.FindObjectOfType<UIGuildWeekly>()) != null);
+
+		Assert.Equal(new[] { "Sky Dashers", "Night Runners", "Coin Hunters" }, GameData.guildDataList.ConvertAll(x => x.guildName));
+		List<UIContentGuild> rows = weekly.uiCustomGrid.GetComponentsInChildren<UIContentGuild>().ToList();
+		Assert.Equal(new[] { "Sky Dashers", "Night Runners", "Coin Hunters" }, rows.Select(x => x.lblGuildName.text));
+		Assert.Equal(new[] { "1", "2", "3" }, rows.Select(x => x.lblRanking.text));
+		Assert.Equal("4,100", rows[0].lblGXP.text);
+		Assert.Equal("2", weekly.uiMyGuild.lblRanking.text);
+		Assert.Equal("2,300", weekly.uiMyGuild.lblGXP.text);
+		Assert.False(info.gameObject.activeSelf);
+		Assert.True(panel.tabGuildWeekly.isOn);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheMissionAndFairyTabsTheHistoryAndTheProfileShowTheGuildsData()
+	{
+		UIGuildPanel panel = OpenGuild();
+
+		UICamera.Tap(panel.tabGuildMission.gameObject);
+		EngineLoop.Run(0.1f);
+		UIContentGuildMission mission = UnityEngine.Object.FindObjectOfType<UIGuildMission>().uiCustomGrid.GetComponentInChildren<UIContentGuildMission>();
+		Assert.Equal("6 / 10", mission.lblProgress.text);
+		Assert.Equal("100", mission.lblRewardGXP.text);
+
+		UICamera.Tap(panel.tabGuildFairy.gameObject);
+		EngineLoop.Run(0.5f);
+		UIGuildFairy fairy = UnityEngine.Object.FindObjectOfType<UIGuildFairy>();
+		Assert.Equal(6, fairy.GetComponentsInChildren<UIPreviewGuildFairy>().Length);
+		UICamera.Tap(fairy.btnDonation.gameObject);
+		Assert.Equal("The guild asks for no card today.", UIPopupGuildDonation.instance.lblDesc.text);
+
+		UIPopupGuildHistory.instance.Open();
+		EngineLoop.Run(0.1f);
+		UIContentGuildHistory[] battles = UIPopupGuildHistory.instance.GetComponentsInChildren<UIContentGuildHistory>();
+		Assert.Equal(new[] { "Survival", "Speed Run" }, battles.Select(x => x.lblPlayType.text));
+		Assert.Equal(new[] { "Place 3", "Place 5" }, battles.Select(x => x.lblRanking.text));
+		Assert.False(UIPopupGuildHistory.instance.objNoContents.activeSelf);
+
+		bool enabled = false;
+		UIPopupGuildBattleItemInfo.instance.Open(GuildBattleData.GuildBattlePlayType.Picopico, new PriceData("ITEM", new P_Price { price = "RUBY:3" }), () => enabled = true);
+		Assert.Equal("Pico Pico", UIPopupGuildBattleItemInfo.instance.lblTitle.text);
+		Assert.Equal("x3", UIPopupGuildBattleItemInfo.instance.lblCost.text);
+		EngineLoop.Frame();
+		UICamera.Tap(UIPopupGuildBattleItemInfo.instance.btnEnable.gameObject);
+		Assert.True(enabled);
+
+		UICamera.Tap(panel.tabGuildWeekly.gameObject);
+		UIGuildWeekly weekly = null;
+		RunUntil(() => (weekly = UnityEngine.Object.FindObjectOfType<UIGuildWeekly>()) != null);
+		EngineLoop.Frame();
+		UICamera.Tap(weekly.uiCustomGrid.GetComponentInChildren<UIContentGuild>().btnGuild.gameObject);
+		RunUntil(() => UIPopupGuildProfile.instance.lblGuildName.text != string.Empty);
+		Assert.Equal("Sky Dashers", UIPopupGuildProfile.instance.lblGuildName.text);
+		Assert.Equal("Kai", UIPopupGuildProfile.instance.lblGuildMasterUserName.text);
+		Assert.Equal("By approval", UIPopupGuildProfile.instance.lblJoinType.text);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AChatLineSentComesBackAndAMemberComingOnlineIsCounted()
+	{
+		OpenGuild(true);
+		UIGuildChatPanel chat = Lobby.instance.uiGuildChatPanel;
+		UICamera.Tap(chat.btnOpenGuildChat.gameObject);
+		Assert.True(chat.objChat.activeSelf);
+		RunUntil(() => chat.lblOnline.text == "Online 1 / 4");
+
+		chat.inputChat.value = "hello guild";
+		UICamera.Tap(chat.btnSend.gameObject);
+		Assert.Equal(string.Empty, chat.inputChat.value);
+		RunUntil(() => chat.lblChat.text == "Dash : hello guild");
+
+		SocketConnector mina = new SocketConnector();
+		string[] address = server.CommAddress.Split(':');
+		mina.onConnect = (type, ip) =>
+		{
+			Google.FlatBuffers.FlatBufferBuilder b = new Google.FlatBuffers.FlatBufferBuilder(64);
+			b.Finish(WR3.Protocol.C2CS_REQ_LOGIN.CreateC2CS_REQ_LOGIN(b, b.CreateString("u_mina"), b.CreateString("LB")).Value);
+			mina.Send(WR3.Protocol.MessageId.C2CS_ReqLogin, b.SizedByteArray());
+		};
+		mina.Connect(SocketConnector.TYPE_COMM, address[0], int.Parse(address[1]), server.CommKey);
+		RunUntil(() => chat.lblOnline.text == "Online 2 / 4");
+		mina.Destroy();
+		RunUntil(() => chat.lblOnline.text == "Online 1 / 4");
+		Assert.Empty(EngineLoop.exceptions);
+	}
+}
