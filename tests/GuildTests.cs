@@ -9,12 +9,17 @@ using Xunit;
 /// <summary>The guild window from the lobby, against the server stand-in (web and Comm) with a copy of the account file.</summary>
 public class GuildTests : EngineTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
+	GameServer.Server server = new GameServer.Server();
 	readonly string accountFile = Path.GetTempFileName();
 
 	public GuildTests()
 	{
 		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+		StartServer();
+	}
+
+	void StartServer()
+	{
 		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
 		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
 	}
@@ -174,6 +179,36 @@ public class GuildTests : EngineTest
 		Assert.Equal("Sky Dashers", UIPopupGuildProfile.instance.lblGuildName.text);
 		Assert.Equal("Kai", UIPopupGuildProfile.instance.lblGuildMasterUserName.text);
 		Assert.Equal("By approval", UIPopupGuildProfile.instance.lblJoinType.text);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AManagerChangesTheGuildsSettingsAndTheInfoTabShowsThem()
+	{
+		server.Stop();
+		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace("\n \"memberGrade\": \"member\",", "\n \"memberGrade\": \"manager\","));
+		server = new GameServer.Server();
+		StartServer();
+		OpenGuild();
+		UIGuildInfo info = UnityEngine.Object.FindObjectOfType<UIGuildInfo>();
+		Assert.True(info.btnGuildSetting.gameObject.activeSelf);
+
+		UICamera.Tap(info.btnGuildSetting.gameObject);
+		UIPopupGuildSetting setting = UIPopupGuildSetting.instance;
+		Assert.Equal("Run every day.", setting.inputDesc.value);
+		EngineLoop.Frame();
+		setting.inputDesc.value = "Run twice a day.";
+		UICamera.Tap(setting.btnJoinType.gameObject);
+		UICamera.Tap(setting.btnRequireLevelUp.gameObject);
+		Assert.Equal("By approval", setting.lblJoinType.text);
+		Assert.Equal("6", setting.lblRequireLevel.text);
+		UICamera.Tap(setting.btnSave.gameObject);
+		RunUntil(() => info.lblGuildDesc.text == "Run twice a day.");
+
+		Assert.False(setting.gameObject.activeSelf);
+		Assert.Equal("By approval", info.lblJoinType.text);
+		Assert.Equal("6", info.lblRequireLevel.text);
+		Assert.Equal(4, GameData.guildData.GetGuildMemberCount());
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
