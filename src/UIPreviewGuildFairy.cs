@@ -1,4 +1,3 @@
-using Spine.Unity;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +15,8 @@ public class UIPreviewGuildFairy : MonoBehaviour
 	public Transform reflectRoot;
 
 	private string modelName;
-	private SkeletonAnimation model;
-	private SkeletonAnimation reflect;
+	private CharacterAnimation model;
+	private CharacterAnimation reflect;
 
 	public void Disable()
 	{
@@ -39,20 +38,14 @@ public class UIPreviewGuildFairy : MonoBehaviour
 		reflect = LoadModel(reflectRoot);
 	}
 
-	private SkeletonAnimation LoadModel(Transform parent_p)
+	private CharacterAnimation LoadModel(Transform parent_p)
 	{
-		SkeletonAnimation skeleton = ResourceManager.instance.LoadResource<SkeletonAnimation>("Preview/" + modelName);
-		skeleton.transform.parent = parent_p;
-		skeleton.transform.localPosition = Vector3.zero;
-		skeleton.transform.localScale = Vector3.one;
-		PlayAnimation(skeleton, ANIMATION_IDLE, true);
-		return skeleton;
-	}
-
-	private static void PlayAnimation(SkeletonAnimation skeleton_p, string animationName_p, bool isLoop_p)
-	{
-		skeleton_p.AnimationName = animationName_p;
-		skeleton_p.loop = isLoop_p;
+		CharacterAnimation character = ResourceManager.instance.GetCharacterAnimation(modelName);
+		character.transform.parent = parent_p;
+		character.transform.localPosition = Vector3.zero;
+		character.transform.localScale = Vector3.one;
+		character.StartAnimation(ANIMATION_IDLE);
+		return character;
 	}
 
 	/// <summary>
@@ -88,7 +81,7 @@ public class UIPreviewGuildFairy : MonoBehaviour
 
 	public void StartSelectAnimation()
 	{
-		PlayAnimation(model, ANIMATION_SELECT, false);
+		model.StartAnimation(ANIMATION_SELECT, false);
 	}
 
 	/// <summary>
@@ -96,6 +89,6 @@ public class UIPreviewGuildFairy : MonoBehaviour
 	/// </summary>
 	public void RefreshReflectAnimation(bool isIdle_p)
 	{
-		PlayAnimation(reflect, isIdle_p ? ANIMATION_IDLE : model.AnimationName, isIdle_p || model.loop);
+		reflect.StartAnimation(isIdle_p ? ANIMATION_IDLE : model.GetLastAnimationName(), isIdle_p || model.GetNowSkelAni().loop);
 	}
 }
