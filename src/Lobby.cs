@@ -82,9 +82,9 @@ public class Lobby : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes every open menu.
+	/// Closes every open menu; isAppear_p is whether the main screen's buttons appear again.
 	/// </summary>
-	public void GoLobby()
+	public void GoLobby(bool isAppear_p = true)
 	{
 		while (menuStates.Count > 0)
 		{

@@ -113,7 +113,7 @@ public class UIGuildInfo : MonoBehaviour
 			SocketManager.instance.RequestUpdateStatus("LB");
 		}
 		// Lobby.instance is used here without the null check made above.
-		Lobby.instance.GoLobby();
+		Lobby.instance.GoLobby(false);
 	}
 
 	private void OnClickSortingGXP(GameObject go)
