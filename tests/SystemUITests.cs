@@ -99,10 +99,10 @@ public class SystemUITests : EngineTest
         UICamera.Tap(popup.btnShowMore1.gameObject);
         Assert.DoesNotContain(SystemPopupManager.instance.audioManager.soundSource, s => s.isPlaying);
 
-        // A second sound of the same name within 0.05 s is dropped; the earlier tests' taps were
-        // at about the same time of their own run.
+        // A second sound of the same name within 0.05 s is dropped, and the last one is static
+        // (an earlier test's tap may be later in its own run): another sound goes first.
         AudioManager.SetMuteSound(false);
-        Wait(1f);
+        SystemPopupManager.instance.audioManager.PlaySound("SFX_COMMON_POSITIVE");
         UICamera.Tap(popup.btnAgreement.gameObject);
         Assert.Contains(SystemPopupManager.instance.audioManager.soundSource, s => s.isPlaying && s.clip.name == "SFX_COMMON_BUTTON");
     }
