@@ -3,6 +3,7 @@
 //   show           prints the active objects (paths, positions, what their widgets display)
 //   click PATH     touches the object at PATH (press, release, click, delivered as NGUI's UICamera does)
 //   key NAME       presses a key (KeyCode name, e.g. Escape for the back button)
+//   type PATH TEXT types TEXT into the input field at PATH, in place of what it held
 //   wait SECONDS   runs frames for that much game time
 //   quit
 // Options: --server URL (or GAME_SERVER) points the game at a server on this machine;
@@ -45,6 +46,7 @@ static class Program
                 case "show": Show(); break;
                 case "click": Click(arg); break;
                 case "key": Key(arg); break;
+                case "type": Type(arg); break;
                 case "wait":
                     float seconds;
                     if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
@@ -52,7 +54,7 @@ static class Program
                     else Console.WriteLine("wait: seconds expected");
                     break;
                 case "quit": return 0;
-                default: Console.WriteLine("commands: show, click PATH, key NAME, wait SECONDS, quit"); break;
+                default: Console.WriteLine("commands: show, click PATH, key NAME, type PATH TEXT, wait SECONDS, quit"); break;
             }
         }
         return 0;
@@ -122,6 +124,21 @@ static class Program
         }
         if (!UICamera.Tap(go)) Console.WriteLine("click: " + path + " takes no touch (turned off)");
         RunFrames(1);
+    }
+
+    /// <summary>The path is the shortest start of the argument that names an input field (names may hold spaces).</summary>
+    static void Type(string arg)
+    {
+        for (int space = arg.IndexOf(' '); space > 0; space = arg.IndexOf(' ', space + 1))
+        {
+            GameObject go = Find(arg.Substring(0, space));
+            UIInput input = go != null && go.activeInHierarchy ? go.GetComponent<UIInput>() : null;
+            if (input == null) continue;
+            input.value = arg.Substring(space + 1);
+            RunFrames(1);
+            return;
+        }
+        Console.WriteLine("type: no active input field in " + arg);
     }
 
     static void Key(string name)
