@@ -1,13 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// A guild mission in the mission tab: icon, title, description, progress towards the goal, the
+/// A guild mission in the mission tab: icon, description, progress towards the goal, the
 /// GXP it gives and whether it is done.
 /// </summary>
 public class UIContentGuildMission : MonoBehaviour
 {
 	public UISprite sprIcon;
-	public UILabel lblTitle;
 	public UILabel lblDesc;
 	public UISlider sldProgress;
 	public UILabel lblProgress;
@@ -27,7 +26,6 @@ public class UIContentGuildMission : MonoBehaviour
 		_missionData = data_p;
 
 		sprIcon.spriteName = data_p.missionIcon;
-		lblTitle.text = data_p.GetMissionTitle();
 		lblDesc.text = data_p.GetMissionDesc();
 		sldProgress.value = (float)data_p.progress / Mathf.Max(1, data_p.goal);
 		lblProgress.text = string.Format("{0} / {1}", Mathf.Min(data_p.progress, data_p.goal), data_p.goal);

@@ -145,6 +145,7 @@ public class GuildTests : EngineTest
 		UICamera.Tap(panel.tabGuildMission.gameObject);
 		EngineLoop.Run(0.1f);
 		UIContentGuildMission mission = UnityEngine.Object.FindObjectOfType<UIGuildMission>().uiCustomGrid.GetComponentInChildren<UIContentGuildMission>();
+		Assert.Equal("Play 10 runs", mission.lblDesc.text);
 		Assert.Equal("6 / 10", mission.lblProgress.text);
 		Assert.Equal("100", mission.lblRewardGXP.text);
 
