@@ -95,4 +95,19 @@ public class Lobby : MonoBehaviour
 	public void RefreshMenuDatas()
 	{
 	}
+
+	#region Story
+	public UIStoryPanel uiStoryPanel;
+
+	/// <summary>
+	/// Opens the story panel once the account's story regions have arrived.
+	/// </summary>
+	public void GoStory(string stageID_p)
+	{
+		WebServer.instance.SendStoryRegionDatas(() => {
+			uiStoryPanel.Open(stageID_p);
+			PushMenu(MenuState.Story, uiStoryPanel);
+		});
+	}
+	#endregion
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JsonFx.Json;
 using UnityEngine;
 
@@ -151,5 +152,57 @@ public class ResourceManager : MonoBehaviour
 		if (loadingTips.TryGetValue("COMMON", out found)) tips.AddRange(found);
 
 		return tips.Count > 0 ? tips[Random.Range(0, tips.Count)] : null;
+	}
+
+	private Dictionary<string, StoryData> storyDatas;
+	private ILookup<string, TextScriptData> textScriptDatas;
+	private ILookup<string, TextBoxData> textBoxDatas;
+
+	/// <summary>
+	/// A data table: a JSON list of rows, the first naming the columns, each other one the
+	/// constructor's arguments of T in order.
+	/// </summary>
+	private List<T> LoadTable<T>(string name_p)
+	{
+		TextAsset text = LoadResourceTextAsset(name_p);
+		return text == null ? new List<T>() : JsonReader.Deserialize<List<string[]>>(text.text).Skip(1).Select(row => (T)System.Activator.CreateInstance(typeof(T), row)).ToList();
+	}
+
+	/// <summary>
+	/// A story stage of data_story; null when there is none.
+	/// </summary>
+	public StoryData GetStoryData(string stageId_p)
+	{
+		if (storyDatas == null)
+		{
+			storyDatas = LoadTable<StoryData>("data_story").ToDictionary(x => x.id);
+		}
+		StoryData data;
+		storyDatas.TryGetValue(stageId_p, out data);
+		return data;
+	}
+
+	/// <summary>
+	/// The lines of a dialogue script (data_text_script), in order; empty when there is none.
+	/// </summary>
+	public List<TextScriptData> GetTextScriptDatas(string id_p)
+	{
+		if (textScriptDatas == null)
+		{
+			textScriptDatas = LoadTable<TextScriptData>("data_text_script").ToLookup(x => x.id);
+		}
+		return textScriptDatas[id_p].ToList();
+	}
+
+	/// <summary>
+	/// The steps of a speech bubble sequence (data_text_box), in order; empty when there is none.
+	/// </summary>
+	public List<TextBoxData> GetTextBoxDatas(string id_p)
+	{
+		if (textBoxDatas == null)
+		{
+			textBoxDatas = LoadTable<TextBoxData>("data_text_box").ToLookup(x => x.id);
+		}
+		return textBoxDatas[id_p].ToList();
 	}
 }

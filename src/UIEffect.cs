@@ -37,6 +37,16 @@ public class UIEffect : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Plays it once under parent_p, placed at localPosition_p with localScale_p.
+	/// </summary>
+	public		void			StartEffect					(Transform parent_p, Vector3 localPosition_p, Vector3 localScale_p)	{
+		transform.parent					= parent_p;
+		transform.localPosition				= localPosition_p;
+		transform.localScale				= localScale_p;
+		StartEffect							();
+	}
+
 	public		void			StopEffect					()								{
 		CancelInvoke						("StopEffect");
 

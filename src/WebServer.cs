@@ -240,6 +240,11 @@ public class WebServer : MonoBehaviour
 		}, onComplete_p);
 	}
 
+	public void SendReceiveRegionReward(int regionIndex_p, string region_p, string rank_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_RECEIVE_REGION_REWARD>(new ToS_RECEIVE_REGION_REWARD { region = region_p, rank = rank_p }, r => GameData.storyRegionRewardDatas[regionIndex_p] = r.regionReward.ConvertAll(x => new StoryRegionRewardData(x)), onComplete_p);
+	}
+
 	public void SendSpecialModeDatas(OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_SPECIAL_MODE_DATAS>(new ToS_SPECIAL_MODE_DATAS(), GameData.SetSpecialModeData, onComplete_p);
