@@ -326,6 +326,17 @@ namespace GameServer
                 case "STORY_REGION_DATAS":
                     foreach (KeyValuePair<string, JsonNode> e in account.Section("story")) r[e.Key] = e.Value?.DeepClone();
                     break;
+                case "RECEIVE_REGION_REWARD":
+                {
+                    int region = Str(q["region"]).FirstOrDefault() - 'A';
+                    JsonArray tiers = account.Section("story")["regionReward"]?[region]?.AsArray() ?? new JsonArray();
+                    JsonNode tier = tiers.FirstOrDefault(t => Str(t["rank"]) == Str(q["rank"]));
+                    if (tier == null || Str(tier["state"]) != "OPEN") throw new Refusal("This reward cannot be received.");
+                    tier["state"] = "DONE";
+                    r["result"] = Strings(account.Grant(Str(tier["reward"])));
+                    r["regionReward"] = tiers.DeepClone();
+                    break;
+                }
                 case "SPECIAL_MODE_DATAS":
                 {
                     JsonObject themeRun = account.Section("themeRun");
