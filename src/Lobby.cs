@@ -82,9 +82,9 @@ public class Lobby : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes every open menu.
+	/// Closes every open menu; isAppear_p is whether the main screen's buttons appear again.
 	/// </summary>
-	public void GoLobby()
+	public void GoLobby(bool isAppear_p = true)
 	{
 		while (menuStates.Count > 0)
 		{
@@ -96,7 +96,34 @@ public class Lobby : MonoBehaviour
 	{
 	}
 
+	#region Guild
+	/// <summary>
+	/// The guild chat window over the lobby's screens, in the lobby scene.
+	/// </summary>
+	public UIGuildChatPanel uiGuildChatPanel;
+	private UIGuildPanel uiGuildPanel;
+
+	/// <summary>
+	/// Opens the guild window on its info tab; a player in no guild is told so.
+	/// </summary>
+	public void GoGuild()
+	{
+		if (GameData.guildData == null)
+		{
+			UISystemPopup.instance.Open(TextDataManager.instance.GetText("UI_GUILD_NO_GUILD"), null);
+			return;
+		}
+		if (uiGuildPanel == null)
+		{
+			uiGuildPanel = ResourceManager.instance.LoadResource<UIGuildPanel>("UIPanel/UIGuildPanel");
+		}
+		PushMenu(MenuState.Guild, uiGuildPanel);
+		uiGuildPanel.Open();
+	}
+	#endregion Guild
+
 	#region Story
+	[System.NonSerialized]
 	public UIStoryPanel uiStoryPanel;
 
 	/// <summary>
@@ -105,6 +132,10 @@ public class Lobby : MonoBehaviour
 	public void GoStory(string stageID_p)
 	{
 		WebServer.instance.SendStoryRegionDatas(() => {
+			if (uiStoryPanel == null)
+			{
+				uiStoryPanel = ResourceManager.instance.LoadResource<UIStoryPanel>("UIPanel/UIStoryPanel");
+			}
 			uiStoryPanel.Open(stageID_p);
 			PushMenu(MenuState.Story, uiStoryPanel);
 		});
