@@ -24,7 +24,7 @@ public class SkewController : MonoBehaviour {
 	public float verticalSkew;
 
 	[SerializeField]
-	private MaterialPropertyBlock mb;
+	private MaterialPropertyBlock mb = new MaterialPropertyBlock ();
 
 	SkewController(){
 		if (spriteRenderer != null) {
