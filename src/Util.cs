@@ -59,6 +59,11 @@ public static class Util
 		return value_p.ToString("#,0", CultureInfo.InvariantCulture);
 	}
 
+	public static string GetCommaString(float value_p)
+	{
+		return value_p.ToString("#,0", CultureInfo.InvariantCulture);
+	}
+
 	/// <summary>
 	/// A real-money price for display, e.g. "1200" gives "₩1,200". Text that is no number is shown as it is.
 	/// </summary>
