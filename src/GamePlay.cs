@@ -1,20 +1,330 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// The game play scene's root. Its clock (time, deltaTime) is the one that in-game timers read;
 /// it advances with the frames while the scene runs.
+/// A run: the stage GamePlayData made ready is built (field, background, player, HUD), the start
+/// sign plays (at once, or on the first tap when the map asks for a tap to start), then each frame
+/// the player runs and jumps on input (Space or the jump button), the field is checked against
+/// it, and the camera and HUD follow. Reaching the end of the field clears the stage; running out
+/// of power or falling into a pit ends it. The result goes to the web API and the lobby comes back.
 /// </summary>
 public class GamePlay : MonoBehaviour
 {
+	public enum PossitionDepth
+	{
+		Background = 20,
+		Field = 0,
+		Item = -1,
+		Player = -2,
+		Effect = -3,
+		BulletOnBoss = -4,
+		EffectOverUI = -10,
+	}
+
+	enum STEP
+	{
+		READY,
+		OPENING,
+		PLAY,
+		END,
+	}
+
+	public static readonly List<string> IN_GAME_AUDIO_DATAS = new List<string> { "AudioData_InGame" };
+	public const string IN_GAME_BGM = "BGM_INGAME";
+	public const int PLAY_SQ = 1;
+	public const float START_X = 4f;
+	public const float ITEM_SCORE = 10f;
+	public const int MONSTER_SCORE = 100;
+	public const float SCORE_PER_UNIT = 1f;
+	public const int FEVER_COMBO = 5;
+	public const float BUFF_SEC = 5f;
+	public const float CLEAR_BONUS_RATE = 0.1f;
+	public const float CLEAR_BONUS_SEC = 3.5f;
+	public const float END_DELAY_SEC = 0.5f;
+
+	public static GamePlay instance;
 	public static float time;
 	public static float deltaTime;
 
 	public static readonly Vector3 vec3One = Vector3.one;
 	public static readonly Vector3 vec3Zero = Vector3.zero;
 
+	public AudioManager audioManager;
+	public GameCameraManager cameraManager;
+	public GameObjectManager objectManager;
+	public GameBackgroundManager backgroundManager;
+	public GameGlobalEffectManager globalEffectManager;
+	public UIGamePlayBase uiGamePlayBase;
+
+	[System.NonSerialized]
+	public Player[] players = new Player[1];
+	public GameScoreData scoreData = new GameScoreData();
+	public int monstercombo_inplay;
+	public bool isCameraRefresh = true;
+
+	private STEP step = STEP.READY;
+	private GameMapOptionData mapOption;
+	private MiniMapInfo miniMapInfo = new MiniMapInfo(0f);
+
+	/// <summary>
+	/// The lobby's way into a run: the server is told of the play (playMode_p with the current
+	/// team), then the stage mapName_p (Resources/GameMap) is made ready with the team's character,
+	/// ride, pet and capsule and the game play scene loads.
+	/// </summary>
+	public static void StartGame(string playMode_p, string mapName_p)
+	{
+		WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, playMode_p, PLAY_SQ, () => {
+			PlaySetting setting = GameData.curPlaySetting;
+			GamePlayData.SetGamePlayDatas(playMode_p, ResourceManager.instance.GetGameMapData(mapName_p), setting.character, setting.ride, setting.pet, setting.capsule);
+			SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.NORMAL, true);
+		});
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+		players = null;
+	}
+
+	void Start()
+	{
+		GameMapData mapData = GamePlayData.readyMapData;
+		mapOption = new GameMapOptionData(mapData.optionDatas[0]);
+
+		audioManager.LoadAudioData(IN_GAME_AUDIO_DATAS);
+		audioManager.Init();
+		audioManager.PlayBgm(IN_GAME_BGM);
+
+		Player player = ResourceManager.instance.LoadResource<Player>("Player/Player");
+		player.transform.parent = objectManager.transform;
+		players[0] = player;
+		objectManager.Init(mapData);
+		backgroundManager.Init(mapOption.theme);
+
+		player.SetCharacter(ResourceManager.instance.GetCharacterAnimation(GamePlayData.readyCharCode));
+		player.Init(mapOption.speed, mapOption.dot, START_X, objectManager.GetLandY(START_X));
+		cameraManager.Refresh(player, true);
+
+		uiGamePlayBase.Init();
+		if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING)
+		{
+			StartOpening();
+		}
+	}
+
+	void StartOpening()
+	{
+		step = STEP.OPENING;
+		uiGamePlayBase.uiCommon.uiGameStart.Open(OnCompleteGameStart);
+	}
+
+	void OnCompleteGameStart()
+	{
+		step = STEP.PLAY;
+		players[0].StartRun();
+		uiGamePlayBase.uiCommon.ShowPlayerMarker(players[0], 1.5f);
+	}
+
+	public void OnClickJump(GameObject go_p)
+	{
+		if (step == STEP.READY)
+		{
+			StartOpening();
+		}
+		else if (step == STEP.PLAY)
+		{
+			players[0].Jump();
+		}
+	}
+
 	void Update()
 	{
 		deltaTime = Time.deltaTime;
 		time += deltaTime;
+
+		if (Input.GetKeyDown(KeyCode.Space))
+		{
+			OnClickJump(null);
+		}
+		if (step == STEP.PLAY)
+		{
+			RefreshPlay();
+		}
+		else if (step == STEP.END)
+		{
+			players[0].Refresh();
+		}
+		if (isCameraRefresh)
+		{
+			cameraManager.Refresh(players[0]);
+		}
+		backgroundManager.Refresh(cameraManager.GetX());
+		globalEffectManager.Refresh();
+		uiGamePlayBase.uiCommon.Refresh(players[0], scoreData, miniMapInfo);
+	}
+
+	void RefreshPlay()
+	{
+		Player player = players[0];
+		float lastX = player.GetX();
+		player.Refresh();
+		objectManager.Refresh(player);
+		AddScore((player.GetX() - lastX) * SCORE_PER_UNIT);
+		miniMapInfo.SetDistanceRate(Mathf.Clamp01(player.GetX() / objectManager.GetMapEndX()));
+
+		if (player.GetX() >= objectManager.GetMapEndX())
+		{
+			StartGameEnd(true, END_DELAY_SEC);
+		}
+		else if (player.IsDie())
+		{
+			StartGameEnd(false, END_DELAY_SEC);
+		}
+	}
+
+	public void AddScore(float score_p)
+	{
+		scoreData.AddScore(players[0].IsScoreBonus() ? score_p * 2f : score_p);
+	}
+
+	public void AddGold(float gold_p)
+	{
+		scoreData.AddGold(gold_p);
+	}
+
+	public void SetJumpLock(bool isLock_p)
+	{
+		players[0].SetJumpLock(isLock_p);
+	}
+
+	/// <summary>
+	/// The player in a party slot (GamePlayData's party index); null for a code not in the run.
+	/// </summary>
+	public Player GetPartyPlayer(string playerId_p)
+	{
+		int index = GamePlayData.GetMultiPlayerPartyIndex(playerId_p);
+		return index >= 0 && index < players.Length ? players[index] : null;
+	}
+
+	public void PickupItem(Item item_p)
+	{
+		item_p.Pickup();
+		switch (item_p.GetItemType())
+		{
+		case Item.TYPE.COIN1:
+			AddGold(1f);
+			break;
+		case Item.TYPE.COIN4:
+			AddGold(4f);
+			break;
+		case Item.TYPE.CRYSTAL:
+			scoreData.AddCrystal(1);
+			break;
+		case Item.TYPE.RUBY:
+			scoreData.AddRuby(1);
+			break;
+		case Item.TYPE.MAGNET:
+			players[0].status.StartStatus(Status.STATUS_T.MAGNET, BUFF_SEC);
+			break;
+		case Item.TYPE.SCORE_BONUS:
+			players[0].status.StartStatus(Status.STATUS_T.SCORE_BONUS, BUFF_SEC);
+			break;
+		}
+		AddScore(ITEM_SCORE);
+		globalEffectManager.StartEffect(GameGlobalEffectManager.Index.GGEffectPickupItem, item_p.GetX(), item_p.GetY(), 0.3f);
+		audioManager.PlaySound("SFX_INGAME_ITEM");
+	}
+
+	/// <summary>
+	/// A monster came down: the player bounces off, the combo counts it (from FEVER_COMBO the
+	/// fever doubles what monsters give) and the score rises by MONSTER_SCORE times the combo.
+	/// </summary>
+	public void StompMonster(Monster monster_p)
+	{
+		int combo = monster_p.Die();
+		players[0].Bounce();
+		if (combo >= FEVER_COMBO)
+		{
+			players[0].status.StartStatus(Status.STATUS_T.COMBO_FEVER, BUFF_SEC);
+		}
+		int score = MONSTER_SCORE * combo * (players[0].IsComboFever() ? 2 : 1);
+		AddScore(score);
+		uiGamePlayBase.uiCommon.combo.StartDisplay(combo);
+		uiGamePlayBase.uiCommon.SetEtcText(score, monster_p.transform.position, false);
+		globalEffectManager.StartEffect(GameGlobalEffectManager.Index.GGEffectMonsterDie, monster_p.GetX(), monster_p.GetY());
+		audioManager.PlaySound("SFX_INGAME_MONSTER");
+	}
+
+	public void HitPlayer(float damage_p, float x_p, float y_p)
+	{
+		if (players[0].Damage(damage_p))
+		{
+			uiGamePlayBase.uiCommon.damageEffect.StartEffect();
+			globalEffectManager.StartEffect(GameGlobalEffectManager.Index.GGEffectHurdleCrash, x_p, y_p, 0.5f);
+			audioManager.PlaySound("SFX_INGAME_HIT");
+		}
+	}
+
+	/// <summary>
+	/// Ends the run once, after delaySec_p: a clear adds the clear bonus and the player leaves by
+	/// the portal; then the result is sent and the lobby loads.
+	/// </summary>
+	public void StartGameEnd(bool isSuccess_p, float delaySec_p)
+	{
+		if (step == STEP.END)
+		{
+			return;
+		}
+		step = STEP.END;
+		GamePlayData.isEndSuccessed = isSuccess_p;
+		StartCoroutine(GameEndProcess(isSuccess_p, delaySec_p));
+	}
+
+	IEnumerator GameEndProcess(bool isSuccess_p, float delaySec_p)
+	{
+		Player player = players[0];
+		if (isSuccess_p)
+		{
+			player.HitStopTrigger(HIT_STOP_MODE.RETIRE, 1f, 0f, true, "happy", "front_idle");
+		}
+		yield return new WaitForSeconds(delaySec_p);
+
+		if (isSuccess_p)
+		{
+			float bonusScore = scoreData.GetTotalScore() * CLEAR_BONUS_RATE;
+			scoreData.AddScore(bonusScore);
+			uiGamePlayBase.uiCommon.clearBonus.StartDisplay(bonusScore, CLEAR_BONUS_RATE);
+			audioManager.PlaySound("SFX_INGAME_CLEAR");
+
+			GamePortalEffect portal = ResourceManager.instance.LoadResource<GamePortalEffect>("Object/GamePortalEffect");
+			portal.transform.parent = objectManager.transform;
+			portal.transform.localPosition = new Vector3(player.GetX(), player.GetY(), (int)PossitionDepth.Effect);
+			portal.Init(player, 1f);
+			portal.StartPortalEffectProcess();
+			yield return new WaitForSeconds(CLEAR_BONUS_SEC);
+		}
+		else
+		{
+			audioManager.PlaySound("SFX_INGAME_FAIL");
+			yield return new WaitForSeconds(1f);
+		}
+
+		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, scoreData.GetPlayResult(isSuccess_p, monstercombo_inplay), OnCompleteFinishGame);
+	}
+
+	void OnCompleteFinishGame()
+	{
+		SceneManager.instance.LoadLobbyScene(SceneManager.LOADING_TYPE.NORMAL);
 	}
 }

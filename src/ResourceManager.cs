@@ -64,6 +64,28 @@ public class ResourceManager : MonoBehaviour
 		return GetAssetResource<CharacterAnimation>("Character/" + code_p, unload_p);
 	}
 
+	/// <summary>
+	/// A stage background by its code (the map's theme), from Background/.
+	/// </summary>
+	public GameBackground GetGameBackground(string code_p, bool unload_p = true)
+	{
+		return GetAssetResource<GameBackground>("Background/" + code_p, unload_p);
+	}
+
+	/// <summary>
+	/// A stage's maps from GameMap/&lt;name&gt;.json: a list of {"option", "land", "element"}, one for
+	/// each map in their order.
+	/// </summary>
+	public GameMapData GetGameMapData(string mapName_p)
+	{
+		GameMapData mapData = new GameMapData();
+		foreach (Dictionary<string, string> map in JsonReader.Deserialize<List<Dictionary<string, string>>>(LoadResourceTextAsset("GameMap/" + mapName_p).text))
+		{
+			mapData.AddMap(map["option"], map["land"], map["element"]);
+		}
+		return mapData;
+	}
+
 	public TextAsset LoadResourceTextAsset(string name_p)
 	{
 		return Resources.Load<TextAsset>(name_p);

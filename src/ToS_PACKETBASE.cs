@@ -58,6 +58,13 @@ public class ToS_PLAY_GAME : ToS_PACKETBASE               // 플레이게임
 	public int sq;
 }
 
+public class ToS_FINISH_GAME : ToS_PACKETBASE             // 종료게임
+{
+	public string mode;
+	public int sq;
+	public Dictionary<string, string> playResult;
+}
+
 public class ToS_PLAY_STORY : ToS_PACKETBASE              // M-14 : 스토리 시작
 {
 	public string stageId;

@@ -227,6 +227,15 @@ public class WebServer : MonoBehaviour
 		Send<ToC_PLAY_GAME>(new ToS_PLAY_GAME { playerSetting = playSetting_p, selectPlaySetting = selectPlaySetting_p, mode = mode_p, sq = sq_p }, r => GameData.SetPlaySettings(null, r.selectPlaySetting), onComplete_p);
 	}
 
+	/// <summary>
+	/// The end of a run started with SendPlayGame (the same mode_p and sq_p): playResult_p is what
+	/// the run earned.
+	/// </summary>
+	public void SendFinishGame(string mode_p, int sq_p, Dictionary<string, string> playResult_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_FINISH_GAME>(new ToS_FINISH_GAME { mode = mode_p, sq = sq_p, playResult = playResult_p }, null, onComplete_p);
+	}
+
 	public void SendPlayStory(string stageId_p, P_PlaySetting playSetting_p, int useShoe_p, OnCompleteRequest onComplete_p, OnErrorRequest onError_p)
 	{
 		Send<ToC_PLAY_STORY>(GetGameUrl(), new ToS_PLAY_STORY { stageId = stageId_p, playerSetting = playSetting_p, useShoe = useShoe_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p, onError_p);

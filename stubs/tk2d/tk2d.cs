@@ -18,5 +18,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     /// <summary>Stand-in only: the clip last played.</summary>
     public string playingClip;
     public void Play(string name) { playingClip = name; }
+    /// <summary>Plays the clip set last again (the default clip when none).</summary>
+    public void Play() { if (playingClip == null) playingClip = "default"; }
     public override string Describe() { return playingClip == null ? null : "tk2d " + playingClip; }
 }

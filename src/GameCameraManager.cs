@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// The game camera: it looks at the field from the front, keeps the player OFFSET_X left of its
+/// middle, and follows the player's height softly.
+/// </summary>
+public class GameCameraManager : MonoBehaviour
+{
+	public const float CAMERA_SIZE = 15f;
+	public const float OFFSET_X = 14f;
+	public const float OFFSET_Y = 8f;
+	public const float FOLLOW_Y_RATE = 4f;
+
+	public static GameCameraManager instance;
+
+	public Camera cam;
+
+	private Vector3 camPos = new Vector3(0f, 0f, -30f);
+
+	void Awake()
+	{
+		instance = this;
+		cam.orthographic = true;
+		cam.orthographicSize = CAMERA_SIZE;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+
+	/// <summary>
+	/// Follows the player; isSnap_p puts the camera on it at once.
+	/// </summary>
+	public void Refresh(Player player_p, bool isSnap_p = false)
+	{
+		camPos.x = player_p.GetX() + OFFSET_X;
+		float targetY = Mathf.Max(player_p.GetY(), 0f) + OFFSET_Y;
+		camPos.y = isSnap_p ? targetY : camPos.y + (targetY - camPos.y) * Mathf.Min(1f, FOLLOW_Y_RATE * GamePlay.deltaTime);
+		cam.transform.localPosition = camPos;
+	}
+
+	public Camera GetMainGameCamera()
+	{
+		return cam;
+	}
+
+	public float GetCameraSize()
+	{
+		return cam.orthographicSize;
+	}
+
+	public float GetX()
+	{
+		return camPos.x;
+	}
+
+	public float GetY()
+	{
+		return camPos.y;
+	}
+}
