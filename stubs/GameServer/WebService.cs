@@ -316,6 +316,15 @@ namespace GameServer
                     r["selectPlaySetting"] = team;
                     break;
                 }
+                case "FINISH_GAME":
+                {
+                    // What the run earned goes to the account; the reply keeps the run's score under mode_sq.
+                    JsonObject result = q["playResult"].AsObject();
+                    foreach (string currency in new[] { "GOLD", "CRYSTAL", "RUBY" }) account.Add(currency, Int(result[currency]));
+                    r["mode"] = Str(q["mode"]);
+                    r["playResult"] = new JsonObject { [Str(q["mode"]) + "_" + Int(q["sq"])] = Str(result["SCORE"]) };
+                    break;
+                }
                 case "PLAY_STORY":
                     foreach (KeyValuePair<string, JsonNode> code in q["playerSetting"]?.AsObject() ?? new JsonObject()) account.CheckOwned(Str(code.Value));
                     account.Spend("SHOE:" + Int(q["useShoe"]));
