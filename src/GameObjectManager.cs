@@ -6,8 +6,9 @@ using UnityEngine;
 /// The field of a stage, built from its map data: the ground in columns of TILE_SIZE (a land
 /// digit is the column's ground height in tiles, 0 a pit) and the elements standing on it, each
 /// "CODE:column:row" (an Item.TYPE name, MON.. a monster, HUR.. a hurdle, NPC.. a character of
-/// the region, DECO a plant that sways, RAINBOW and RAINBOW_END the columns where the rainbow
-/// path starts and ends). The maps of a stage follow one another. Each frame the objects near the
+/// the region, ACC.. an accessory such as a flag, DECO a plant that sways, GRASS grass that bends
+/// away from the player, RAINBOW and RAINBOW_END the columns where the rainbow path starts and
+/// ends). The maps of a stage follow one another. Each frame the objects near the
 /// camera are shown and the player is checked against them.
 /// </summary>
 public class GameObjectManager : MonoBehaviour
@@ -85,11 +86,25 @@ public class GameObjectManager : MonoBehaviour
 		{
 			SetNewNpc(code_p, x, y, new Dictionary<string, string>(), (int)GamePlay.PossitionDepth.Field);
 		}
+		else if (code_p.StartsWith("ACC"))
+		{
+			FieldAccessory accessory = Place(ResourceManager.instance.LoadResource<FieldAccessory>("Field/" + code_p));
+			accessory.transform.localPosition = new Vector3(x, y, (int)GamePlay.PossitionDepth.Field);
+			accessory.Init();
+			accessory.StartAnimation("idle");
+		}
 		else if (code_p == "DECO")
 		{
 			LandInteractiveDeco deco = ResourceManager.instance.LoadResource<LandInteractiveDeco>("Field/LandInteractiveDeco");
 			deco.transform.parent = transform;
 			deco.transform.localPosition = new Vector3(x, y, (int)GamePlay.PossitionDepth.Background);
+		}
+		else if (code_p == "GRASS")
+		{
+			GameInteractiveMotionObject grass = ResourceManager.instance.LoadResource<GameInteractiveMotionObject>("Field/Grass");
+			grass.transform.parent = transform;
+			grass.transform.localPosition = new Vector3(x, y, (int)GamePlay.PossitionDepth.Background);
+			grass.targetObject = GamePlay.instance.players[0].gameObject;
 		}
 		else if (code_p == "RAINBOW")
 		{
