@@ -29,8 +29,6 @@ public class GameEffect : MonoBehaviour
 			effectObj.transform.parent = transform;
 			effectObj.transform.localPosition = GamePlay.vec3Zero;
 			effectObj.transform.localScale = GamePlay.vec3One;
-			effectObj.SetActive(true);
-			effectSrc.SetActive(false);
 			particles = effectObj.GetComponentsInChildren<ParticleSystem>(true);
 		}
 		StopEffect();

@@ -18,9 +18,12 @@ public class Npc : FieldCharacter
 		SetCharacter(null);
 
 		string value;
-		SetDirection(options_p.TryGetValue("N_SEE_R", out value) && value == "Y");
-		StartAnimation(options_p.TryGetValue("N_ANI", out value) && string.IsNullOrEmpty(value) == false ? value : "idle");
-		SetMoveDx(options_p.TryGetValue("N_SEC", out value) ? Util.ParseFloat(value) : 0f);
+		options_p.TryGetValue("N_SEE_R", out value);
+		SetDirection(value == "Y");
+		options_p.TryGetValue("N_ANI", out value);
+		StartAnimation(string.IsNullOrEmpty(value) ? "idle" : value);
+		options_p.TryGetValue("N_SEC", out value);
+		SetMoveDx(Util.ParseFloat(value));
 		RenderPos();
 		SetActive(true);
 	}

@@ -4,8 +4,8 @@ using UnityEngine;
 /// The runner. It runs right at the stage's speed, jumps on input (once more in the air), lands on
 /// the field's ground and falls into its pits. Power is its life: it drains by the stage's dot a
 /// second and by hits, the HUD shows it in shields of 50 (GetLife), and the run is over at 0 or
-/// in a pit. A hit holds it a moment (HitStopTrigger) and leaves it safe for INVINCIBLE_SEC; once
-/// out of the run (held for good) it drains no more.
+/// in a pit. A hit holds it a moment (HitStopTrigger) and leaves it safe for INVINCIBLE_SEC,
+/// blinking; once out of the run (held for good) it drains no more.
 /// </summary>
 public class Player : FieldCharacter
 {
@@ -31,6 +31,7 @@ public class Player : FieldCharacter
 	private bool isKeepStop;
 	private string hitStopEndAni;
 	private float invincibleEndTime;
+	private GameTimeFlicker hitFlicker = new GameTimeFlicker();
 
 	public void Init(float speed_p, float dot_p, float x_p, float y_p)
 	{
@@ -156,6 +157,7 @@ public class Player : FieldCharacter
 		}
 		hitbox.RefreshData(GetX(), GetY(), GetMoveDx() * GamePlay.deltaTime);
 		RenderPos();
+		rotationBody.SetActive(GamePlay.time >= invincibleEndTime || hitFlicker.IsFlickedAndRefresh() == false);
 	}
 
 	/// <summary>
@@ -169,6 +171,7 @@ public class Player : FieldCharacter
 		}
 		power = Mathf.Max(0f, power - damage_p);
 		invincibleEndTime = GamePlay.time + INVINCIBLE_SEC;
+		hitFlicker.Init(0.1f);
 		if (power <= 0f)
 		{
 			Die();

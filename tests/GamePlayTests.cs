@@ -126,13 +126,22 @@ public class GamePlayTests : EngineTest
         Assert.True(game.uiGamePlayBase.uiCommon.damageEffect.body.activeSelf);
         EngineLoop.Frame();
         Assert.InRange(gauge.powerBar.value, (power - Hurdle.DAMAGE) / 150f + 0.05f, power / 150f);
-        Wait(0.6f);
+        bool isHidden = false, isShown = false;
+        for (int i = 0; i < 15; i++)
+        {
+            EngineLoop.Frame();
+            isHidden |= Runner.rotationBody.activeSelf == false;
+            isShown |= Runner.rotationBody.activeSelf;
+        }
+        Assert.True(isHidden && isShown);
+        Wait(0.1f);
         Assert.InRange(gauge.powerBar.value, (power - Hurdle.DAMAGE - 2f) / 150f, (power - Hurdle.DAMAGE + 3f) / 150f);
         Assert.Equal("run", Runner.charAni.GetLastAnimationName());
 
         float safeEnd = GamePlay.time + Player.INVINCIBLE_SEC;
         Play(() => GamePlay.time > safeEnd);
         power = Runner.GetPower();
+        Assert.True(Runner.rotationBody.activeSelf);
         game.HitPlayer(Hurdle.DAMAGE, Runner.GetX(), Runner.GetY());
         Assert.Equal(power - Hurdle.DAMAGE, Runner.GetPower());
         Assert.Equal(1, Runner.GetLife());
