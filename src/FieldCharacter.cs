@@ -9,21 +9,18 @@ public class FieldCharacter : FieldObject
 	public CharacterAnimation charAni;
 
 	/// <summary>
-	/// Puts the character under the body and starts its idle; a null charAni_p keeps the one held.
+	/// Puts the character under the body, ready to animate; a null charAni_p keeps the one held.
 	/// </summary>
 	public void SetCharacter(CharacterAnimation charAni_p)
 	{
 		if (charAni_p != null)
 		{
-			if (charAni != null)
-			{
-				Destroy(charAni.gameObject);
-			}
+			Destroy(charAni.gameObject);
 			charAni = charAni_p;
-			charAni.transform.parent = rotationBody.transform;
-			charAni.transform.localPosition = GamePlay.vec3Zero;
-			charAni.transform.localScale = GamePlay.vec3One;
 		}
+		charAni.transform.parent = rotationBody.transform;
+		charAni.transform.localPosition = GamePlay.vec3Zero;
+		charAni.transform.localScale = GamePlay.vec3One;
 		charAni.Init();
 	}
 

@@ -66,7 +66,6 @@ public class GamePlay : MonoBehaviour
 	public bool isCameraRefresh = true;
 
 	private STEP step = STEP.READY;
-	private GameMapOptionData mapOption;
 	private MiniMapInfo miniMapInfo = new MiniMapInfo(0f);
 
 	/// <summary>
@@ -100,7 +99,7 @@ public class GamePlay : MonoBehaviour
 	void Start()
 	{
 		GameMapData mapData = GamePlayData.readyMapData;
-		mapOption = new GameMapOptionData(mapData.optionDatas[0]);
+		GameMapOptionData mapOption = new GameMapOptionData(mapData.optionDatas[0]);
 
 		audioManager.LoadAudioData(IN_GAME_AUDIO_DATAS);
 		audioManager.Init();
