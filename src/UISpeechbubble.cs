@@ -50,6 +50,15 @@ public class UISpeechbubble : UnityEngine.MonoBehaviour
     private float startTime;
     private float endTime;
 	
+    private void Awake()
+    {
+        // The prefab holds the typewriter on the label it types into.
+        if (writeEffect.gameObject != label.gameObject)
+        {
+            writeEffect = label.gameObject.AddComponent<TypewriterEffect>();
+        }
+    }
+
     private void OnDestroy()
     {
         body = null;
