@@ -5,8 +5,7 @@ using UnityEngine;
 /// Plays a dialogue script (data_text_script) on the dialogue panel line by line: each line sets
 /// the preview layout of its type and types its text in the box; then the next and skip buttons
 /// show, or an auto line goes on by itself. The line's characters play their animations before
-/// the preview cameras. Past the last line, or on skip, the panel closes and
-/// the dialogue calls back.
+/// the preview cameras. Past the last line, or on skip, the panel closes and it calls back.
 /// </summary>
 public class DialogueManager : MonoBehaviour
 {
@@ -36,7 +35,7 @@ public class DialogueManager : MonoBehaviour
 	public Camera previewCamera;
 	public Camera previewCameraSecond;
 
-	private List<TextScriptData> lines = new List<TextScriptData>();
+	private List<TextScriptData> lines;
 	private int lineIndex;
 	private DialogueType dialogueType;
 	private string charCode;
@@ -50,15 +49,6 @@ public class DialogueManager : MonoBehaviour
 		new GameObject("Background").transform.SetParent(previewCamera.transform, false);
 		uiDialoguePanel.Init();
 		gameObject.SetActive(false);
-	}
-
-	void OnDestroy()
-	{
-		if (_instance == this) {
-			_instance = null;
-		}
-		uiDialoguePanel = null;
-		onCompleteDialogue = null;
 	}
 
 	/// <summary>

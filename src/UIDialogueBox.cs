@@ -19,13 +19,6 @@ public class UIDialogueBox : MonoBehaviour
 		EventDelegate.Add(twText.onFinished, OnFinished);
 	}
 
-	void OnDestroy()
-	{
-		lblName = null;
-		twText = null;
-		onCompleteLine = null;
-	}
-
 	public void SetData(TextScriptData line_p, string charCode_p, OnCompleteLine onComplete_p)
 	{
 		onCompleteLine = onComplete_p;

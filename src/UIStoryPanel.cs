@@ -15,17 +15,6 @@ public class UIStoryPanel : UIPanelBase
 
 	private int selectedRegion;
 
-	protected override void OnDestroy()
-	{
-		base.OnDestroy();
-		uiStoryRegions = null;
-		uiEffectSelectRegion = null;
-		lblStageTitle = null;
-		sprPlayerIcon = null;
-		btnAreaReward = null;
-		uiStorySetting = null;
-	}
-
 	protected override void Start()
 	{
 		base.Start();
