@@ -338,6 +338,15 @@ namespace GameServer
                     r["selectPlaySetting"] = team;
                     break;
                 }
+                case "FINISH_GAME":
+                {
+                    // What the run earned goes to the account; the reply keeps the run's score under mode_sq.
+                    JsonObject result = q["playResult"].AsObject();
+                    foreach (string currency in new[] { "GOLD", "CRYSTAL", "RUBY" }) account.Add(currency, Int(result[currency]));
+                    r["mode"] = Str(q["mode"]);
+                    r["playResult"] = new JsonObject { [Str(q["mode"]) + "_" + Int(q["sq"])] = Str(result["SCORE"]) };
+                    break;
+                }
                 case "PLAY_STORY":
                     foreach (KeyValuePair<string, JsonNode> code in q["playerSetting"]?.AsObject() ?? new JsonObject()) account.CheckOwned(Str(code.Value));
                     account.Spend("SHOE:" + Int(q["useShoe"]));
@@ -348,6 +357,17 @@ namespace GameServer
                 case "STORY_REGION_DATAS":
                     foreach (KeyValuePair<string, JsonNode> e in account.Section("story")) r[e.Key] = e.Value?.DeepClone();
                     break;
+                case "RECEIVE_REGION_REWARD":
+                {
+                    int region = Str(q["region"]).FirstOrDefault() - 'A';
+                    JsonArray tiers = account.Section("story")["regionReward"]?[region]?.AsArray() ?? new JsonArray();
+                    JsonNode tier = tiers.FirstOrDefault(t => Str(t["rank"]) == Str(q["rank"]));
+                    if (tier == null || Str(tier["state"]) != "OPEN") throw new Refusal("This reward cannot be received.");
+                    tier["state"] = "DONE";
+                    r["result"] = Strings(account.Grant(Str(tier["reward"])));
+                    r["regionReward"] = tiers.DeepClone();
+                    break;
+                }
                 case "SPECIAL_MODE_DATAS":
                 {
                     JsonObject themeRun = account.Section("themeRun");
