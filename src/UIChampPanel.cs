@@ -7,13 +7,12 @@ using UnityEngine;
 /// </summary>
 public class UIChampPanel : UIPanelBase
 {
-	private const int CHAMPIONSHIP_SHOE = 1;
-
 	public UILabel lblLeague;
 	public UISprite sprLeagueIcon;
 	public UILabel lblBestScore;
 	public UITimer uiTimer;
 	public UIChampionshipStageWarp uiStageWarp;
+	public UIStartShoe uiStartShoe;
 	public UICustomButton btnPlay;
 	public UICustomButton btnParty;
 
@@ -25,6 +24,7 @@ public class UIChampPanel : UIPanelBase
 		lblBestScore = null;
 		uiTimer = null;
 		uiStageWarp = null;
+		uiStartShoe = null;
 		btnPlay = null;
 		btnParty = null;
 	}
@@ -44,18 +44,14 @@ public class UIChampPanel : UIPanelBase
 		lblBestScore.text = Util.GetCommaString((long)GameData.myChampionshipBestScore);
 		uiTimer.Init(GameData.championshipResetLeftsec - (int)Time.realtimeSinceStartup, null);
 		uiStageWarp.Init();
+		uiStartShoe.RefreshData("CHAMPIONSHIP");
 		btnPlay.SetBtnText(TextDataManager.instance.GetText("TEXT_COMMON_START"));
 		btnParty.SetBtnText(TextDataManager.instance.GetText("UI_CHAMPIONSHIP_PARTY"));
 	}
 
 	public bool IsEnoughChampionshipShoe()
 	{
-		if (GameData.shoe >= CHAMPIONSHIP_SHOE)
-		{
-			return true;
-		}
-		UISystemPopup.instance.Open(TextDataManager.instance.GetText("POPUP_NOT_ENOUGH_SHOE"));
-		return false;
+		return uiStartShoe.IsEnoughShoe();
 	}
 
 	private void OnClickPlay(GameObject go)

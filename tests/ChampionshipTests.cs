@@ -141,6 +141,7 @@ public class ChampionshipTests : EngineTest
 	public void ACreatedRoomShowsItsSlotsAsPlayersComeChangeAndGo()
 	{
 		StartLobby();
+		ResourceManager.instance.LoadResource<SceneManager>("SceneManager");
 		UIChampWaitingPanel panel = CreateRoom();
 		string number = GameData.championshipPartyRoomData.roomNumber;
 		UIChampionshipWatingUser[] slots = panel.championshipWatingUsers;
@@ -176,6 +177,16 @@ public class ChampionshipTests : EngineTest
 		RunUntil(() => slots[1].goUserInfo.activeSelf == false);
 		Assert.True(slots[1].goRandom.activeSelf);
 		Assert.Equal(1, GameData.championshipPartyRoomData.playerCount);
+
+		// With a ready guest the host's start spends a shoe and takes the room into the game.
+		SocketConnector joon = Other("u_joon", got);
+		Join(joon, "u_joon", "Joon", number);
+		RunUntil(() => slots[1].lblID.text == "Joon");
+		Send(joon, MessageId.C2LS_RequestToggleGameReady);
+		RunUntil(() => slots[1].goReady.activeSelf);
+		Tap(panel.btnPlay);
+		RunUntil(() => GamePlayData.readyPlayMode == "CHAMPIONSHIP_PARTY");
+		Assert.Equal("u_joon", GamePlayData.GetMultiPlayerPartyCode(0));
 	}
 
 	[Fact]
