@@ -14,6 +14,7 @@ public class GameData
 	public const string PRICE_RUBY_PRODUCT = "RUBY_PRODUCT";
 	public const string PRICE_SHOP_PRODUCT = "SHOP_PRODUCT";
 	public const string PRICE_CARD_TRADE = "CARD_TRADE";
+	public const string PRICE_COSTUME = "COSTUME";
 
 	public static readonly GameData instance = new GameData();
 

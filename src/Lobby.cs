@@ -95,4 +95,30 @@ public class Lobby : MonoBehaviour
 	public void RefreshMenuDatas()
 	{
 	}
+
+	#region Camp
+	public LobbyGame lobbyGame;
+	public UICampPanel uiCampPanel { get; private set; }
+
+	/// <summary>
+	/// option_p: the tab (a State name) or an object or costume code to show; empty for the team's
+	/// character. The panel comes from Resources the first time: its previews sit on its carousel (one
+	/// ellipse for every tab) and its page dots in a row.
+	/// </summary>
+	public void GoCamp(string option_p)
+	{
+		if (uiCampPanel == null)
+		{
+			uiCampPanel = ResourceManager.instance.LoadResource<UICampPanel>("UIPanel/UICampPanel");
+			UICircleScrollOption option = new UICircleScrollOption { radiusX = 420f, radiusY = 120f, pivotY = -60f, minScale = 0.4f, maxScale = 1f, addMaxScale = 0.2f };
+			uiCampPanel.characterOption = uiCampPanel.rideOption = uiCampPanel.petOption = uiCampPanel.capsuleOption = option;
+			uiCampPanel.uiPreviewCampSrc.transform.parent = uiCampPanel.uiCircleScroll.transform;
+			Transform pageDots = new GameObject("PageDots").transform;
+			pageDots.parent = uiCampPanel.transform;
+			uiCampPanel.uiPageDots.ForEach(x => x.transform.parent = pageDots);
+		}
+		PushMenu(MenuState.Camp, uiCampPanel);
+		uiCampPanel.Open(option_p);
+	}
+	#endregion
 }

@@ -14,6 +14,7 @@ public class ObjectBaseData
 	protected int _levelUpCard;
 	protected int _awakenCard;
 	protected bool _needAwaken;
+	protected PriceData _levelUpPrice;
 	protected List<CostumeData> _costumeDatas;
 	protected List<string> _selectedCostumes;
 
@@ -31,6 +32,7 @@ public class ObjectBaseData
 		_levelUpCard = data_p.levelUpCard;
 		_awakenCard = data_p.awakenCard;
 		_needAwaken = data_p.needAwaken;
+		_levelUpPrice = new PriceData(data_p.levelUpPrice);
 		_selectedCostumes = data_p.selectedCostumes != null ? new List<string>(data_p.selectedCostumes) : new List<string>();
 		_costumeDatas = new List<CostumeData>();
 		if (data_p.costumes != null) {
@@ -73,6 +75,11 @@ public class ObjectBaseData
 	public int GetAwakenRequireCardCount()
 	{
 		return _awakenCard;
+	}
+
+	public PriceData GetLevelUpPriceData()
+	{
+		return _levelUpPrice;
 	}
 
 	/// <summary>

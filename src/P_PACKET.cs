@@ -41,6 +41,7 @@ public class P_Object
 	public int levelUpCard;
 	public int awakenCard;
 	public bool needAwaken;
+	public string levelUpPrice;						// the next level up's price, TYPE:value
 	public Dictionary<string, float> costumes;		// costume code -> score bonus (%)
 	public List<string> openCostumes;
 	public List<string> selectedCostumes;			// worn costume code per team

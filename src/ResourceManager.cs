@@ -76,6 +76,32 @@ public class ResourceManager : MonoBehaviour
 		Resources.UnloadUnusedAssets();
 	}
 
+	private Dictionary<string, UICardTransData> cardTransDatas;
+
+	/// <summary>
+	/// Where a code's model stands in each picture (data_card_trans: the card, unlock and select-box
+	/// x, y and scale); null for a code not in the table.
+	/// </summary>
+	public UICardTransData GetUICardTransData(string id_p)
+	{
+		if (cardTransDatas == null)
+		{
+			cardTransDatas = new Dictionary<string, UICardTransData>();
+			TextAsset table = LoadResourceTextAsset("data_card_trans");
+			if (table != null)
+			{
+				foreach (KeyValuePair<string, string[]> row in JsonReader.Deserialize<Dictionary<string, string[]>>(table.text))
+				{
+					string[] v = row.Value;
+					cardTransDatas[row.Key] = new UICardTransData(row.Key, v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8]);
+				}
+			}
+		}
+		UICardTransData data;
+		cardTransDatas.TryGetValue(id_p, out data);
+		return data;
+	}
+
 	/// <summary>
 	/// Resources/ChampionshipData.json: the warp stages, the league cut-line scores (ascending) and
 	/// the party bonus ranks (ascending).

@@ -114,3 +114,25 @@ public class ToS_CHAMP_INVITE_GUILD_MEMBER : ToS_PACKETBASE // 챔피언십 방 
 public class ToS_STORY_REGION_DATAS : ToS_PACKETBASE      // M-1 : 스토리 스테이지 전체 데이타 요청
 {
 }
+
+public class ToS_UNLOCK_OBJECT : ToS_PACKETBASE           // S-0 : 오브젝트 해금
+{
+	public string objectId;
+}
+
+public class ToS_OBJECT_LEVEL_UP : ToS_PACKETBASE         // S-1 : 오브젝트 레벨업
+{
+	public string objectId;
+	public string price;
+}
+
+public class ToS_OBJECT_AWAKEN : ToS_PACKETBASE           // S-2 : 오브젝트 각성
+{
+	public string objectId;
+}
+
+public class ToS_OPEN_COSTUME : ToS_PACKETBASE            // 의상 구매하기
+{
+	public string costumeId;
+	public string price;
+}

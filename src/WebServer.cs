@@ -162,6 +162,32 @@ public class WebServer : MonoBehaviour
 		Send<ToC_SALE_CARD>(new ToS_SALE_CARD { objectId = objectId_p, saleCount = saleCount_p }, null, onComplete_p);
 	}
 
+	public void SendUnlockObject(string objectId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_UNLOCK_OBJECT>(new ToS_UNLOCK_OBJECT { objectId = objectId_p }, null, onComplete_p);
+	}
+
+	/// <summary>
+	/// price_p: the level up's price as shown (TYPE:value); the server refuses another.
+	/// </summary>
+	public void SendObjectLevelUp(string objectId_p, string price_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_OBJECT_LEVEL_UP>(new ToS_OBJECT_LEVEL_UP { objectId = objectId_p, price = price_p }, null, onComplete_p);
+	}
+
+	/// <summary>
+	/// The awakening's rewards become the open-box results.
+	/// </summary>
+	public void SendObjectAwaken(string objectId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_OBJECT_AWAKEN>(new ToS_OBJECT_AWAKEN { objectId = objectId_p }, r => GameData.SetOpenBoxResultDatas(r.reward), onComplete_p);
+	}
+
+	public void SendOpenCostume(string costumeId_p, string price_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_OPEN_COSTUME>(new ToS_OPEN_COSTUME { costumeId = costumeId_p, price = price_p }, null, onComplete_p);
+	}
+
 	/// <summary>
 	/// isCurrencyReward_p: the event gives currency, so GameData.openBoxResultDatas keeps the last
 	/// box's cards; otherwise the reply's rewards become the open-box results.

@@ -242,6 +242,56 @@ namespace GameServer
                     r["reward"] = new JsonArray(id, MapOf(id).TrimEnd('s').ToUpper(), count.ToString());
                     break;
                 }
+                case "UNLOCK_OBJECT":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    JsonNode mission = account.Section("unlockMissions")[id];
+                    if (Int(o["level"]) > 0) throw new Refusal(id + " is already unlocked.");
+                    string[] progress = Str(mission).Split(':').Last().Split('/');
+                    if (mission == null) TakeCards(id, o, "levelUpCard");
+                    else if (int.Parse(progress[0]) < int.Parse(progress[1])) throw new Refusal("The unlock mission is not done yet.");
+                    o["level"] = 1;
+                    account.OpenCostume(id + "_C1");
+                    Grow(id, o);
+                    break;
+                }
+                case "OBJECT_LEVEL_UP":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    if (Int(o["level"]) == 0) throw new Refusal(id + " is locked.");
+                    if (Int(o["level"]) >= Int(o["maxLevel"])) throw new Refusal(id + " is at its top level.");
+                    if (Str(o["needAwaken"]) == "true") throw new Refusal(id + " needs its awakening first.");
+                    if (Str(q["price"]) != Str(o["levelUpPrice"])) throw new Refusal("The price has changed.");
+                    TakeCards(id, o, "levelUpCard");
+                    account.Spend(Str(o["levelUpPrice"]));
+                    o["level"] = Int(o["level"]) + 1;
+                    Grow(id, o);
+                    break;
+                }
+                case "OBJECT_AWAKEN":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    if (Str(o["needAwaken"]) != "true") throw new Refusal(id + " needs no awakening.");
+                    TakeCards(id, o, "awakenCard");
+                    o["needAwaken"] = false;
+                    string costume = account.ClosedCostumes().Where(c => c.StartsWith(id + "_")).OrderBy(c => c).FirstOrDefault();
+                    r["reward"] = Strings(costume == null ? new string[0] : new[] { account.OpenCostume(costume) });
+                    break;
+                }
+                case "OPEN_COSTUME":
+                {
+                    string code = Str(q["costumeId"]);
+                    JsonNode price = account.Section("prices")["COSTUME"]?[code];
+                    if (price == null) throw new Refusal(code + " is not sold.");
+                    account.CheckOwned(code.Split('_')[0]);
+                    if (Str(q["price"]) != Str(price["price"])) throw new Refusal("The price has changed.");
+                    account.Spend(Str(price["price"]));
+                    if (!account.OpenCostume(code).EndsWith("#NEW")) throw new Refusal(code + " is already yours.");
+                    break;
+                }
                 case "EVENT":
                     r["eventId"] = Str(q["eventId"]);
                     r["eventVal"] = Str(q["eventVal"]);
@@ -357,6 +407,24 @@ namespace GameServer
             while (selected.Count <= team) selected.Add("");
             selected[team] = code;
             account.Touch(MapOf(code), code.Split('_')[0]);
+        }
+
+        void TakeCards(string id, JsonObject o, string need)
+        {
+            if (Int(o["card"]) < Int(o[need])) throw new Refusal(string.Format("Not enough cards: {0} needed, {1} held.", Int(o[need]), Int(o["card"])));
+            account.Cards(id, -Int(o[need]));
+        }
+
+        /// <summary>After an unlock or level up (account "growth"): the next level takes more cards and
+        /// gold, and every awakenEvery levels an awakening is due first.</summary>
+        void Grow(string id, JsonObject o)
+        {
+            JsonObject growth = account.Section("growth");
+            int level = Int(o["level"]);
+            o["levelUpCard"] = Int(o["levelUpCard"]) + Int(growth["levelUpCard"]);
+            o["levelUpPrice"] = "GOLD:" + level * Int(growth["levelUpGold"]);
+            o["needAwaken"] = level % Math.Max(1, Int(growth["awakenEvery"])) == 0 && level < Int(o["maxLevel"]);
+            account.Touch(MapOf(id), id);
         }
 
         /// <summary>The account's guild as P_GuildInfoData, the player among its members; null when in none.</summary>
