@@ -288,4 +288,46 @@ public class CampTests : EngineTest
 		Assert.False(unlock.gameObject.activeSelf);
 		Assert.Empty(EngineLoop.exceptions);
 	}
+
+	[Fact]
+	public void AnAwakeningTakesItsCardsAndPutsOnTheCostumeItBrings()
+	{
+		JObject bolt = (JObject)account["characters"]["C002"];
+		bolt["level"] = 10;
+		bolt["card"] = 31;
+		bolt["needAwaken"] = true;
+		UICampPanel camp = OpenCamp();
+		Tap(Preview(camp, "C002_C1"));
+		Wait(3f);
+		Assert.True(camp.uiCampAwaken.gameObject.activeSelf);
+		Assert.Equal("31/30", camp.uiCampDetail.uiCard.lblExp.text);
+
+		TapAndWait(camp.uiCampAwaken.btnAwaken, () => GameData.GetCharacterData("C002").IsNeedAwakening() == false);
+
+		Assert.Equal(1, GameData.GetCharacterData("C002").cardCount);
+		Assert.True(camp.uiCampLevelUp.gameObject.activeSelf);
+		Assert.Equal("New costume!", UIGlobalUnLock.instance.lblTitle.text);
+		Assert.Equal("Bolt in Blue", UIGlobalUnLock.instance.lblCostumeName.text);
+		Assert.Equal("Score +2%", UIGlobalUnLock.instance.lblScoreBonusDesc.text);
+		Assert.True(camp.btnChar.sprFace.spriteName.EndsWith("C002_C2"));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AClosedCostumeWithAPriceIsBoughtAndPutOn()
+	{
+		UICampPanel camp = OpenCamp();
+		UIContentCampCostume knight = Array.Find(camp.uiCampCostume.GetComponentsInChildren<UIContentCampCostume>(), x => x.sprFace.spriteName == "Face_C001_C3");
+		Tap(knight);
+		Assert.Equal("Buy Dash the Knight for 50 Ruby?", UISystemPopup.instance.lblText.text);
+		int ruby = GameData.ruby;
+		TapAndWait(UISystemPopup.instance.btnOk, () => GameData.ruby != ruby);
+
+		Assert.Equal(ruby - 50, GameData.ruby);
+		Assert.True(GameData.GetCostumeData("C001_C3").isOpen);
+		Assert.Equal("Dash the Knight", UIGlobalUnLock.instance.lblCostumeName.text);
+		Assert.Equal("Face_C001_C3", camp.btnChar.sprFace.spriteName);
+		Assert.True(knight.objOn.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
+	}
 }
