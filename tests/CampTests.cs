@@ -186,6 +186,14 @@ public class CampTests : EngineTest
 		Assert.Equal("0/10", trade.lblExp.text);
 		Assert.True(trade.objSell.activeSelf);
 		Assert.False(trade.objPurchase.activeSelf);
+
+		Tap(trade.btnSell);
+		Assert.Equal("Sell 5 Skateboard card(s) for 100 crystals?", UISystemPopup.instance.lblText.text);
+		TapAndWait(UISystemPopup.instance.btnOk, () => GameData.crystal != 250);
+		Assert.Equal(350, GameData.crystal);
+		Assert.Equal("0/10", camp.uiCampDetail.uiCard.lblExp.text);
+		Assert.False(trade.gameObject.activeSelf);
+		Assert.True(UIGlobalCurrency.instance.gameObject.activeSelf);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
