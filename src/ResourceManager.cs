@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using JsonFx.Json;
 using UnityEngine;
 
@@ -62,6 +63,28 @@ public class ResourceManager : MonoBehaviour
 	public CharacterAnimation GetCharacterAnimation(string code_p, bool unload_p = true)
 	{
 		return GetAssetResource<CharacterAnimation>("Character/" + code_p, unload_p);
+	}
+
+	/// <summary>
+	/// A stage background by its code (the map's theme), from Background/.
+	/// </summary>
+	public GameBackground GetGameBackground(string code_p, bool unload_p = true)
+	{
+		return GetAssetResource<GameBackground>("Background/" + code_p, unload_p);
+	}
+
+	/// <summary>
+	/// A stage's maps from GameMap/&lt;name&gt;.json: a list of {"option", "land", "element"}, one for
+	/// each map in their order.
+	/// </summary>
+	public GameMapData GetGameMapData(string mapName_p)
+	{
+		GameMapData mapData = new GameMapData();
+		foreach (Dictionary<string, string> map in JsonReader.Deserialize<List<Dictionary<string, string>>>(LoadResourceTextAsset("GameMap/" + mapName_p).text))
+		{
+			mapData.AddMap(map["option"], map["land"], map["element"]);
+		}
+		return mapData;
 	}
 
 	public TextAsset LoadResourceTextAsset(string name_p)
@@ -208,5 +231,57 @@ public class ResourceManager : MonoBehaviour
 		if (loadingTips.TryGetValue("COMMON", out found)) tips.AddRange(found);
 
 		return tips.Count > 0 ? tips[Random.Range(0, tips.Count)] : null;
+	}
+
+	private Dictionary<string, StoryData> storyDatas;
+	private ILookup<string, TextScriptData> textScriptDatas;
+	private ILookup<string, TextBoxData> textBoxDatas;
+
+	/// <summary>
+	/// A data table: a JSON list of rows, the first naming the columns, each other one the
+	/// constructor's arguments of T in order.
+	/// </summary>
+	private List<T> LoadTable<T>(string name_p)
+	{
+		TextAsset text = LoadResourceTextAsset(name_p);
+		return text == null ? new List<T>() : JsonReader.Deserialize<List<string[]>>(text.text).Skip(1).Select(row => (T)System.Activator.CreateInstance(typeof(T), row)).ToList();
+	}
+
+	/// <summary>
+	/// A story stage of data_story; null when there is none.
+	/// </summary>
+	public StoryData GetStoryData(string stageId_p)
+	{
+		if (storyDatas == null)
+		{
+			storyDatas = LoadTable<StoryData>("data_story").ToDictionary(x => x.id);
+		}
+		StoryData data;
+		storyDatas.TryGetValue(stageId_p, out data);
+		return data;
+	}
+
+	/// <summary>
+	/// The lines of a dialogue script (data_text_script), in order; empty when there is none.
+	/// </summary>
+	public List<TextScriptData> GetTextScriptDatas(string id_p)
+	{
+		if (textScriptDatas == null)
+		{
+			textScriptDatas = LoadTable<TextScriptData>("data_text_script").ToLookup(x => x.id);
+		}
+		return textScriptDatas[id_p].ToList();
+	}
+
+	/// <summary>
+	/// The steps of a speech bubble sequence (data_text_box), in order; empty when there is none.
+	/// </summary>
+	public List<TextBoxData> GetTextBoxDatas(string id_p)
+	{
+		if (textBoxDatas == null)
+		{
+			textBoxDatas = LoadTable<TextBoxData>("data_text_box").ToLookup(x => x.id);
+		}
+		return textBoxDatas[id_p].ToList();
 	}
 }
