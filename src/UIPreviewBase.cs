@@ -26,14 +26,20 @@ public class UIPreviewBase : MonoBehaviour
 			{
 				Destroy(charAni.gameObject);
 			}
-			charAni = ResourceManager.instance.GetCharacterAnimation(id_p);
-			charAni.transform.parent = transform;
-			charAni.transform.localPosition = Vector3.zero;
-			charAni.transform.localScale = Vector3.one;
-			charAni.Init();
+			charAni = LoadModel(id_p, transform);
 		}
 		id = id_p;
 		charAni.StartAnimation(IDLE_ANIMATION, true);
+	}
+
+	protected CharacterAnimation LoadModel(string id_p, Transform parent_p)
+	{
+		CharacterAnimation model = ResourceManager.instance.GetCharacterAnimation(id_p);
+		model.transform.parent = parent_p;
+		model.transform.localPosition = Vector3.zero;
+		model.transform.localScale = Vector3.one;
+		model.Init();
+		return model;
 	}
 
 	/// <summary>
@@ -41,19 +47,9 @@ public class UIPreviewBase : MonoBehaviour
 	/// </summary>
 	public void SetSaturation(bool isGray_p, float value_p)
 	{
-		SetMaterialFloat("_Saturation", isGray_p ? 0f : value_p);
-	}
-
-	protected Renderer[] GetRenderers()
-	{
-		return charAni != null ? charAni.GetComponentsInChildren<Renderer>(true) : new Renderer[0];
-	}
-
-	protected void SetMaterialFloat(string name_p, float value_p)
-	{
-		foreach (Renderer renderer in GetRenderers())
+		foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
 		{
-			renderer.material.SetFloat(name_p, value_p);
+			renderer.material.SetFloat("_Saturation", isGray_p ? 0f : value_p);
 		}
 	}
 }

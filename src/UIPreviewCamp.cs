@@ -2,9 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// One object on the camp carousel (a content of the UICircleScrollCamp it sits under): its model
-/// in the costume worn, grey while locked, with a badge when its cards are enough for the next
-/// step. Nearer (larger) previews draw above farther ones and are less blurred. Touches on it turn
-/// the carousel; a tap brings it to the front.
+/// in the costume worn with a mirror image under it, grey while locked, with a badge when its cards
+/// are enough for the next step. Nearer (larger) previews draw above farther ones and are less
+/// blurred. Touches on it turn the carousel; a tap brings it to the front.
 /// </summary>
 [RequireComponent(typeof(UICircleScrollContent))]
 public class UIPreviewCamp : UIPreviewBase
@@ -12,15 +12,20 @@ public class UIPreviewCamp : UIPreviewBase
 	public const string SELECT_ANIMATION = "select";
 	private const int ORDER_PER_SCALE = 100;
 
+	public Transform reflectRoot;
 	public GameObject objBadge;
 
 	public int minOrder { get; private set; }
 	public int maxOrder { get; private set; }
 
+	private CharacterAnimation reflect;
+
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		reflectRoot = null;
 		objBadge = null;
+		reflect = null;
 	}
 
 	private void Update()
@@ -28,6 +33,7 @@ public class UIPreviewCamp : UIPreviewBase
 		if (charAni != null && charAni.GetLastAnimationName() == SELECT_ANIMATION && charAni.IsAniEndTime())
 		{
 			charAni.StartAnimation(IDLE_ANIMATION, true);
+			reflect.StartAnimation(IDLE_ANIMATION, true);
 		}
 	}
 
@@ -65,7 +71,16 @@ public class UIPreviewCamp : UIPreviewBase
 
 	public void LoadPreview(string costumeId_p, bool isOpen_p)
 	{
+		if (reflect == null || id != costumeId_p)
+		{
+			if (reflect != null)
+			{
+				Destroy(reflect.gameObject);
+			}
+			reflect = LoadModel(costumeId_p, reflectRoot);
+		}
 		LoadPreview(costumeId_p);
+		reflect.StartAnimation(IDLE_ANIMATION, true);
 		SetSaturation(isOpen_p == false, 1f);
 		RefreshBadge();
 	}
@@ -92,19 +107,19 @@ public class UIPreviewCamp : UIPreviewBase
 	}
 
 	/// <summary>
-	/// The previews out of the front go back to their idle loop, and their floor reflection with them.
+	/// The mirror image plays what the model plays, or idles.
 	/// </summary>
 	public void RefreshReflectAnimation(bool isIdle_p)
 	{
-		if (isIdle_p && charAni != null)
+		if (reflect != null)
 		{
-			charAni.StartAnimation(IDLE_ANIMATION, true);
+			reflect.StartAnimation(isIdle_p ? IDLE_ANIMATION : charAni.GetLastAnimationName(), isIdle_p || charAni.GetNowSkelAni().loop);
 		}
 	}
 
 	public void SetSortingOrder()
 	{
-		Renderer[] renderers = GetRenderers();
+		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
 		minOrder = Mathf.RoundToInt(transform.localScale.x * ORDER_PER_SCALE);
 		maxOrder = minOrder + Mathf.Max(0, renderers.Length - 1);
 		for (int i = 0; i < renderers.Length; i++)
@@ -114,13 +129,16 @@ public class UIPreviewCamp : UIPreviewBase
 	}
 
 	/// <summary>
-	/// The reflection on the floor: its offset from the model and its alpha.
+	/// The mirror image sits upside down at (x_p, y_p) from the model, alpha_p opaque.
 	/// </summary>
 	public void SetReflect(float x_p, float y_p, float alpha_p)
 	{
-		SetMaterialFloat("_ReflectX", x_p);
-		SetMaterialFloat("_ReflectY", y_p);
-		SetMaterialFloat("_ReflectAlpha", alpha_p);
+		reflectRoot.localPosition = new Vector3(x_p, y_p, 0f);
+		reflectRoot.localScale = new Vector3(1f, -1f, 1f);
+		foreach (Renderer renderer in reflectRoot.GetComponentsInChildren<Renderer>(true))
+		{
+			renderer.material.color = new Color(1f, 1f, 1f, alpha_p);
+		}
 	}
 
 	/// <summary>
@@ -129,6 +147,9 @@ public class UIPreviewCamp : UIPreviewBase
 	/// </summary>
 	public void SetBlur(float angle_p)
 	{
-		SetMaterialFloat("_Blur", Mathf.Abs(Mathf.DeltaAngle(angle_p, -90f)) / 180f);
+		foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
+		{
+			renderer.material.SetFloat("_Blur", Mathf.Abs(Mathf.DeltaAngle(angle_p, -90f)) / 180f);
+		}
 	}
 }
