@@ -338,4 +338,23 @@ public class CampTests : EngineTest
 		Assert.True(knight.objOn.activeSelf);
 		Assert.Empty(EngineLoop.exceptions);
 	}
+
+	[Fact]
+	public void TheFirstCampVisitClearsTheCampTutorialAndPlaysItsDialogue()
+	{
+		account["completedTutorials"] = new JArray("TUTO_START");
+		UICampPanel camp = OpenCamp();
+		RunUntil(() => GameData.IsCompletedTutorial("TUTO_CAMP"));
+		UIDialoguePanel dialogue = DialogueManager.instance.uiDialoguePanel;
+		Assert.True(dialogue.gameObject.activeInHierarchy);
+		Assert.Equal("Guide", dialogue.dialogueBox.lblName.text);
+		Wait(1.5f);
+
+		Tap(dialogue.btnSkip);
+		Wait(1f);
+		Assert.False(dialogue.gameObject.activeInHierarchy);
+		Assert.True(camp.btnChar.isOn);
+		Assert.Equal(0, camp.uiCircleScroll.GetNowPage());
+		Assert.Empty(EngineLoop.exceptions);
+	}
 }
