@@ -92,6 +92,24 @@ public class Lobby : MonoBehaviour
 		}
 	}
 
+	#region Shop
+	private UIShopPanel uiShopPanel;
+
+	/// <summary>
+	/// Opens the shop on the page that shopType_p names (a UIShopPanel.ShopType), the first page
+	/// when empty.
+	/// </summary>
+	public void GoShop(string shopType_p)
+	{
+		if (uiShopPanel == null)
+		{
+			uiShopPanel = ResourceManager.instance.LoadResource<UIShopPanel>("UIPanel/UIShopPanel");
+		}
+		PushMenu(MenuState.Shop, uiShopPanel);
+		uiShopPanel.Open(shopType_p);
+	}
+	#endregion
+
 	public void RefreshMenuDatas()
 	{
 	}

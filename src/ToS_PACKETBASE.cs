@@ -50,6 +50,13 @@ public class ToS_PURCHASE_PRODUCT : ToS_PACKETBASE        // H-6 : 제품 구매
 	public string price;
 }
 
+public class ToS_PAYMENT : ToS_PACKETBASE                 // 결제 확인 (store receipt)
+{
+	public string productId;
+	public string orderId;
+	public string purchaseToken;
+}
+
 public class ToS_PLAY_GAME : ToS_PACKETBASE               // 플레이게임
 {
 	public string mode;

@@ -184,6 +184,14 @@ public class WebServer : MonoBehaviour
 		}, onComplete_p);
 	}
 
+	/// <summary>
+	/// A purchase the store was paid for: the server checks it and grants the product.
+	/// </summary>
+	public void SendPayment(string productId_p, string orderId_p, string purchaseToken_p, OnCompleteRequest onComplete_p, OnErrorRequest onError_p)
+	{
+		Send<ToC_PAYMENT>(GetGameUrl(), new ToS_PAYMENT { productId = productId_p, orderId = orderId_p, purchaseToken = purchaseToken_p }, null, onComplete_p, onError_p);
+	}
+
 	public void SendRefreshMissionData(OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_REFRESH_MISSION_DATA>(new ToS_REFRESH_MISSION_DATA(), null, onComplete_p);

@@ -1,6 +1,6 @@
-// Stand-in for the game engine's (Unity's) runtime services: Debug, Application, Screen,
-// Input (fed by the host), PlayerPrefs (kept in a file), Random, LayerMask and the attributes
-// that the scripts carry.
+// Stand-in for the game engine's (Unity's) runtime services: Debug, Application, Screen, the
+// clipboard (GUIUtility), Input (fed by the host), PlayerPrefs (kept in a file), Random, LayerMask
+// and the attributes that the scripts carry.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +68,12 @@ namespace UnityEngine
         public static int sleepTimeout;
         public static bool fullScreen = true;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+    }
+
+    public static class GUIUtility
+    {
+        /// <summary>The system clipboard: what was copied last.</summary>
+        public static string systemCopyBuffer = "";
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
