@@ -4,7 +4,8 @@
 // and answered from the account and the request, one at a time under the server's lock. A
 // refusal is {"errorPopup": {"title", "text", "link", "options"}} and leaves the account as it was.
 // A shop price may carry "then": the price it becomes after a FREE use or when the player can no
-// longer pay it (a FREE one without it becomes SOLD_OUT).
+// longer pay it (a FREE one without it becomes SOLD_OUT). PAYMENT grants a real-money product once
+// per store order; it trusts the order, as no store stands behind it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -253,6 +254,9 @@ namespace GameServer
                     if (price != null && Str(price["price"]) != "SOLD_OUT") r["productId"] = Str(q["productId"]);
                     break;
                 }
+                case "PAYMENT":
+                    Pay(Str(q["productId"]), Str(q["orderId"]));
+                    break;
                 case "REFRESH_MISSION_DATA":
                     foreach (string id in account.Section("missions").Select(e => e.Key).ToList()) account.Touch("missions", id);
                     r["dailyLeftSec"] = DailyLeftSec;
@@ -402,6 +406,54 @@ namespace GameServer
                 ["ext"] = new JsonObject { ["GDNAME"] = Str(account.data["guild"]?["guildName"]) },
             };
             return list;
+        }
+
+        /// <summary>
+        /// Grants a real-money product that the store was paid for, once an order: a ruby product, or
+        /// an event's package ("ID=..|PRICE=..|PACKAGE=rewards"), which the event then marks bought.
+        /// </summary>
+        void Pay(string productId, string orderId)
+        {
+            JsonArray orders = (account.data["paidOrders"] ?? (account.data["paidOrders"] = new JsonArray())).AsArray();
+            if (orderId == "" || orders.Any(o => Str(o) == orderId)) throw new Refusal("This payment was already used.");
+            orders.Add(orderId);
+            JsonNode ruby = account.Section("prices")["RUBY_PRODUCT"]?[productId];
+            if (ruby != null)
+            {
+                account.Grant(Str(ruby["product"]));
+                return;
+            }
+            foreach (KeyValuePair<string, JsonNode> e in account.Section("events"))
+                foreach (KeyValuePair<string, JsonNode> f in e.Value.AsObject())
+                {
+                    Dictionary<string, string> product = Str(f.Value).Split('|').Select(x => x.Split('=')).Where(x => x.Length == 2).ToDictionary(x => x[0], x => x[1]);
+                    if (!product.ContainsKey("ID") || product["ID"] != productId) continue;
+                    JsonObject evt = e.Value.AsObject();
+                    string key = f.Key;
+                    switch (e.Key)
+                    {
+                        case "EVT_CHAMPIONPACKAGE":
+                            string tier = key.Replace("_PRD", ""), state = Str(evt[tier]);
+                            if (new[] { "PURCHASED", "LOCKED", "EXPIRED" }.Contains(state) || state.StartsWith("LEFTSEC:-")) throw new Refusal("This package can not be bought now.");
+                            evt[tier] = "PURCHASED";
+                            break;
+                        case "EVT_RANKUPBONUS":
+                            if (Str(evt["RUBY_OWNED"]) == "Y") throw new Refusal("The ruby track is already bought.");
+                            evt["RUBY_OWNED"] = "Y";
+                            break;
+                        case "EVT_SEASON2PACKAGE":
+                            evt[key] = "";
+                            break;
+                        default:
+                            if (Int(evt["COUNT"]) <= 0) throw new Refusal("Sold out.");
+                            evt["COUNT"] = (Int(evt["COUNT"]) - 1).ToString();
+                            break;
+                    }
+                    account.Touch("events", e.Key);
+                    account.Grant(product.ContainsKey("PACKAGE") ? product["PACKAGE"] : "");
+                    return;
+                }
+            throw new Refusal("No such product.");
         }
 
         /// <summary>Receives an event's reward or buys its box; refused when there is nothing (more) to receive.</summary>
