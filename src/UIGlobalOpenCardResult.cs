@@ -164,7 +164,7 @@ public class UIGlobalOpenCardResult : MonoBehaviour
         if (resultData.isCostume)
         {
             // A costume card blocks taps on other cards; the lock is released when its new or
-            // crystal badge finishes.
+            // crystal badge finishes, or after the reveal when it has neither.
             UIGlobalOpenCard.instance.SetBtnClickLock(true);
         }
 
@@ -317,6 +317,10 @@ public class UIGlobalOpenCardResult : MonoBehaviour
             else if (resultData.isCrystal)
             {
                 StartCrystalBadge(OnCompleteCrystalBadge);
+            }
+            else
+            {
+                UIGlobalOpenCard.instance.SetBtnClickLock(false);
             }
         }
         else

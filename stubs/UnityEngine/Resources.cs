@@ -1,7 +1,9 @@
 // Stand-in for the game engine's (Unity's) Resources: text assets are read from the Resources
 // folder beside the program; a prefab asked for by component type is a blank prefab, the
 // component on an object with each serialized reference field filled by a blank child carrying
-// that component; art (textures, clips, materials, fonts) is a blank placeholder.
+// that component; art (textures, clips, materials, fonts) is a blank placeholder. An array or
+// list of objects gets blankArrayLength entries, or the number that BlankPrefabs.json in the
+// Resources folder gives the field ("Type.field": n), where the game counts on the prefab's.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +21,7 @@ namespace UnityEngine
         public static int blankArrayLength = 4;
 
         const int MaxDepth = 5;
+        static Dictionary<string, int> arrayLengths;
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", "" };
 
@@ -108,7 +111,7 @@ namespace UnityEngine
                     {
                         Type et = ft.GetElementType();
                         if (value != null && ((Array)value).Length > 0) continue;
-                        int n = Fillable(et) ? blankArrayLength : 0;
+                        int n = Fillable(et) ? ArrayLength(t, f.Name) : 0;
                         Array a = Array.CreateInstance(et, n);
                         for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path), i);
                         f.SetValue(c, a);
@@ -119,7 +122,7 @@ namespace UnityEngine
                         Type et = ft.GetGenericArguments()[0];
                         IList list = (IList)(value ?? Activator.CreateInstance(ft));
                         if (list.Count == 0 && Fillable(et))
-                            for (int i = 0; i < blankArrayLength; i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path));
+                            for (int i = 0; i < ArrayLength(t, f.Name); i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path));
                         f.SetValue(c, list);
                         continue;
                     }
@@ -128,6 +131,17 @@ namespace UnityEngine
                     else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
                 }
             }
+        }
+
+        static int ArrayLength(Type owner, string field)
+        {
+            if (arrayLengths == null)
+            {
+                string file = Path.Combine(directory, "BlankPrefabs.json");
+                arrayLengths = File.Exists(file) ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(file)) : new Dictionary<string, int>();
+            }
+            int n;
+            return arrayLengths.TryGetValue(owner.Name + "." + field, out n) ? n : blankArrayLength;
         }
 
         static bool Fillable(Type t)
