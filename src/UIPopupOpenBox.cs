@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A bought or received box opening: the gold and ruby it gave burst out as coins
-/// (UIBounceCoinMaker), then its cards open in UIGlobalOpenCard, which offers to buy the box again
-/// at priceData. The popup closes by itself.
+/// A bought or received box opening: the currencies it cost or gave count to their new amounts
+/// (UIGlobalCurrency), the gold and ruby it gave burst out as coins (UIBounceCoinMaker), then its
+/// cards open in UIGlobalOpenCard, which offers to buy the box again at priceData. The popup
+/// closes by itself.
 /// </summary>
 public class UIPopupOpenBox : UIPopupBase
 {
@@ -62,6 +63,8 @@ public class UIPopupOpenBox : UIPopupBase
 
 		sprBox.spriteName = "Img_Box_" + boxType_p;
 		uiBounceCoinMaker.Disable();
+		if (GameData.isChangedCurrency)
+			UIGlobalCurrency.instance.OpenWithCenterNotice(null, null, TextDataManager.instance.GetText("POPUP_OPEN_BOX_NOTICE"));
 
 		StopCoroutine("OpenBoxProcess");
 		StartCoroutine("OpenBoxProcess");

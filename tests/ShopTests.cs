@@ -128,7 +128,9 @@ public class ShopTests : EngineTest
 		Tap(shop.uiCardProducts[1].btnPurchase);
 		Assert.Equal("Buy Gold Box for 3000 Gold?", UISystemPopup.instance.lblText.text);
 		Tap(UISystemPopup.instance.btnOk);
-		RunUntil(() => UIPopupOpenBox.instance.gameObject.activeSelf);
+		RunUntil(() => GameData.gold != gold);
+		Assert.True(UIPopupOpenBox.instance.gameObject.activeSelf);
+		Assert.Equal("-3,000", UIGlobalCurrency.instance.lblGoldGain.text);
 		RunUntil(() => !UIPopupOpenBox.instance.gameObject.activeSelf);
 
 		Assert.Equal(gold - 3000, GameData.gold);
