@@ -139,4 +139,24 @@ public class Lobby : MonoBehaviour
 		uiGuildPanel.Open();
 	}
 	#endregion Guild
+
+	#region Story
+	[System.NonSerialized]
+	public UIStoryPanel uiStoryPanel;
+
+	/// <summary>
+	/// Opens the story panel once the account's story regions have arrived.
+	/// </summary>
+	public void GoStory(string stageID_p)
+	{
+		WebServer.instance.SendStoryRegionDatas(() => {
+			if (uiStoryPanel == null)
+			{
+				uiStoryPanel = ResourceManager.instance.LoadResource<UIStoryPanel>("UIPanel/UIStoryPanel");
+			}
+			uiStoryPanel.Open(stageID_p);
+			PushMenu(MenuState.Story, uiStoryPanel);
+		});
+	}
+	#endregion
 }
