@@ -50,6 +50,13 @@ public class ToS_PURCHASE_PRODUCT : ToS_PACKETBASE        // H-6 : 제품 구매
 	public string price;
 }
 
+public class ToS_PAYMENT : ToS_PACKETBASE                 // 결제 확인 (store receipt)
+{
+	public string productId;
+	public string orderId;
+	public string purchaseToken;
+}
+
 public class ToS_PLAY_GAME : ToS_PACKETBASE               // 플레이게임
 {
 	public string mode;
@@ -120,4 +127,26 @@ public class ToS_CHAMP_INVITE_GUILD_MEMBER : ToS_PACKETBASE // 챔피언십 방 
 
 public class ToS_STORY_REGION_DATAS : ToS_PACKETBASE      // M-1 : 스토리 스테이지 전체 데이타 요청
 {
+}
+
+public class ToS_UNLOCK_OBJECT : ToS_PACKETBASE           // S-0 : 오브젝트 해금
+{
+	public string objectId;
+}
+
+public class ToS_OBJECT_LEVEL_UP : ToS_PACKETBASE         // S-1 : 오브젝트 레벨업
+{
+	public string objectId;
+	public string price;
+}
+
+public class ToS_OBJECT_AWAKEN : ToS_PACKETBASE           // S-2 : 오브젝트 각성
+{
+	public string objectId;
+}
+
+public class ToS_OPEN_COSTUME : ToS_PACKETBASE            // 의상 구매하기
+{
+	public string costumeId;
+	public string price;
 }

@@ -4,7 +4,8 @@
 // and answered from the account and the request, one at a time under the server's lock. A
 // refusal is {"errorPopup": {"title", "text", "link", "options"}} and leaves the account as it was.
 // A shop price may carry "then": the price it becomes after a FREE use or when the player can no
-// longer pay it (a FREE one without it becomes SOLD_OUT).
+// longer pay it (a FREE one without it becomes SOLD_OUT). PAYMENT grants a real-money product once
+// per store order; it trusts the order, as no store stands behind it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -251,6 +252,56 @@ namespace GameServer
                     r["reward"] = new JsonArray(id, MapOf(id).TrimEnd('s').ToUpper(), count.ToString());
                     break;
                 }
+                case "UNLOCK_OBJECT":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    JsonNode mission = account.Section("unlockMissions")[id];
+                    if (Int(o["level"]) > 0) throw new Refusal(id + " is already unlocked.");
+                    string[] progress = Str(mission).Split(':').Last().Split('/');
+                    if (mission == null) TakeCards(id, o, "levelUpCard");
+                    else if (int.Parse(progress[0]) < int.Parse(progress[1])) throw new Refusal("The unlock mission is not done yet.");
+                    o["level"] = 1;
+                    account.OpenCostume(id + "_C1");
+                    Grow(id, o);
+                    break;
+                }
+                case "OBJECT_LEVEL_UP":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    if (Int(o["level"]) == 0) throw new Refusal(id + " is locked.");
+                    if (Int(o["level"]) >= Int(o["maxLevel"])) throw new Refusal(id + " is at its top level.");
+                    if (Str(o["needAwaken"]) == "true") throw new Refusal(id + " needs its awakening first.");
+                    if (Str(q["price"]) != Str(o["levelUpPrice"])) throw new Refusal("The price has changed.");
+                    TakeCards(id, o, "levelUpCard");
+                    account.Spend(Str(o["levelUpPrice"]));
+                    o["level"] = Int(o["level"]) + 1;
+                    Grow(id, o);
+                    break;
+                }
+                case "OBJECT_AWAKEN":
+                {
+                    string id = Str(q["objectId"]);
+                    JsonObject o = account.Object(id);
+                    if (Str(o["needAwaken"]) != "true") throw new Refusal(id + " needs no awakening.");
+                    TakeCards(id, o, "awakenCard");
+                    o["needAwaken"] = false;
+                    string costume = account.ClosedCostumes().Where(c => c.StartsWith(id + "_")).OrderBy(c => c).FirstOrDefault();
+                    r["reward"] = Strings(costume == null ? new string[0] : new[] { account.OpenCostume(costume) });
+                    break;
+                }
+                case "OPEN_COSTUME":
+                {
+                    string code = Str(q["costumeId"]);
+                    JsonNode price = account.Section("prices")["COSTUME"]?[code];
+                    if (price == null) throw new Refusal(code + " is not sold.");
+                    account.CheckOwned(code.Split('_')[0]);
+                    if (Str(q["price"]) != Str(price["price"])) throw new Refusal("The price has changed.");
+                    account.Spend(Str(price["price"]));
+                    if (!account.OpenCostume(code).EndsWith("#NEW")) throw new Refusal(code + " is already yours.");
+                    break;
+                }
                 case "EVENT":
                     r["eventId"] = Str(q["eventId"]);
                     r["eventVal"] = Str(q["eventVal"]);
@@ -262,6 +313,9 @@ namespace GameServer
                     if (price != null && Str(price["price"]) != "SOLD_OUT") r["productId"] = Str(q["productId"]);
                     break;
                 }
+                case "PAYMENT":
+                    Pay(Str(q["productId"]), Str(q["orderId"]));
+                    break;
                 case "REFRESH_MISSION_DATA":
                     foreach (string id in account.Section("missions").Select(e => e.Key).ToList()) account.Touch("missions", id);
                     r["dailyLeftSec"] = DailyLeftSec;
@@ -410,6 +464,24 @@ namespace GameServer
             account.Touch(MapOf(code), code.Split('_')[0]);
         }
 
+        void TakeCards(string id, JsonObject o, string need)
+        {
+            if (Int(o["card"]) < Int(o[need])) throw new Refusal(string.Format("Not enough cards: {0} needed, {1} held.", Int(o[need]), Int(o["card"])));
+            account.Cards(id, -Int(o[need]));
+        }
+
+        /// <summary>After an unlock or level up (account "growth"): the next level takes more cards and
+        /// gold, and every awakenEvery levels an awakening is due first.</summary>
+        void Grow(string id, JsonObject o)
+        {
+            JsonObject growth = account.Section("growth");
+            int level = Int(o["level"]);
+            o["levelUpCard"] = Int(o["levelUpCard"]) + Int(growth["levelUpCard"]);
+            o["levelUpPrice"] = "GOLD:" + level * Int(growth["levelUpGold"]);
+            o["needAwaken"] = level % Math.Max(1, Int(growth["awakenEvery"])) == 0 && level < Int(o["maxLevel"]);
+            account.Touch(MapOf(id), id);
+        }
+
         /// <summary>The account's guild as P_GuildInfoData, the player among its members; null when in none.</summary>
         JsonObject GuildInfo(string userId)
         {
@@ -453,6 +525,54 @@ namespace GameServer
                 ["ext"] = new JsonObject { ["GDNAME"] = Str(account.data["guild"]?["guildName"]) },
             };
             return list;
+        }
+
+        /// <summary>
+        /// Grants a real-money product that the store was paid for, once an order: a ruby product, or
+        /// an event's package ("ID=..|PRICE=..|PACKAGE=rewards"), which the event then marks bought.
+        /// </summary>
+        void Pay(string productId, string orderId)
+        {
+            JsonArray orders = (account.data["paidOrders"] ?? (account.data["paidOrders"] = new JsonArray())).AsArray();
+            if (orderId == "" || orders.Any(o => Str(o) == orderId)) throw new Refusal("This payment was already used.");
+            orders.Add(orderId);
+            JsonNode ruby = account.Section("prices")["RUBY_PRODUCT"]?[productId];
+            if (ruby != null)
+            {
+                account.Grant(Str(ruby["product"]));
+                return;
+            }
+            foreach (KeyValuePair<string, JsonNode> e in account.Section("events"))
+                foreach (KeyValuePair<string, JsonNode> f in e.Value.AsObject())
+                {
+                    Dictionary<string, string> product = Str(f.Value).Split('|').Select(x => x.Split('=')).Where(x => x.Length == 2).ToDictionary(x => x[0], x => x[1]);
+                    if (!product.ContainsKey("ID") || product["ID"] != productId) continue;
+                    JsonObject evt = e.Value.AsObject();
+                    string key = f.Key;
+                    switch (e.Key)
+                    {
+                        case "EVT_CHAMPIONPACKAGE":
+                            string tier = key.Replace("_PRD", ""), state = Str(evt[tier]);
+                            if (new[] { "PURCHASED", "LOCKED", "EXPIRED" }.Contains(state) || state.StartsWith("LEFTSEC:-")) throw new Refusal("This package can not be bought now.");
+                            evt[tier] = "PURCHASED";
+                            break;
+                        case "EVT_RANKUPBONUS":
+                            if (Str(evt["RUBY_OWNED"]) == "Y") throw new Refusal("The ruby track is already bought.");
+                            evt["RUBY_OWNED"] = "Y";
+                            break;
+                        case "EVT_SEASON2PACKAGE":
+                            evt[key] = "";
+                            break;
+                        default:
+                            if (Int(evt["COUNT"]) <= 0) throw new Refusal("Sold out.");
+                            evt["COUNT"] = (Int(evt["COUNT"]) - 1).ToString();
+                            break;
+                    }
+                    account.Touch("events", e.Key);
+                    account.Grant(product.ContainsKey("PACKAGE") ? product["PACKAGE"] : "");
+                    return;
+                }
+            throw new Refusal("No such product.");
         }
 
         /// <summary>Receives an event's reward or buys its box; refused when there is nothing (more) to receive.</summary>
