@@ -1,6 +1,6 @@
 /// <summary>
 /// One championship warp stage (Resources/ChampionshipData.json): the best score it takes, the
-/// requirement text id and its score and gold bonuses (%).
+/// requirement text id, its score and gold bonuses (%) and the map it starts on (GameMap/).
 /// </summary>
 public class ChampionshipData
 {
@@ -8,4 +8,5 @@ public class ChampionshipData
 	public string requireText;
 	public int scoreBonus;
 	public int goldBonus;
+	public string map;
 }

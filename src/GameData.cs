@@ -101,7 +101,7 @@ public class GameData
 	public static int championshipLeague;
 	public static int championshipLastLeague;
 	public static long championshipLastLeagueScore;
-	// How the last term ended for the player (PROMOTION, DEMOTION, KEEPING); empty once told.
+	// How the last term ended for the player (PROMOTION, DEMOTION, KEEPING), kept until it is shown.
 	public static string championshipTierResult;
 	public static float myChampionshipBestScore;
 	public static int championshipResetLeftsec;
@@ -392,7 +392,9 @@ public class GameData
 		championshipLeague = (int)data_p.termGrade;
 		championshipLastLeague = (int)data_p.lastTermGrade;
 		championshipLastLeagueScore = data_p.lastTermScore;
-		championshipTierResult = data_p.tierResult;
+		if (string.IsNullOrEmpty(data_p.tierResult) == false) {
+			championshipTierResult = data_p.tierResult;
+		}
 		myChampionshipBestScore = data_p.termScore;
 		championshipResetLeftsec = (int)data_p.resetLeftsec + (int)Time.realtimeSinceStartup;
 		championshipLeagueUserDatas = ToRankingList(data_p.termLeagueDatas);

@@ -148,19 +148,6 @@ public class Lobby : MonoBehaviour
 		uiThemaPanel.Open();
 	}
 
-	/// <summary>
-	/// A special mode's game (BATTLE, THEMA_RUN): the server takes a ticket, or the paid play, and
-	/// the game scene plays that mode.
-	/// </summary>
-	public void StartSpecialGame(string mode_p)
-	{
-		WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, mode_p, 1, () => {
-			PlaySetting setting = GameData.curPlaySetting;
-			GamePlayData.SetGamePlayDatas(mode_p, null, setting.character, setting.ride, setting.pet, setting.capsule);
-			SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.NORMAL, true);
-		});
-	}
-
 	public void GoChampionship()
 	{
 		WebServer.instance.SendRefreshTermRecord(() => {
@@ -192,8 +179,8 @@ public class Lobby : MonoBehaviour
 	public void StartChampionshipGame(int startStage_p, bool isSinglePlay_p)
 	{
 		PlaySetting setting = GameData.curPlaySetting;
-		GamePlayData.SetGamePlayDatas(isSinglePlay_p ? "CHAMPIONSHIP" : "CHAMPIONSHIP_PARTY", null, setting.character, setting.ride, setting.pet, setting.capsule);
 		ChampionshipData stage = ResourceManager.instance.GetChampionshipDataList()[startStage_p];
+		GamePlayData.SetGamePlayDatas(isSinglePlay_p ? "CHAMPIONSHIP" : "CHAMPIONSHIP_PARTY", ResourceManager.instance.GetGameMapData(stage.map), setting.character, setting.ride, setting.pet, setting.capsule);
 		GamePlayData.readyChampionShipLevel = startStage_p;
 		GamePlayData.readyChampionShipScoreBonus = stage.scoreBonus;
 		GamePlayData.readyChampionShipGoldBonus = stage.goldBonus;

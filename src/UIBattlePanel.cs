@@ -50,6 +50,6 @@ public class UIBattlePanel : UIPanelBase
 
 	public void StartGame()
 	{
-		Lobby.instance.StartSpecialGame("BATTLE");
+		GamePlay.StartGame("BATTLE", GameData.todayBattleList[0].mapId);
 	}
 }

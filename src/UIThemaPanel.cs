@@ -72,6 +72,7 @@ public class UIThemaPanel : UIPanelBase
 
 	public void StartSingleGame()
 	{
-		Lobby.instance.StartSpecialGame("THEMA_RUN");
+		// A theme runs on the stage of its code (GameMap/STAGE_1 is the forest).
+		GamePlay.StartGame("THEMA_RUN", "STAGE_" + GameData.themaRunInfoData.GetThemaCode());
 	}
 }

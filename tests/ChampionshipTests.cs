@@ -278,6 +278,8 @@ public class ChampionshipTests : EngineTest
 		Assert.Equal(2, GameData.championshipPartyPlayerDatas.Count);
 		Assert.True(GameData.championshipPartyPlayerDatas["u_mina"].isHost);
 		Assert.Equal(GameOptions.GetChampionshipWarpStage(), (int)GamePlayData.readyChampionShipLevel);
+		Wait(2f);
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	[Fact]
@@ -356,5 +358,7 @@ public class ChampionshipTests : EngineTest
 		RunUntil(() => GamePlayData.readyPlayMode == "BATTLE");
 		Assert.Equal(ruby - 10, GameData.ruby);
 		Assert.Equal((string)account["playSetting"][0]["character"], (string)GamePlayData.readyCharCode);
+		Wait(2f);
+		Assert.Empty(EngineLoop.exceptions);
 	}
 }
