@@ -62,4 +62,12 @@ public class GameCameraManager : MonoBehaviour
 	{
 		return camPos.y;
 	}
+
+	/// <summary>
+	/// Where a point of the field is in the camera's view: x and y from 0 to 1 inside it.
+	/// </summary>
+	public Vector3 GetViewPoint(Vector3 worldPos_p)
+	{
+		return cam.WorldToViewportPoint(worldPos_p);
+	}
 }

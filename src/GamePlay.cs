@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
+using Google.FlatBuffers;
 using UnityEngine;
+using WR3.Protocol;
 
 /// <summary>
 /// The game play scene's root. Its clock (time, deltaTime) is the one that in-game timers read;
@@ -10,6 +12,11 @@ using UnityEngine;
 /// the player runs and jumps on input (Space or the jump button), the field is checked against
 /// it, and the camera and HUD follow. Reaching the end of the field clears the stage; running out
 /// of power or falling into a pit ends it. The result goes to the web API and the lobby comes back.
+/// A multiplayer run (GamePlayData's party, GameData.championshipPartyPlayerDatas) has the other
+/// players beside the player where the Game server says they are; it starts once all have come
+/// in, and ends when everyone has finished, gone down or retired: the places go to the web API
+/// with the result, and the mode's result screen shows (the championship's and the theme run's
+/// show after a run alone too).
 /// </summary>
 public class GamePlay : MonoBehaviour
 {
@@ -44,6 +51,18 @@ public class GamePlay : MonoBehaviour
 	public const float CLEAR_BONUS_RATE = 0.1f;
 	public const float CLEAR_BONUS_SEC = 3.5f;
 	public const float END_DELAY_SEC = 0.5f;
+	// The stage of a run started without a map (the championship's, the special modes').
+	public const string DEFAULT_MAP = "STAGE_1";
+	public const string CHAMPIONSHIP_MODE = "CHAMPIONSHIP";
+	public const string THEMA_RUN_MODE = "THEMA_RUN";
+	public const string BATTLE_MODE = "BATTLE";
+	public const string HUNTING_MODE = "HuntingMultiMode";
+	public const string PICO_MODE = "PicopicoMultiMode";
+	// How often a multiplayer run tells the others where the player is.
+	public const float SEND_SEC = 0.1f;
+	// Once someone has finished, the others have this long to finish too.
+	public const float FINISH_COUNTDOWN_SEC = 10f;
+	public const int SURVIVOR_HEART = 3;
 
 	public static GamePlay instance;
 	public static float time;
@@ -60,13 +79,16 @@ public class GamePlay : MonoBehaviour
 	public UIGamePlayBase uiGamePlayBase;
 
 	[System.NonSerialized]
-	public Player[] players = new Player[1];
+	public List<Player> players = new List<Player>();
 	public GameScoreData scoreData = new GameScoreData();
 	public int monstercombo_inplay;
 	public bool isCameraRefresh = true;
 
 	private STEP step = STEP.READY;
 	private MiniMapInfo miniMapInfo = new MiniMapInfo(0f);
+	private float runStartTime;
+	private float lastSendTime;
+	private HashSet<int> cameInPlayers = new HashSet<int>();
 
 	/// <summary>
 	/// The lobby's way into a run: the server is told of the play (playMode_p with the current
@@ -94,11 +116,19 @@ public class GamePlay : MonoBehaviour
 			instance = null;
 		}
 		players = null;
+		if (SocketManager.instance != null)
+		{
+			SocketManager.instance.onReceive -= OnReceiveGame;
+		}
 	}
 
 	void Start()
 	{
-		GameMapData mapData = GamePlayData.readyMapData;
+		if (IsMultiPlay())
+		{
+			SocketManager.instance.SendLoadStart();
+		}
+		GameMapData mapData = GamePlayData.readyMapData ?? ResourceManager.instance.GetGameMapData(DEFAULT_MAP);
 		GameMapOptionData mapOption = new GameMapOptionData(mapData.optionDatas[0]);
 
 		audioManager.LoadAudioData(IN_GAME_AUDIO_DATAS);
@@ -107,37 +137,82 @@ public class GamePlay : MonoBehaviour
 
 		Player player = ResourceManager.instance.LoadResource<Player>("Player/Player");
 		player.transform.parent = objectManager.transform;
-		players[0] = player;
+		players.Add(player);
 		objectManager.Init(mapData);
 		backgroundManager.Init(mapOption.theme);
 
-		player.SetCharacter(ResourceManager.instance.GetCharacterAnimation(GamePlayData.readyCharCode));
-		player.Init(mapOption.speed, mapOption.dot, START_X, objectManager.GetLandY(START_X));
+		InitPlayer(player, GamePlayData.readyCharCode, mapOption);
 		cameraManager.Refresh(player, true);
+		scoreData.SetGoldBonusRate(CalculateAllGoldBonuses());
 
+		if (IsMultiPlay())
+		{
+			for (int i = 0; i < GamePlayData.GetMultiPlayerPartyCount(); ++i)
+			{
+				Player other = ResourceManager.instance.LoadResource<Player>("Player/Player");
+				other.transform.parent = objectManager.transform;
+				InitPlayer(other, GameData.championshipPartyPlayerDatas[GamePlayData.GetMultiPlayerPartyCode(i)].character, mapOption);
+				players.Add(other);
+			}
+		}
 		uiGamePlayBase.Init();
-		if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING)
+		if (IsMultiPlay())
+		{
+			StartMultiPlay();
+		}
+		else if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING)
 		{
 			StartOpening();
 		}
+	}
+
+	void InitPlayer(Player player_p, string charCode_p, GameMapOptionData mapOption_p)
+	{
+		player_p.SetCharacter(ResourceManager.instance.GetCharacterAnimation(charCode_p));
+		player_p.Init(mapOption_p.speed, mapOption_p.dot, START_X, objectManager.GetLandY(START_X));
+	}
+
+	/// <summary>
+	/// The party's names go over their players (a survivor battle gives each his hearts), the
+	/// waiting screen shows, and the Game server hears that this run is ready; the player's place
+	/// goes out from now on, and the run starts once every other player's has come in.
+	/// </summary>
+	void StartMultiPlay()
+	{
+		foreach (ChampionshipPartyPlayerData data in GameData.championshipPartyPlayerDatas.Values)
+		{
+			if (IsSurvivorMode())
+			{
+				data.AddPoint(SURVIVOR_HEART);
+			}
+			uiGamePlayBase.SetPlayerName(GamePlayData.GetMultiPlayerPartyIndex(data.playerId), data.playerId, data.nickName);
+		}
+		uiGamePlayBase.ShowWaitingInfo();
+		SocketManager.instance.onReceive += OnReceiveGame;
+		SocketManager.instance.SendLoadFinish();
 	}
 
 	void StartOpening()
 	{
 		step = STEP.OPENING;
 		uiGamePlayBase.uiCommon.uiGameStart.Open(OnCompleteGameStart);
+		if (IsMultiPlay())
+		{
+			uiGamePlayBase.ShowGameStart();
+		}
 	}
 
 	void OnCompleteGameStart()
 	{
 		step = STEP.PLAY;
+		runStartTime = time;
 		players[0].StartRun();
 		uiGamePlayBase.uiCommon.ShowPlayerMarker(players[0], 1.5f);
 	}
 
 	public void OnClickJump(GameObject go_p)
 	{
-		if (step == STEP.READY)
+		if (step == STEP.READY && IsMultiPlay() == false)
 		{
 			StartOpening();
 		}
@@ -171,6 +246,163 @@ public class GamePlay : MonoBehaviour
 		backgroundManager.Refresh(cameraManager.GetX());
 		globalEffectManager.Refresh();
 		uiGamePlayBase.uiCommon.Refresh(players[0], scoreData, miniMapInfo);
+		uiGamePlayBase.RefreshMode();
+		if (IsMultiPlay())
+		{
+			RefreshMultiPlay();
+		}
+	}
+
+	/// <summary>
+	/// While the player runs his place goes out every SEND_SEC; the places show, and once someone
+	/// has finished the player has FINISH_COUNTDOWN_SEC to finish too.
+	/// </summary>
+	void RefreshMultiPlay()
+	{
+		if (GetPartyData(0).state != PLAYER_STATE.PLAY)
+		{
+			return;
+		}
+		if (time >= lastSendTime + SEND_SEC)
+		{
+			lastSendTime = time;
+			SendMyAction(ActionType.None);
+		}
+		if (step == STEP.PLAY)
+		{
+			uiGamePlayBase.RefreshRank(GetRanks());
+			UIGameFinish gameFinish = uiGamePlayBase.GetGameFinish();
+			if (gameFinish != null && IsPartyState(PLAYER_STATE.FINISH))
+			{
+				gameFinish.ShowGameFinishCountDown(FINISH_COUNTDOWN_SEC, true);
+			}
+		}
+	}
+
+	void SendMyAction(ActionType action_p)
+	{
+		Player player = players[0];
+		SocketManager.instance.SendAction(action_p, player.GetX(), player.GetY(), player.GetNowSpeed(), new Dictionary<string, string> {
+			{ "POINT", GetPartyData(0).point.ToString() },
+			{ "TIME", GetPlayTime().ToString(System.Globalization.CultureInfo.InvariantCulture) },
+			{ "END", objectManager.GetMapEndX().ToString(System.Globalization.CultureInfo.InvariantCulture) },
+		});
+	}
+
+	/// <summary>
+	/// The Game server's news of the others: where each is (the first news of one is his coming
+	/// in), his points, and his finish (with its time), going down or retiring.
+	/// </summary>
+	void OnReceiveGame(string type_p, MessageId messageId_p, ByteBuffer buffer_p)
+	{
+		if (messageId_p == MessageId.GS2C_NotifyAction)
+		{
+			C2GS_NOTIFY_ACTION action = C2GS_NOTIFY_ACTION.GetRootAsC2GS_NOTIFY_ACTION(buffer_p);
+			int index = GamePlayData.GetMultiPlayerPartyIndex(action.PlayerId);
+			if (index <= 0 || index >= players.Count)
+			{
+				return;
+			}
+			Dictionary<string, string> options = new Dictionary<string, string>();
+			for (int i = 0; i < action.OptionsLength; ++i)
+			{
+				options[action.Options(i).Value.Key] = action.Options(i).Value.Value;
+			}
+			ChampionshipPartyPlayerData data = GetPartyData(index);
+			players[index].SetMultiPlayerPos(action.Pos.Value.X, action.Pos.Value.Y);
+			data.AddPoint(Util.ParseInt(options["POINT"]) - data.point);
+			if (data.state == PLAYER_STATE.PLAY && action.Action == ActionType.Finish)
+			{
+				data.SetState(PLAYER_STATE.FINISH, Util.ParseFloat(options["TIME"]));
+			}
+			else if (data.state == PLAYER_STATE.PLAY && action.Action == ActionType.Die)
+			{
+				data.SetState(PLAYER_STATE.DIE, Util.ParseFloat(options["TIME"]));
+			}
+			cameInPlayers.Add(index);
+			if (step == STEP.READY && cameInPlayers.Count == players.Count - 1)
+			{
+				uiGamePlayBase.HideWaitingInfo();
+				StartOpening();
+			}
+		}
+		else if (messageId_p == MessageId.GS2C_NotifySystemAction)
+		{
+			C2GS_NOTIFY_SYSTEM_ACTION action = C2GS_NOTIFY_SYSTEM_ACTION.GetRootAsC2GS_NOTIFY_SYSTEM_ACTION(buffer_p);
+			int index = GamePlayData.GetMultiPlayerPartyIndex(action.PlayerId);
+			if (index > 0 && action.Action == SystemActionType.SystemActionType_Retire && GetPartyData(index).state == PLAYER_STATE.PLAY)
+			{
+				GetPartyData(index).SetState(PLAYER_STATE.RETIRE);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The party player of party index index_p (0 the player himself).
+	/// </summary>
+	ChampionshipPartyPlayerData GetPartyData(int index_p)
+	{
+		return GameData.championshipPartyPlayerDatas[index_p == 0 ? WebServer.instance.userID : GamePlayData.GetMultiPlayerPartyCode(index_p - 1)];
+	}
+
+	bool IsPartyState(PLAYER_STATE state_p)
+	{
+		for (int i = 0; i < players.Count; ++i)
+		{
+			if (GetPartyData(i).state == state_p)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The place of each player by party index, 0 the first: in a points battle (hunting, pico) by
+	/// points; else those who finished by their time, then the others by how far they ran. Equal
+	/// players share a place.
+	/// </summary>
+	public int[] GetRanks()
+	{
+		int[] ranks = new int[players.Count];
+		for (int i = 0; i < players.Count; ++i)
+		{
+			for (int j = 0; j < players.Count; ++j)
+			{
+				if (IsAhead(j, i))
+				{
+					ranks[i]++;
+				}
+			}
+		}
+		return ranks;
+	}
+
+	bool IsAhead(int index_p, int otherIndex_p)
+	{
+		ChampionshipPartyPlayerData data = GetPartyData(index_p);
+		ChampionshipPartyPlayerData other = GetPartyData(otherIndex_p);
+		if (IsHuntingMode() || IsGuildMode())
+		{
+			return data.point > other.point;
+		}
+		if ((data.state == PLAYER_STATE.FINISH) != (other.state == PLAYER_STATE.FINISH))
+		{
+			return data.state == PLAYER_STATE.FINISH;
+		}
+		if (data.state == PLAYER_STATE.FINISH)
+		{
+			return data.playTime < other.playTime;
+		}
+		return players[index_p].GetX() > players[otherIndex_p].GetX();
+	}
+
+	/// <summary>
+	/// The seconds since the run started.
+	/// </summary>
+	public float GetPlayTime()
+	{
+		return step == STEP.READY || step == STEP.OPENING ? 0f : time - runStartTime;
 	}
 
 	void RefreshPlay()
@@ -213,7 +445,7 @@ public class GamePlay : MonoBehaviour
 	public Player GetPartyPlayer(string playerId_p)
 	{
 		int index = GamePlayData.GetMultiPlayerPartyIndex(playerId_p);
-		return index >= 0 && index < players.Length ? players[index] : null;
+		return index >= 0 && index < players.Count ? players[index] : null;
 	}
 
 	public void PickupItem(Item item_p)
@@ -270,6 +502,15 @@ public class GamePlay : MonoBehaviour
 		if (players[0].Damage(damage_p))
 		{
 			uiGamePlayBase.uiCommon.damageEffect.StartEffect();
+			// A survivor battle's hit costs a heart; the last one puts the player out.
+			if (IsSurvivorMode() && IsMultiPlay())
+			{
+				uiGamePlayBase.uiBattle.AddHeartPoint();
+				if (GetPartyData(0).point <= 0)
+				{
+					players[0].MultiPlayerDie(true);
+				}
+			}
 			globalEffectManager.StartEffect(GameGlobalEffectManager.Index.GGEffectHurdleCrash, x_p, y_p, 0.5f);
 			audioManager.PlaySound("SFX_INGAME_HIT");
 		}
@@ -287,6 +528,17 @@ public class GamePlay : MonoBehaviour
 		}
 		step = STEP.END;
 		GamePlayData.isEndSuccessed = isSuccess_p;
+		// A multiplayer run's finish or fall goes to the others (a retire has gone already).
+		if (IsMultiPlay() && GetPartyData(0).state == PLAYER_STATE.PLAY)
+		{
+			GetPartyData(0).SetState(isSuccess_p ? PLAYER_STATE.FINISH : PLAYER_STATE.DIE, GetPlayTime());
+			SendMyAction(isSuccess_p ? ActionType.Finish : ActionType.Die);
+			if (uiGamePlayBase.GetGameFinish() != null)
+			{
+				uiGamePlayBase.GetGameFinish().StopCountDown();
+			}
+			uiGamePlayBase.ShowGameEnd(true);
+		}
 		StartCoroutine(GameEndProcess(isSuccess_p, delaySec_p));
 	}
 
@@ -319,11 +571,91 @@ public class GamePlay : MonoBehaviour
 			yield return new WaitForSeconds(1f);
 		}
 
-		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, scoreData.GetPlayResult(isSuccess_p, monstercombo_inplay), OnCompleteFinishGame);
+		Dictionary<string, string> playResult = scoreData.GetPlayResult(isSuccess_p, monstercombo_inplay);
+		if (IsMultiPlay())
+		{
+			while (IsPartyState(PLAYER_STATE.PLAY))
+			{
+				yield return null;
+			}
+			int[] ranks = GetRanks();
+			for (int i = 0; i < players.Count; ++i)
+			{
+				GetPartyData(i).SetResult(ranks[i], Mathf.FloorToInt(players[i].GetX()));
+			}
+			playResult["RANK"] = ranks[0].ToString();
+		}
+		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, playResult, OnCompleteFinishGame);
 	}
 
+	/// <summary>
+	/// The mode's result shows (its own way back to the lobby), else the lobby comes back.
+	/// </summary>
 	void OnCompleteFinishGame()
 	{
-		SceneManager.instance.LoadLobbyScene(SceneManager.LOADING_TYPE.NORMAL);
+		if (uiGamePlayBase.ShowGameResult() == false)
+		{
+			SceneManager.instance.LoadLobbyScene(SceneManager.LOADING_TYPE.NORMAL);
+		}
+	}
+
+	public bool IsMultiPlay()
+	{
+		return GamePlayData.IsMultiPlay();
+	}
+
+	public bool IsChampionShip()
+	{
+		return GamePlayData.readyPlayMode.StartsWith(CHAMPIONSHIP_MODE);
+	}
+
+	public bool IsThemaRunMode()
+	{
+		return GamePlayData.readyPlayMode == THEMA_RUN_MODE;
+	}
+
+	/// <summary>
+	/// The special mode's battle, or a hunting battle.
+	/// </summary>
+	public bool IsBattleMode()
+	{
+		return GamePlayData.readyPlayMode == BATTLE_MODE || IsHuntingMode();
+	}
+
+	public bool IsGuildMode()
+	{
+		return GamePlayData.readyPlayMode == PICO_MODE;
+	}
+
+	public bool IsHuntingMode()
+	{
+		return GamePlayData.readyPlayMode == HUNTING_MODE;
+	}
+
+	public bool IsSpeedRunMode()
+	{
+		return GetBattleType() == "SPEED";
+	}
+
+	public bool IsSurvivorMode()
+	{
+		return GetBattleType() == "SURVIVAL";
+	}
+
+	/// <summary>
+	/// The special mode's battle of the day (SPEED, SURVIVAL), empty in other runs.
+	/// </summary>
+	string GetBattleType()
+	{
+		return GamePlayData.readyPlayMode == BATTLE_MODE && GameData.todayBattleList.Count > 0 ? GameData.todayBattleList[0].battleType : string.Empty;
+	}
+
+	/// <summary>
+	/// The share of the gold picked up that a run earns on top (0.05 for 5%): the championship
+	/// stage's gold bonus.
+	/// </summary>
+	public float CalculateAllGoldBonuses()
+	{
+		return IsChampionShip() ? GamePlayData.readyChampionShipGoldBonus * 0.01f : 0f;
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// What a run has earned: score, gold, crystals and rubies. GetPlayResult is the result the web
@@ -10,6 +11,7 @@ public class GameScoreData
 	private float gold;
 	private int crystal;
 	private int ruby;
+	private float goldBonusRate;
 
 	public void AddScore(float score_p) { score += score_p; }
 	public void AddGold(float gold_p) { gold += gold_p; }
@@ -19,11 +21,18 @@ public class GameScoreData
 	public float GetTotalScore() { return score; }
 	public float GetTotalGold() { return gold; }
 
+	/// <summary>
+	/// The gold picked up earns rate_p more at the end (0.1 for 10%).
+	/// </summary>
+	public void SetGoldBonusRate(float rate_p) { goldBonusRate = rate_p; }
+	public float GetBaseGold() { return gold; }
+	public float GetBonusGold() { return Mathf.Floor(gold * goldBonusRate); }
+
 	public Dictionary<string, string> GetPlayResult(bool isClear_p, int bestCombo_p)
 	{
 		return new Dictionary<string, string> {
 			{ "SCORE", ((long)score).ToString() },
-			{ "GOLD", ((int)gold).ToString() },
+			{ "GOLD", ((int)(gold + GetBonusGold())).ToString() },
 			{ "CRYSTAL", crystal.ToString() },
 			{ "RUBY", ruby.ToString() },
 			{ "COMBO", bestCombo_p.ToString() },

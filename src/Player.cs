@@ -211,6 +211,37 @@ public class Player : FieldCharacter
 		}
 	}
 
+	/// <summary>
+	/// Out of a multiplayer run (its countdown ran out, or no jump came in time): the player goes
+	/// down where he is. Both callers pass true.
+	/// </summary>
+	public void MultiPlayerDie(bool isOut_p)
+	{
+		Die();
+	}
+
+	/// <summary>
+	/// Whether a wall holds the player back; the fields of this game have none.
+	/// </summary>
+	public bool IsApproachedWallHurdle() { return false; }
+
+	public bool IsActivated() { return gameObject.activeSelf; }
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Another player of a multiplayer run stands where the Game server says he is.
+	/// </summary>
+	public void SetMultiPlayerPos(float x_p, float y_p)
+	{
+		SetX(x_p);
+		SetY(y_p);
+		RenderPos();
+	}
+
 	public bool IsHitStopTrigger()
 	{
 		return hitStopMode != HIT_STOP_MODE.NONE;

@@ -399,6 +399,50 @@ public partial class SocketManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The game scene of the match began loading.
+    /// </summary>
+    public void SendLoadStart()
+    {
+        FlatBufferBuilder builder = new FlatBufferBuilder(16);
+        C2GS_NOTIFY_LOAD_START.StartC2GS_NOTIFY_LOAD_START(builder);
+        builder.Finish(C2GS_NOTIFY_LOAD_START.EndC2GS_NOTIFY_LOAD_START(builder).Value);
+        Send(SocketConnector.TYPE_GAME, MessageId.C2GS_NotifyLoadStart, builder);
+    }
+
+    /// <summary>
+    /// The game scene of the match is ready to run.
+    /// </summary>
+    public void SendLoadFinish()
+    {
+        FlatBufferBuilder builder = new FlatBufferBuilder(16);
+        C2GS_NOTIFY_LOAD_FINISH.StartC2GS_NOTIFY_LOAD_FINISH(builder);
+        builder.Finish(C2GS_NOTIFY_LOAD_FINISH.EndC2GS_NOTIFY_LOAD_FINISH(builder).Value);
+        Send(SocketConnector.TYPE_GAME, MessageId.C2GS_NotifyLoadFinish, builder);
+    }
+
+    /// <summary>
+    /// Where this player is in the run and how fast he goes, with what he did (action_p) and the
+    /// run's figures (options_p); the others of the match get it.
+    /// </summary>
+    public void SendAction(ActionType action_p, float x_p, float y_p, float speed_p, Dictionary<string, string> options_p)
+    {
+        FlatBufferBuilder builder = new FlatBufferBuilder(128);
+        StringOffset id = builder.CreateString(playerId ?? string.Empty);
+        List<Offset<WR3.Protocol.KeyValuePair>> options = new List<Offset<WR3.Protocol.KeyValuePair>>();
+        foreach (KeyValuePair<string, string> option in options_p)
+            options.Add(WR3.Protocol.KeyValuePair.CreateKeyValuePair(builder, builder.CreateString(option.Key), builder.CreateString(option.Value)));
+        VectorOffset optionVector = C2GS_NOTIFY_ACTION.CreateOptionsVector(builder, options.ToArray());
+        C2GS_NOTIFY_ACTION.StartC2GS_NOTIFY_ACTION(builder);
+        C2GS_NOTIFY_ACTION.AddPos(builder, Pos.CreatePos(builder, x_p, y_p));
+        C2GS_NOTIFY_ACTION.AddSpeed(builder, speed_p);
+        C2GS_NOTIFY_ACTION.AddAction(builder, action_p);
+        C2GS_NOTIFY_ACTION.AddPlayerId(builder, id);
+        C2GS_NOTIFY_ACTION.AddOptions(builder, optionVector);
+        builder.Finish(C2GS_NOTIFY_ACTION.EndC2GS_NOTIFY_ACTION(builder).Value);
+        Send(SocketConnector.TYPE_GAME, MessageId.C2GS_NotifyAction, builder);
+    }
+
+    /// <summary>
     /// Sends at once on a logged-in connection; otherwise the request waits for the connection.
     /// </summary>
     private void Send(string type_p, MessageId id_p, FlatBufferBuilder builder_p)

@@ -21,6 +21,11 @@ public class UIGamePlayBase : MonoBehaviour
 	public Font rixHeadGulimEBFont;
 
 	public UIGamePlayCommon uiCommon;
+	// The HUD of a multiplayer mode (InitMode): a battle's, a guild battle's, or a championship or
+	// theme run's; only the run's own is made.
+	public UIGamePlayBattle uiBattle;
+	public UIGamePlayGuild uiGuild;
+	public UIGamePlayChamp uiChamp;
 
 	void Awake()
 	{
@@ -45,12 +50,122 @@ public class UIGamePlayBase : MonoBehaviour
 			instance = null;
 		}
 		uiCommon = null;
+		if (uiBattle != null) uiBattle.OnDestroy();
+		if (uiGuild != null) uiGuild.OnDestroy();
+		if (uiChamp != null) uiChamp.OnDestroy();
 	}
 
 	public void Init()
 	{
 		uiCommon = new UIGamePlayCommon();
 		uiCommon.Init();
+		InitMode();
+	}
+
+	void InitMode()
+	{
+		GamePlay gamePlay = GamePlay.instance;
+		// A battle alone (no party) is a plain run.
+		if (gamePlay.IsBattleMode() && gamePlay.IsMultiPlay())
+		{
+			uiBattle = new UIGamePlayBattle();
+			uiBattle.Init();
+			// The result's rows know their places, as its prefab holds them.
+			for (int i = 0; i < uiBattle.uiResultBattle.users.Length; ++i)
+			{
+				uiBattle.uiResultBattle.users[i].index = i;
+			}
+		}
+		else if (gamePlay.IsGuildMode() && gamePlay.IsMultiPlay())
+		{
+			uiGuild = new UIGamePlayGuild();
+			uiGuild.Init();
+			for (int i = 0; i < uiGuild.uiResultGuildBattle.users.Length; ++i)
+			{
+				uiGuild.uiResultGuildBattle.users[i].index = i;
+			}
+		}
+		else if (gamePlay.IsChampionShip() || gamePlay.IsThemaRunMode())
+		{
+			uiChamp = new UIGamePlayChamp();
+			uiChamp.Init();
+		}
+	}
+
+	public void RefreshMode()
+	{
+		if (uiBattle != null) uiBattle.Refresh();
+		if (uiGuild != null) uiGuild.Refresh();
+		if (uiChamp != null) uiChamp.Refresh();
+	}
+
+	/// <summary>
+	/// The name over the player of party index index_p.
+	/// </summary>
+	public void SetPlayerName(int index_p, string playerId_p, string nickName_p)
+	{
+		if (uiBattle != null) uiBattle.SetPlayerName(index_p, playerId_p, nickName_p);
+		if (uiGuild != null) uiGuild.SetPlayerName(index_p, playerId_p, nickName_p);
+		if (uiChamp != null) uiChamp.SetPlayerName(index_p, playerId_p, nickName_p);
+	}
+
+	/// <summary>
+	/// The waiting screen while the other players come in (the guild battle's shows from its Init).
+	/// </summary>
+	public void ShowWaitingInfo()
+	{
+		if (uiBattle != null) uiBattle.SetWaitingInfo();
+		if (uiChamp != null) uiChamp.SetWaitingInfo();
+	}
+
+	public void HideWaitingInfo()
+	{
+		UIGameWaitingInfo waitingInfo = uiBattle != null ? uiBattle.uiWaitingInfo : uiGuild != null ? uiGuild.uiWaitingInfo : uiChamp != null ? uiChamp.uiWaitingInfo : null;
+		if (waitingInfo != null)
+		{
+			waitingInfo.gameObject.SetActive(false);
+		}
+	}
+
+	public void ShowGameStart()
+	{
+		if (uiBattle != null) uiBattle.ShowGameStart();
+		if (uiGuild != null) uiGuild.ShowGameStart();
+		if (uiChamp != null) uiChamp.ShowGameStart();
+	}
+
+	/// <summary>
+	/// The places of the players by party index, the player's own first.
+	/// </summary>
+	public void RefreshRank(int[] rankList_p)
+	{
+		if (uiBattle != null) uiBattle.RefreshRank(rankList_p);
+		if (uiGuild != null) uiGuild.RefreshRank(rankList_p);
+	}
+
+	public void ShowGameEnd(bool showFinish_p)
+	{
+		if (uiBattle != null) uiBattle.ShowGameEnd(showFinish_p);
+		if (uiGuild != null) uiGuild.ShowGameEnd(showFinish_p);
+	}
+
+	/// <summary>
+	/// The match-end and no-jump countdowns of a battle or guild battle; null in other runs.
+	/// </summary>
+	public UIGameFinish GetGameFinish()
+	{
+		return uiBattle != null ? uiBattle.uiGameFinish : uiGuild != null ? uiGuild.uiGameFinish : null;
+	}
+
+	/// <summary>
+	/// Opens the mode's result; false when the run has none (back to the lobby then).
+	/// </summary>
+	public bool ShowGameResult()
+	{
+		if (uiBattle != null) uiBattle.ShowGameResult();
+		else if (uiGuild != null) uiGuild.ShowGameResult();
+		else if (uiChamp != null) uiChamp.ShowGameResult();
+		return uiBattle != null || uiGuild != null || uiChamp != null;
 	}
 
 	public void ShowUIGamePlay()

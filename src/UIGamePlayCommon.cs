@@ -12,6 +12,7 @@ public class UIGamePlayCommon
 
 	public UIGameScoreInfo scoreInfo;
 	public UIPowerGaugeNew powerGauge;
+	public UICustomButton btnPause;
 	public UICustomButton btnJump;
 	public UIGameStart uiGameStart;
 	public UIGameCombo combo;
@@ -19,6 +20,7 @@ public class UIGamePlayCommon
 	public UIGameDamageEffect damageEffect;
 	public UIRedZoneAlert redZoneAlert;
 	public UIObjectToWorldPos playerMarker;
+	public GameShaderEffect cameraGamePauseEffect;
 	public List<UIGameEtcText> etcTexts = new List<UIGameEtcText>();
 
 	private float lastPower;
@@ -31,6 +33,8 @@ public class UIGamePlayCommon
 		scoreInfo.Init();
 		powerGauge = Load<UIPowerGaugeNew>("UIInGame/UIPowerGaugeNew", uiBase.anchorLeft_Depth10);
 		powerGauge.Init();
+		btnPause = Load<UICustomButton>("UIInGame/BtnPause", uiBase.anchorRight_Depth10);
+		HideBtnPause();
 		btnJump = Load<UICustomButton>("UIInGame/BtnJump", uiBase.anchorRight_Depth10);
 		btnJump.SetDelegateOnClick(GamePlay.instance.OnClickJump);
 		uiGameStart = Load<UIGameStart>("UIInGame/UIGameStart", uiBase.pnlDepth10);
@@ -49,6 +53,9 @@ public class UIGamePlayCommon
 		redZoneAlert.Init();
 		playerMarker = Load<UIObjectToWorldPos>("UIInGame/UIPlayerMarker", uiBase.pnlDepth10);
 		playerMarker.Init();
+		// The game camera's grey-out (a multiplayer run's game over), as the camera holds it.
+		cameraGamePauseEffect = GameCameraManager.instance.GetMainGameCamera().gameObject.AddComponent<GameShaderEffect>();
+		cameraGamePauseEffect.enabled = false;
 		lastPower = Player.START_POWER;
 		lastLife = -1;
 	}
@@ -76,6 +83,11 @@ public class UIGamePlayCommon
 			etcTexts.Add(etcText);
 		}
 		etcText.StartDisplay(damage_p, worldPos_p, GameCameraManager.instance.GetMainGameCamera(), isLocalPos_p);
+	}
+
+	public void HideBtnPause()
+	{
+		btnPause.gameObject.SetActive(false);
 	}
 
 	/// <summary>

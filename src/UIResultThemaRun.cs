@@ -416,12 +416,12 @@ public class UIResultThemaRun : UIResultBase {
                 _listTmpThemaRunLeagueData.Add (new ThemaRunLeagueUserData (GameData.themaRunLeagueUserDatas[i].userID,
                                                                             string.Empty,
                                                                             string.Empty,
-                                                                            (long) GamePlay.instance.scoreData.GetTotalScore ()));
+                                                                            (long) GamePlay.instance.scoreData.GetTotalScore (), null));
             } else {
                 _listTmpThemaRunLeagueData.Add (new ThemaRunLeagueUserData (GameData.themaRunLeagueUserDatas[i].userID,
                                                                             string.Empty,
                                                                             string.Empty,
-                                                                            GameData.themaRunLeagueUserDatas[i].trTermScore));
+                                                                            GameData.themaRunLeagueUserDatas[i].trTermScore, null));
             }
         }
 

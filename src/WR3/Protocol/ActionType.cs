@@ -8,6 +8,8 @@ namespace WR3.Protocol
 public enum ActionType : ushort
 {
   None = 0,
+  Finish = 1,
+  Die = 2,
 };
 
 
