@@ -152,6 +152,12 @@ public class GameData
 		nextMsgLeftSec = (int)data_p.nextMsgLeftSec + (int)Time.realtimeSinceStartup;
 		completedTutorials = data_p.completedTutorials ?? new List<string>();
 		initOptions = data_p.initOptions ?? new Dictionary<string, string>();
+		// What each place of a battle earns: BATTLE_REWARD_1 for the first and on.
+		battleRewardDatas = new List<BattleRewardData>();
+		for (int i = 1; GetInitOption("BATTLE_REWARD_" + i) != string.Empty; ++i)
+		{
+			battleRewardDatas.Add(new BattleRewardData(GetInitOption("BATTLE_REWARD_" + i)));
+		}
 	}
 
 	/// <summary>

@@ -310,7 +310,11 @@ public class GamePlay : MonoBehaviour
 			}
 			ChampionshipPartyPlayerData data = GetPartyData(index);
 			players[index].SetMultiPlayerPos(action.Pos.Value.X, action.Pos.Value.Y);
-			data.AddPoint(Util.ParseInt(options["POINT"]) - data.point);
+			string point;
+			if (options.TryGetValue("POINT", out point))
+			{
+				data.AddPoint(Util.ParseInt(point) - data.point);
+			}
 			if (data.state == PLAYER_STATE.PLAY && action.Action == ActionType.Finish)
 			{
 				data.SetState(PLAYER_STATE.FINISH, Util.ParseFloat(options["TIME"]));

@@ -62,6 +62,10 @@ public class UIGamePlayBase : MonoBehaviour
 		InitMode();
 	}
 
+	/// <summary>
+	/// The mode's HUD; its result screens and countdown overlay wait hidden, as their prefabs are
+	/// saved, and the result's rows know their places.
+	/// </summary>
 	void InitMode()
 	{
 		GamePlay gamePlay = GamePlay.instance;
@@ -70,25 +74,30 @@ public class UIGamePlayBase : MonoBehaviour
 		{
 			uiBattle = new UIGamePlayBattle();
 			uiBattle.Init();
-			// The result's rows know their places, as its prefab holds them.
-			for (int i = 0; i < uiBattle.uiResultBattle.users.Length; ++i)
-			{
-				uiBattle.uiResultBattle.users[i].index = i;
-			}
+			InitResult(uiBattle.uiResultBattle, uiBattle.uiGameFinish);
 		}
 		else if (gamePlay.IsGuildMode() && gamePlay.IsMultiPlay())
 		{
 			uiGuild = new UIGamePlayGuild();
 			uiGuild.Init();
-			for (int i = 0; i < uiGuild.uiResultGuildBattle.users.Length; ++i)
-			{
-				uiGuild.uiResultGuildBattle.users[i].index = i;
-			}
+			InitResult(uiGuild.uiResultGuildBattle, uiGuild.uiGameFinish);
 		}
 		else if (gamePlay.IsChampionShip() || gamePlay.IsThemaRunMode())
 		{
 			uiChamp = new UIGamePlayChamp();
 			uiChamp.Init();
+			if (uiChamp.uiResultChamp != null) uiChamp.uiResultChamp.gameObject.SetActive(false);
+			if (uiChamp.uiResultThemaRun != null) uiChamp.uiResultThemaRun.gameObject.SetActive(false);
+		}
+	}
+
+	void InitResult(UIResultBattle result_p, UIGameFinish gameFinish_p)
+	{
+		result_p.gameObject.SetActive(false);
+		gameFinish_p.Hide();
+		for (int i = 0; i < result_p.users.Length; ++i)
+		{
+			result_p.users[i].index = i;
 		}
 	}
 

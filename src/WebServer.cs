@@ -231,6 +231,9 @@ public class WebServer : MonoBehaviour
 				SocketManager.instance.lobbySvrAddr = r.lobbySvrAddr;
 				SocketManager.instance.lobbySvrKey = r.lobbySvrKey;
 				SocketManager.instance.battleType = r.battleType;
+				// The match that the room starts is played on the Game server the init options name.
+				SocketManager.instance.gameSvrAddr = GameData.GetInitOption("GAME_SVR_ADDR");
+				SocketManager.instance.gameSvrKey = GameData.GetInitOption("GAME_SVR_KEY");
 			}
 		}, onComplete_p);
 	}

@@ -158,6 +158,7 @@ namespace GameServer
                 int n = p.Length > 1 ? int.Parse(p[1]) : 1;
                 if (Array.IndexOf(Currencies, type) >= 0) { Add(type, n); results.Add(part); }
                 else if (type == "GXP") AddGxp(n);
+                else if (type == "GCOIN") { if (data["guild"]?["me"] is JsonObject me) me["guildGold"] = Int(me["guildGold"]) + n; }
                 else if (type == "CARD")
                     for (int i = 0; i < n; i++) results.Add(Cards(Pick(ObjectMaps.SelectMany(m => Section(m).Select(o => o.Key)).ToList()), 1));
                 else if (type.Contains('_')) results.Add(OpenCostume(type));

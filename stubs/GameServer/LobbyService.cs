@@ -2,6 +2,7 @@
 // and leave a room, ready and lock toggles, play settings, room chat and the start of a match;
 // each change goes to the room's players as LS2C_NOTIFY_CHANGE_ROOM_INFO (the whole room) or
 // LS2C_CHARACTER_SLOT_APPEAR/CHANGE/DISAPPEAR (one player). A refusal is LS2C_NOTIFY_ERROR.
+// A friend invited to a room comes in as a bot (AddBot): ready at once, run by the Game server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,6 +150,16 @@ namespace GameServer
             SendRoomInfo(room);
         }
 
+        /// <summary>A bot player (no session) comes into the room, ready; false when it is full or he is in.</summary>
+        public bool AddBot(Room room, LobbyPlayer bot)
+        {
+            if (room.State == RoomState.RoomState_Playing || room.Players.Count >= Room.MaxPlayers || room.Players.Any(p => p.PlayerId == bot.PlayerId)) return false;
+            Enter(bot, room);
+            bot.State = PlayerState.PlayerState_Ready;
+            SendSlot(room, MessageId.LS2C_CharacterSlotAppear, bot, null);
+            return true;
+        }
+
         void Enter(LobbyPlayer player, Room room)
         {
             player.State = PlayerState.PlayerState_None;
@@ -170,14 +181,14 @@ namespace GameServer
             room.Players.Remove(player);
             player.Room = null;
             player.State = PlayerState.PlayerState_None;
-            if (room.Players.Count == 0)
+            if (!room.Players.Any(p => p.Session != null))
             {
                 rooms.Remove(room.Number);
                 return;
             }
             if (room.Leader == player)
             {
-                room.Leader = room.Players[0];
+                room.Leader = room.Players.First(p => p.Session != null);
                 room.Leader.State = PlayerState.PlayerState_None;
                 SendRoomInfo(room);
             }
@@ -215,7 +226,7 @@ namespace GameServer
         static void SendToRoom(Room room, MessageId id, byte[] body, LobbyPlayer except)
         {
             foreach (LobbyPlayer p in room.Players)
-                if (p != except) p.Session.Send(id, body);
+                if (p != except && p.Session != null) p.Session.Send(id, body);
         }
 
         static void Error(Session session, int code)

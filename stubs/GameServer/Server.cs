@@ -14,7 +14,7 @@ namespace GameServer
         public readonly object sync = new object();
         public readonly CommService comm = new CommService();
         public readonly LobbyService lobby = new LobbyService();
-        public readonly GameService game = new GameService();
+        public readonly GameService game;
         public readonly WebService web;
 
         SocketListener commListener, lobbyListener, gameListener;
@@ -31,6 +31,7 @@ namespace GameServer
 
         public Server()
         {
+            game = new GameService(sync);
             lobby.onMatchStart = game.StartMatch;
             game.onMatchEnd = lobby.EndMatch;
             web = new WebService(this);
@@ -58,6 +59,7 @@ namespace GameServer
             if (commListener != null) commListener.Stop();
             if (lobbyListener != null) lobbyListener.Stop();
             if (gameListener != null) gameListener.Stop();
+            game.Stop();
             web.Stop();
         }
 

@@ -138,6 +138,9 @@ namespace GameServer
                     foreach (string key in InitKeys) r[key] = a[key]?.DeepClone();
                     r["C_PlayerDatas"] = new JsonObject { ["MSGCNT"] = account.Section("messages").Count.ToString() };
                     r["initOptions"] = account.Section("options").DeepClone();
+                    // Where the matches are played.
+                    r["initOptions"]["GAME_SVR_ADDR"] = server.GameAddress;
+                    r["initOptions"]["GAME_SVR_KEY"] = server.GameKey;
                     r["guildInfo"] = GuildInfo(userId);
                     r["bossStage"] = account.Section("story")["bossStage"]?.DeepClone();
                     break;
@@ -165,9 +168,21 @@ namespace GameServer
                 }
                 case "CHAMP_INVITE_FRIEND":
                 case "CHAMP_INVITE_GUILD_MEMBER":
-                    if (server.lobby.FindRoom(Str(q["roomNumber"])) == null) throw new Refusal("No room " + Str(q["roomNumber"]) + ".");
+                {
+                    Room room = server.lobby.FindRoom(Str(q["roomNumber"]));
+                    if (room == null) throw new Refusal("No room " + Str(q["roomNumber"]) + ".");
                     if (cmd == "CHAMP_INVITE_GUILD_MEMBER" && a["guild"] == null) throw new Refusal("You are in no guild.");
+                    // Invited friends of the league come in, run by the Game server.
+                    JsonObject users = account.Section("league")["users"].AsObject();
+                    foreach (JsonNode id in q["inviteList"]?.AsArray() ?? new JsonArray())
+                    {
+                        JsonNode u = users[Str(id)];
+                        if (u != null)
+                            server.lobby.AddBot(room, new LobbyPlayer { PlayerId = Str(id), NickName = Str(u["nickname"]), GuildName = Str(u["ext"]?["GDNAME"]),
+                                Level = Int(u["rank"]), Character = Str(u["character"]), Options = { new KeyValuePair<string, string>("photoUrl", Str(u["picture"])) } });
+                    }
                     break;
+                }
                 case "USERINFO_DETAIL":
                     r["infoType"] = Str(q["infoType"]);
                     r["reqUserId"] = Str(q["reqUserId"]);
@@ -330,6 +345,9 @@ namespace GameServer
                     // What the run earned goes to the account; the reply keeps the run's score under mode_sq.
                     JsonObject result = q["playResult"].AsObject();
                     foreach (string currency in new[] { "GOLD", "CRYSTAL", "RUBY" }) account.Add(currency, Int(result[currency]));
+                    // A battle's place (RANK, from 0) earns that place's reward.
+                    if (result["RANK"] != null && !Str(q["mode"]).StartsWith("CHAMPIONSHIP"))
+                        account.Grant(Str(account.Section("options")["BATTLE_REWARD_" + (Int(result["RANK"]) + 1)]));
                     r["mode"] = Str(q["mode"]);
                     r["playResult"] = new JsonObject { [Str(q["mode"]) + "_" + Int(q["sq"])] = Str(result["SCORE"]) };
                     break;
