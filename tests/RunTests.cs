@@ -157,6 +157,36 @@ public class RunTests : EngineTest
 	}
 
 	[Fact]
+	public void APlayerHeldBackWhenHisFriendFinishesRetiresAsTheCountdownRunsOut()
+	{
+		StartLobby();
+		StartBattleWithMina();
+		GamePlay game = GamePlay.instance;
+		UIGameFinish gameFinish = game.uiGamePlayBase.uiBattle.uiGameFinish;
+		Run(() => game.players[0].GetX() > GamePlay.START_X + 5f, false);
+		game.players[0].HitStopTrigger(HIT_STOP_MODE.RETIRE, 0f, 0f, true, null, null);
+
+		ChampionshipPartyPlayerData me = GameData.championshipPartyPlayerDatas[WebServer.instance.userID];
+		ChampionshipPartyPlayerData mina = GameData.championshipPartyPlayerDatas["u_mina"];
+		Run(() => mina.state == PLAYER_STATE.FINISH, false);
+		Run(() => gameFinish.objCountDown.activeSelf, false);
+		Wait(1.5f);
+		Assert.Equal("8", gameFinish.lblCountDown.text);
+		Assert.Equal(PLAYER_STATE.PLAY, me.state);
+		Run(() => gameFinish.objFinish.activeSelf, false);
+		Assert.Equal("GAME OVER", gameFinish.lblFinish.text);
+		Run(() => me.state == PLAYER_STATE.RETIRE, false);
+
+		UIResultBattle result = game.uiGamePlayBase.uiBattle.uiResultBattle;
+		Run(() => result.gameObject.activeSelf, false);
+		Assert.Equal(new[] { 0, 1 }, new[] { mina.grade, me.grade });
+		Assert.Equal("Mina", result.users[0].lblUserName.text);
+		Assert.Equal("RETIRE", result.users[1].lblUserStatus.text);
+		Run(() => LastRoom().RoomState == RoomState.RoomState_None, false);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void AThemeRunAloneShowsItsScoreAndItsPlaceInTheThemeLeague()
 	{
 		StartLobby();
