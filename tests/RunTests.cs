@@ -187,6 +187,34 @@ public class RunTests : EngineTest
 	}
 
 	[Fact]
+	public void AChampionshipRunAloneCountsItsScoreThenItsGoldWithTheStagesBonus()
+	{
+		StartLobby();
+		int gold = GameData.gold;
+		GameData.myChampionshipBestScore = 100f;
+		GamePlayData.readyChampionShipGoldBonus = 5f;
+		GamePlay.StartGame(GamePlay.CHAMPIONSHIP_MODE, "STAGE_1");
+		Run(() => GamePlay.instance != null && GamePlay.instance.uiGamePlayBase.uiChamp != null, false);
+		GamePlay game = GamePlay.instance;
+		UIResultChampionship result = game.uiGamePlayBase.uiChamp.uiResultChamp;
+		Assert.Null(game.uiGamePlayBase.uiChamp.uiResultThemaRun);
+		Run(() => result.gameObject.activeSelf);
+		Assert.False(result.btnNext.gameObject.activeSelf);
+
+		Run(() => result.btnNext.gameObject.activeSelf, false);
+		float baseGold = game.scoreData.GetBaseGold();
+		float bonusGold = Mathf.Floor(baseGold * 0.05f);
+		Assert.Equal(Util.GetCommaString(Mathf.RoundToInt(game.scoreData.GetTotalScore())), result.uiScore.lblScore.lblValue.text);
+		Assert.True(result.uiScore.objNewRecord.activeSelf);
+		Assert.Equal(Util.GetCommaString(baseGold + bonusGold), result.uiScore.lblGold.lblValue.text);
+		Assert.EndsWith("+5%", result.uiScore.lblBonus.text);
+		Assert.Equal(gold + (int)(baseGold + bonusGold), GameData.gold);
+		Assert.True(UICamera.Tap(result.btnNext.gameObject));
+		Run(() => Lobby.instance != null, false);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void AThemeRunAloneShowsItsScoreAndItsPlaceInTheThemeLeague()
 	{
 		StartLobby();
