@@ -39,8 +39,11 @@ public class RunTests : EngineTest
 		GamePlayTestsPlay.Play(done_p, isJumping_p);
 	}
 
-	/// <summary>Signs in, reads the special modes' data and opens the lobby.</summary>
-	void StartLobby()
+	/// <summary>
+	/// Signs in and reads the special modes' data, as the boot and the lobby do; the lobby scene
+	/// itself stays closed, so that a room's start is left to the test.
+	/// </summary>
+	void SignIn()
 	{
 		Assert.NotNull(EssentialObjectManager.instance);
 		KakaoManager.instance.Login((result, msg, desc) => { });
@@ -48,12 +51,7 @@ public class RunTests : EngineTest
 		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" },
 			() => WebServer.instance.SendInit(() => WebServer.instance.SendSpecialModeDatas(() => done = true)));
 		Run(() => done, false);
-		if (SocketManager.instance == null)
-		{
-			new GameObject("SocketManager").AddComponent<SocketManager>();
-		}
-		EngineLoop.LoadScene(SceneManager.LOBBY_SCENE);
-		Run(() => Lobby.instance != null, false);
+		new GameObject("SocketManager").AddComponent<SocketManager>();
 	}
 
 	GameRoom LastRoom()
@@ -105,7 +103,7 @@ public class RunTests : EngineTest
 	[Fact]
 	public void ABattleWithAnInvitedFriendEndsInTheResultWithThePlacesOfTheRun()
 	{
-		StartLobby();
+		SignIn();
 		int gold = GameData.gold;
 		StartBattleWithMina();
 		GamePlay game = GamePlay.instance;
@@ -159,7 +157,7 @@ public class RunTests : EngineTest
 	[Fact]
 	public void APlayerHeldBackWhenHisFriendFinishesRetiresAsTheCountdownRunsOut()
 	{
-		StartLobby();
+		SignIn();
 		StartBattleWithMina();
 		GamePlay game = GamePlay.instance;
 		UIGameFinish gameFinish = game.uiGamePlayBase.uiBattle.uiGameFinish;
@@ -189,7 +187,7 @@ public class RunTests : EngineTest
 	[Fact]
 	public void AChampionshipRunAloneCountsItsScoreThenItsGoldWithTheStagesBonus()
 	{
-		StartLobby();
+		SignIn();
 		int gold = GameData.gold;
 		GameData.myChampionshipBestScore = 100f;
 		GamePlayData.readyChampionShipGoldBonus = 5f;
@@ -217,7 +215,7 @@ public class RunTests : EngineTest
 	[Fact]
 	public void AThemeRunAloneShowsItsScoreAndItsPlaceInTheThemeLeague()
 	{
-		StartLobby();
+		SignIn();
 		GamePlay.StartGame(GamePlay.THEMA_RUN_MODE, "STAGE_1");
 		Run(() => GamePlay.instance != null && GamePlay.instance.uiGamePlayBase.uiChamp != null, false);
 		GamePlay game = GamePlay.instance;
