@@ -229,7 +229,7 @@ public class Player : FieldCharacter
 
 	public void Hide()
 	{
-		gameObject.SetActive(false);
+		SetActive(false);
 	}
 
 	/// <summary>
