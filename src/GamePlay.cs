@@ -208,6 +208,11 @@ public class GamePlay : MonoBehaviour
 		runStartTime = time;
 		players[0].StartRun();
 		uiGamePlayBase.uiCommon.ShowPlayerMarker(players[0], 1.5f);
+		// A battle's player who does not jump within its first seconds is out.
+		if (IsMultiPlay() && uiGamePlayBase.GetGameFinish() != null)
+		{
+			uiGamePlayBase.GetGameFinish().StartJumpCheckPlayerProcess();
+		}
 	}
 
 	public void OnClickJump(GameObject go_p)

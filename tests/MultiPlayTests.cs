@@ -103,6 +103,21 @@ public class MultiPlayTests : EngineTest
 	}
 
 	[Fact]
+	public void ABattlesPlayerWhoDoesNotJumpWithinFiveSecondsGoesDown()
+	{
+		GamePlay game = LoadParty(GamePlay.BATTLE_MODE, "u_a");
+		UIGameFinish gameFinish = game.uiGamePlayBase.uiBattle.uiGameFinish;
+		gameFinish.StartJumpCheckPlayerProcess();
+		Wait(1.5f);
+		Assert.True(gameFinish.objCountDown.activeSelf);
+		Assert.Equal("3", gameFinish.lblCountDown.text);
+		Wait(3.6f);
+		Assert.True(game.players[0].IsDie());
+		Assert.False(gameFinish.gameObject.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void ASpeedRunPlacesTheFinishedByTimeThenTheOthersByDistanceAndItsResultShowsEachPlacesReward()
 	{
 		GameData.todayBattleList = new List<P_BattleInfo> { new P_BattleInfo { battleType = "SPEED" } };

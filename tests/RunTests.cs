@@ -162,6 +162,8 @@ public class RunTests : EngineTest
 		GamePlay game = GamePlay.instance;
 		UIGameFinish gameFinish = game.uiGamePlayBase.uiBattle.uiGameFinish;
 		Run(() => game.players[0].GetX() > GamePlay.START_X + 5f, false);
+		game.players[0].Jump();
+		Run(() => game.players[0].IsAir() == false, false);
 		game.players[0].HitStopTrigger(HIT_STOP_MODE.RETIRE, 0f, 0f, true, null, null);
 
 		ChampionshipPartyPlayerData me = GameData.championshipPartyPlayerDatas[WebServer.instance.userID];
