@@ -9,6 +9,11 @@ using UnityEngine;
 public class CharacterAnimation : MonoBehaviour
 {
 	public SkeletonAnimation skelAni;
+	// A model boss's parts and their clips, which only the boss prefabs hold.
+	[System.NonSerialized]
+	public GameObject[] bossBodys = new GameObject[0];
+	[System.NonSerialized]
+	public Animation[] bossBodysAni = new Animation[0];
 
 	private string lastAniName = string.Empty;
 	private float aniStartTime;
@@ -26,6 +31,24 @@ public class CharacterAnimation : MonoBehaviour
 		skelAni.AnimationName = aniName_p;
 		lastAniName = aniName_p;
 		aniStartTime = Time.time;
+	}
+
+	/// <summary>
+	/// A boss made of model parts (bossBodys) plays aniName_p on each part's clips; the skeleton
+	/// keeps the name and the time, so IsAniEndTime goes on telling the end.
+	/// </summary>
+	public void StartAnimation_No_Spine(string aniName_p, bool isLoop_p = true, float timeScale_p = 1f)
+	{
+		for (int i = 0; i < bossBodysAni.Length; i++)
+		{
+			bossBodysAni[i].Play(aniName_p);
+		}
+		StartAnimation(aniName_p, isLoop_p, timeScale_p);
+	}
+
+	public void SetSortingOrder(int order_p)
+	{
+		skelAni.GetComponent<MeshRenderer>().sortingOrder = order_p;
 	}
 
 	/// <summary>

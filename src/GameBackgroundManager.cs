@@ -7,11 +7,14 @@ public class GameBackgroundManager : MonoBehaviour
 {
 	public static GameBackgroundManager instance;
 
+	public Camera bgCamera_BossD;
+
 	private GameBackground background;
 
 	void Awake()
 	{
 		instance = this;
+		bgCamera_BossD.gameObject.SetActive(false);
 	}
 
 	void OnDestroy()

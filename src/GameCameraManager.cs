@@ -14,6 +14,7 @@ public class GameCameraManager : MonoBehaviour
 	public static GameCameraManager instance;
 
 	public Camera cam;
+	public Camera sub3DCam;
 
 	private Vector3 camPos = new Vector3(0f, 0f, -30f);
 
@@ -22,6 +23,7 @@ public class GameCameraManager : MonoBehaviour
 		instance = this;
 		cam.orthographic = true;
 		cam.orthographicSize = CAMERA_SIZE;
+		sub3DCam.gameObject.SetActive(false);
 	}
 
 	void OnDestroy()
@@ -51,6 +53,31 @@ public class GameCameraManager : MonoBehaviour
 	public float GetCameraSize()
 	{
 		return cam.orthographicSize;
+	}
+
+	/// <summary>
+	/// The size the camera has this frame.
+	/// </summary>
+	public float GetRealTimeCameraSize()
+	{
+		return cam.orthographicSize;
+	}
+
+	// How far the camera sits from the player, across and up.
+	public float GetCameraTechOffsetX() { return OFFSET_X; }
+	public float GetCameraTechOffsetY() { return OFFSET_Y; }
+
+	public Vector3 GetCameraWorldPos()
+	{
+		return cam.transform.position;
+	}
+
+	/// <summary>
+	/// The camera of the 3D bosses comes on over the field.
+	/// </summary>
+	public void ShowSub3DCam()
+	{
+		sub3DCam.gameObject.SetActive(true);
 	}
 
 	public float GetX()

@@ -13,6 +13,9 @@ public class GameGlobalEffectManager : MonoBehaviour
 		public const int GGEffectPickupItem = 0;
 		public const int GGEffectMonsterDie = 1;
 		public const int GGEffectHurdleCrash = 2;
+		public const int GGEffectBossEBulletMissing = 3;
+		// The boss stages' own (StartModeEffect).
+		public const int GGEffectTroughAttackResult = 1;
 	}
 
 	public static GameGlobalEffectManager instance;

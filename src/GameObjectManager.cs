@@ -19,6 +19,7 @@ public class GameObjectManager : MonoBehaviour
 	public static GameObjectManager instance;
 
 	public CalculateZoneRainbowWay rainbowWay;
+	public Transform bossItemRoot;
 
 	private List<int> landLevels = new List<int>();
 	private List<FieldObject> fieldObjects = new List<FieldObject>();
@@ -26,6 +27,12 @@ public class GameObjectManager : MonoBehaviour
 	private List<Monster> monsters = new List<Monster>();
 	private List<Hurdle> hurdles = new List<Hurdle>();
 	private List<Npc> npcs = new List<Npc>();
+	private BossCommon boss;
+	private List<BossDItem> bossDItems = new List<BossDItem>();
+	private List<BossEBullet> bossEBullets = new List<BossEBullet>();
+	private List<BossFBullet> bossFBullets = new List<BossFBullet>();
+	private List<BossFItem> bossFItems = new List<BossFItem>();
+	private List<BossFMonster> bossFMonsters = new List<BossFMonster>();
 
 	void Awake()
 	{
@@ -175,7 +182,8 @@ public class GameObjectManager : MonoBehaviour
 		for (int i = 0; i < fieldObjects.Count; ++i)
 		{
 			Item item = fieldObjects[i] as Item;
-			fieldObjects[i].SetActive(Mathf.Abs(fieldObjects[i].GetX() - cameraX) <= halfWidth && (item == null || item.IsPicked() == false));
+			Hurdle hurdle = fieldObjects[i] as Hurdle;
+			fieldObjects[i].SetActive(Mathf.Abs(fieldObjects[i].GetX() - cameraX) <= halfWidth && (item == null || item.IsPicked() == false) && (hurdle == null || hurdle.IsCrashed() == false));
 		}
 
 		for (int i = 0; i < items.Count; ++i)
@@ -214,5 +222,142 @@ public class GameObjectManager : MonoBehaviour
 			npcs[i].Refresh();
 		}
 		rainbowWay.RefreshWay(player_p);
+		RefreshBossObjects(player_p);
+	}
+
+	//--------------------------------------------------------------------------------
+	// The boss stages' objects
+	//--------------------------------------------------------------------------------
+
+	public void SetBoss(BossCommon boss_p)
+	{
+		boss = boss_p;
+		boss.transform.parent = transform;
+	}
+
+	public BossCommon GetBoss()
+	{
+		return boss;
+	}
+
+	/// <summary>
+	/// The boss's objects each frame (also after the run, while the boss ends its fight): the
+	/// boss, the shots (gone once out of sight), the StarFish's items and monsters.
+	/// </summary>
+	public void RefreshBossObjects(Player player_p)
+	{
+		Camera cam = GameCameraManager.instance.GetMainGameCamera();
+		float halfWidth = cam.orthographicSize * cam.aspect + VIEW_MARGIN;
+		float cameraX = GameCameraManager.instance.GetX();
+		if (boss != null)
+		{
+			boss.Refresh(player_p);
+		}
+		foreach (BossEBullet bullet in bossEBullets.FindAll(x => x.gameObject.activeSelf))
+		{
+			bullet.Refresh(player_p);
+			bullet.SetActive(Mathf.Abs(bullet.GetX() - cameraX) <= halfWidth && bullet.gameObject.activeSelf);
+		}
+		foreach (BossFBullet bullet in bossFBullets.FindAll(x => x.gameObject.activeSelf))
+		{
+			bullet.Refresh(player_p);
+			bullet.SetActive(Mathf.Abs(bullet.GetX() - cameraX) <= halfWidth);
+		}
+		foreach (BossFItem item in bossFItems.FindAll(x => x.gameObject.activeSelf))
+		{
+			item.Refresh();
+		}
+		foreach (BossFMonster monster in bossFMonsters.FindAll(x => x.gameObject.activeSelf))
+		{
+			monster.Refresh();
+		}
+	}
+
+	/// <summary>
+	/// An item picked up on the Qube's stage flies to the Qube and feeds it.
+	/// </summary>
+	public BossDItem SetNewBossDItem(float x_p, float y_p, float dx_p, Item.TYPE itemType_p)
+	{
+		BossDItem item = bossDItems.Find(x => x.gameObject.activeSelf == false) ?? Add(bossDItems, ResourceManager.instance.LoadResource<BossDItem>("Field/BossDItem"));
+		item.SetActive(true);
+		item.Init(x_p, y_p, dx_p, itemType_p);
+		return item;
+	}
+
+	public BossEBullet SetNewBossEBullet(BossEBullet.Type type_p, float x_p, float y_p, float dx_p, float power_p)
+	{
+		BossEBullet bullet = bossEBullets.Find(x => x.gameObject.activeSelf == false) ?? Add(bossEBullets, ResourceManager.instance.LoadResource<BossEBullet>("Field/BossEBullet"));
+		bullet.SetActive(true);
+		bullet.Init(type_p, x_p, y_p, dx_p, power_p);
+		return bullet;
+	}
+
+	/// <summary>
+	/// The player's bubble shot at the StarFish.
+	/// </summary>
+	public BossFBullet SetNewBossFBullet(float x_p, float y_p, float dx_p)
+	{
+		BossFBullet bullet = bossFBullets.Find(x => x.gameObject.activeSelf == false) ?? Add(bossFBullets, ResourceManager.instance.LoadResource<BossFBullet>("Field/BossFBullet"));
+		bullet.SetActive(true);
+		bullet.Init(x_p, y_p, dx_p);
+		bullet.StartBubbleScaling();
+		return bullet;
+	}
+
+	public BossFItem SetNewBossFItem(string itemCode_p, int value_p, float x_p, float y_p, bool isBubbled_p)
+	{
+		BossFItem item = Add(bossFItems, ResourceManager.instance.LoadResource<BossFItem>("Field/BossFItem"));
+		item.Init(itemCode_p, value_p, x_p, y_p, isBubbled_p);
+		return item;
+	}
+
+	public BossFMonster SetNewBossFMonster(string spineType_p, float x_p, float y_p)
+	{
+		BossFMonster monster = Add(bossFMonsters, ResourceManager.instance.LoadResource<BossFMonster>("Field/BossFMonster"));
+		monster.Init(spineType_p, x_p, y_p);
+		return monster;
+	}
+
+	T Add<T>(List<T> list_p, T object_p) where T : FieldObject
+	{
+		object_p.transform.parent = transform;
+		list_p.Add(object_p);
+		return object_p;
+	}
+
+	/// <summary>
+	/// A shot of the player's (a skill or fight-phase fireball) that hits hitbox_p; null if none.
+	/// </summary>
+	public BossEBullet GetHitPlayerBossEBullet(FieldHitBox hitbox_p)
+	{
+		return bossEBullets.Find(x => x.gameObject.activeSelf && x.IsHavePlayer() && x.hitbox.IsHit(hitbox_p));
+	}
+
+	public BossFBullet GetHitPlayerBossFBullet(FieldHitBox hitbox_p)
+	{
+		return bossFBullets.Find(x => x.gameObject.activeSelf && x.hitbox.IsHit(hitbox_p));
+	}
+
+	public int GetBossFBulletsCount()
+	{
+		return bossFBullets.FindAll(x => x.gameObject.activeSelf).Count;
+	}
+
+	/// <summary>
+	/// The bubbles floating up with what the shots won.
+	/// </summary>
+	public List<BossFItem> GetBubbledBossFItems()
+	{
+		return bossFItems.FindAll(x => x.gameObject.activeSelf && x.IsBubbled());
+	}
+
+	public List<Hurdle> GetUsingHurdles()
+	{
+		return hurdles.FindAll(x => x.IsCrashed() == false);
+	}
+
+	public List<Hurdle> GetUsingHurdles_InCamera()
+	{
+		return hurdles.FindAll(x => x.gameObject.activeSelf);
 	}
 }

@@ -10,6 +10,10 @@ using UnityEngine;
 /// the player runs and jumps on input (Space or the jump button), the field is checked against
 /// it, and the camera and HUD follow. Reaching the end of the field clears the stage; running out
 /// of power or falling into a pit ends it. The result goes to the web API and the lobby comes back.
+/// A story boss stage (its map's option BOSS names the region, A to F) also has the region's boss
+/// and boss HUD: the boss opens once the run starts and the boss's own rule ends the stage (the
+/// field goes on past its end); the result goes to the web API as the story's and the boss result
+/// stays up, with its way back to the lobby or a retry.
 /// </summary>
 public class GamePlay : MonoBehaviour
 {
@@ -44,6 +48,16 @@ public class GamePlay : MonoBehaviour
 	public const float CLEAR_BONUS_RATE = 0.1f;
 	public const float CLEAR_BONUS_SEC = 3.5f;
 	public const float END_DELAY_SEC = 0.5f;
+	public const string STORY_MODE = "STORY";
+
+	public static readonly WaitForSeconds wait1Sec = new WaitForSeconds(1f);
+	// The screen against the size the game is laid out for; the stand-in's screen is that size.
+	public static float screenWidthRateFromDefault = 1f;
+	public static float screenHeightRateFromDefault = 1f;
+	/// <summary>
+	/// 0 while the stage's objects load, 1 once they are in (the boss loading screen's bar).
+	/// </summary>
+	public static float objectLoadedProgressValue;
 
 	public static GamePlay instance;
 	public static float time;
@@ -64,6 +78,11 @@ public class GamePlay : MonoBehaviour
 	public GameScoreData scoreData = new GameScoreData();
 	public int monstercombo_inplay;
 	public bool isCameraRefresh = true;
+	// The rubies and crystals the boss gave, counted into the result at the end.
+	public long bossD_Ruby;
+	public long bossD_Crystal;
+
+	private bool isTestMode;
 
 	private STEP step = STEP.READY;
 	private MiniMapInfo miniMapInfo = new MiniMapInfo(0f);
@@ -82,9 +101,32 @@ public class GamePlay : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// The story screen's way into a stage: the server is told of the play (its shoes are spent),
+	/// then the stage's map is made ready with the given setting; a boss stage also takes its
+	/// boss's level and health from the account and loads behind the boss loading screen.
+	/// </summary>
+	public static void StartStoryGame(StoryData storyData_p, PlaySetting setting_p)
+	{
+		WebServer.instance.SendPlayStory(storyData_p.id, setting_p.GetPlaySetting(), storyData_p.useShoe, () => {
+			GameData.lastPlayedStoryData = storyData_p;
+			GameData.lastPlayedStoryBossData = storyData_p.isBoss ? GameData.GetStoryBossData(storyData_p.id[0] - 'A') : null;
+			GamePlayData.SetGamePlayDatas(STORY_MODE, ResourceManager.instance.GetGameMapData(storyData_p.startMap), setting_p.character, setting_p.ride, setting_p.pet, setting_p.capsule, storyData_p.id);
+			GamePlayData.readyStageId = storyData_p.id;
+			if (GameData.lastPlayedStoryBossData != null)
+			{
+				GamePlayData.readyStoryBossLevel = GameData.lastPlayedStoryBossData.level;
+				GamePlayData.readyStoryBossHp = GameData.lastPlayedStoryBossData.bossHP;
+				GamePlayData.readyStoryBossDamagedHp = GameData.lastPlayedStoryBossData.damagedHP;
+			}
+			SceneManager.instance.LoadGamePlayScene(storyData_p.isBoss ? SceneManager.LOADING_TYPE.BOSS : SceneManager.LOADING_TYPE.NORMAL, true);
+		}, popup_p => UISystemPopup.instance.Open(popup_p.text));
+	}
+
 	void Awake()
 	{
 		instance = this;
+		objectLoadedProgressValue = 0f;
 	}
 
 	void OnDestroy()
@@ -116,10 +158,46 @@ public class GamePlay : MonoBehaviour
 		cameraManager.Refresh(player, true);
 
 		uiGamePlayBase.Init();
+		string bossRegion;
+		if (mapOption.optionData.TryGetValue("BOSS", out bossRegion))
+		{
+			uiGamePlayBase.InitBoss(bossRegion);
+			objectManager.SetBoss(LoadBoss(bossRegion));
+			objectManager.GetBoss().Init("BOSS_" + bossRegion, GamePlayData.readyStoryBossLevel);
+		}
+		objectLoadedProgressValue = 1f;
 		if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING)
 		{
 			StartOpening();
 		}
+	}
+
+	/// <summary>
+	/// The region's boss as its prefab holds it (the Qube's model parts by name).
+	/// </summary>
+	BossCommon LoadBoss(string region_p)
+	{
+		switch (region_p)
+		{
+		case "C":
+			return ResourceManager.instance.LoadResource<BossC>("Boss/BossC");
+		case "D":
+			BossD bossD = ResourceManager.instance.LoadResource<BossD>("Boss/BossD");
+			Transform body = new GameObject("Body").transform;
+			body.parent = bossD.charAni.transform;
+			for (int i = 1; i <= 65; i++)
+			{
+				new GameObject(string.Format("Dummy0{0:00}", i)).transform.parent = body;
+			}
+			new GameObject("fx_01").transform.parent = body.Find("Dummy065");
+			new GameObject("fx_02").transform.parent = body.Find("Dummy065");
+			bossD.charAni.bossBodys = new[] { body.gameObject };
+			bossD.charAni.bossBodysAni = new[] { body.gameObject.AddComponent<Animation>() };
+			return bossD;
+		case "F":
+			return ResourceManager.instance.LoadResource<BossF>("Boss/BossF");
+		}
+		return null;
 	}
 
 	void StartOpening()
@@ -133,6 +211,10 @@ public class GamePlay : MonoBehaviour
 		step = STEP.PLAY;
 		players[0].StartRun();
 		uiGamePlayBase.uiCommon.ShowPlayerMarker(players[0], 1.5f);
+		if (objectManager.GetBoss() != null)
+		{
+			objectManager.GetBoss().StartOpening();
+		}
 	}
 
 	public void OnClickJump(GameObject go_p)
@@ -163,6 +245,14 @@ public class GamePlay : MonoBehaviour
 		else if (step == STEP.END)
 		{
 			players[0].Refresh();
+			if (objectManager.GetBoss() != null)
+			{
+				objectManager.RefreshBossObjects(players[0]);
+			}
+		}
+		if (objectManager.GetBoss() != null)
+		{
+			uiGamePlayBase.RefreshBoss();
 		}
 		if (isCameraRefresh)
 		{
@@ -182,7 +272,7 @@ public class GamePlay : MonoBehaviour
 		AddScore((player.GetX() - lastX) * SCORE_PER_UNIT);
 		miniMapInfo.SetDistanceRate(Mathf.Clamp01(player.GetX() / objectManager.GetMapEndX()));
 
-		if (player.GetX() >= objectManager.GetMapEndX())
+		if (player.GetX() >= objectManager.GetMapEndX() && objectManager.GetBoss() == null)
 		{
 			StartGameEnd(true, END_DELAY_SEC);
 		}
@@ -200,6 +290,19 @@ public class GamePlay : MonoBehaviour
 	public void AddGold(float gold_p)
 	{
 		scoreData.AddGold(gold_p);
+	}
+
+	public bool IsStoryMode()
+	{
+		return GamePlayData.readyPlayMode == STORY_MODE;
+	}
+
+	/// <summary>
+	/// A test play is replayed in place of going back to the lobby.
+	/// </summary>
+	public void SetTestMode(bool isTestMode_p)
+	{
+		isTestMode = isTestMode_p;
 	}
 
 	public void SetJumpLock(bool isLock_p)
@@ -292,6 +395,12 @@ public class GamePlay : MonoBehaviour
 
 	IEnumerator GameEndProcess(bool isSuccess_p, float delaySec_p)
 	{
+		if (objectManager.GetBoss() != null)
+		{
+			yield return new WaitForSeconds(delaySec_p);
+			BossGameEnd();
+			yield break;
+		}
 		Player player = players[0];
 		if (isSuccess_p)
 		{
@@ -320,6 +429,28 @@ public class GamePlay : MonoBehaviour
 		}
 
 		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, scoreData.GetPlayResult(isSuccess_p, monstercombo_inplay), OnCompleteFinishGame);
+	}
+
+	/// <summary>
+	/// A boss stage's end: a boss still fighting (the player went down) ends its fight; what the
+	/// boss gave joins the run's rewards, the result goes to the web API, and the boss result
+	/// (shown by the boss's ending) learns whether another try is open.
+	/// </summary>
+	void BossGameEnd()
+	{
+		BossCommon boss = objectManager.GetBoss();
+		if (boss.IsOver() == false)
+		{
+			boss.GameOver(false);
+		}
+		scoreData.AddRuby((int)bossD_Ruby);
+		scoreData.AddCrystal((int)bossD_Crystal);
+		Dictionary<string, string> playResult = scoreData.GetPlayResult(GamePlayData.isEndSuccessed, monstercombo_inplay);
+		playResult["BOSS_DAMAGE"] = System.Math.Max(0L, (long)(boss.GetMaxHealth() - boss.GetHealth()) - GamePlayData.readyStoryBossDamagedHp).ToString();
+		WebServer.instance.SendFinishStory(GamePlayData.readyStageId, playResult, () => {
+			GameData.lastPlayedStoryBossData = GameData.GetStoryBossData((int)boss.GetBossType() - 1);
+			uiGamePlayBase.GetBossResult().InitTimer();
+		});
 	}
 
 	void OnCompleteFinishGame()

@@ -211,6 +211,50 @@ public class Player : FieldCharacter
 		}
 	}
 
+	/// <summary>
+	/// The boss stages' form: a hold by the mode's number with no animation change.
+	/// </summary>
+	public void HitStopTrigger(int mode_p, float stopSec_p, float moveDx_p, bool isKeepStop_p)
+	{
+		HitStopTrigger((HIT_STOP_MODE)mode_p, stopSec_p, moveDx_p, isKeepStop_p, null, null);
+	}
+
+	public void RefreshHitBox()
+	{
+		hitbox.RefreshData(GetX(), GetY());
+	}
+
+	/// <summary>
+	/// Plays aniName_p once (or looping), then endAniName_p.
+	/// </summary>
+	public void StartAnimationProcess(string aniName_p, string endAniName_p, bool isLoop_p)
+	{
+		StopCoroutine("AnimationProcess");
+		StartCoroutine(AnimationProcess(aniName_p, endAniName_p, isLoop_p));
+	}
+
+	System.Collections.IEnumerator AnimationProcess(string aniName_p, string endAniName_p, bool isLoop_p)
+	{
+		StartAnimation(aniName_p, isLoop_p);
+		while (charAni.IsAniEndTime() == false)
+		{
+			yield return null;
+		}
+		StartAnimation(endAniName_p);
+	}
+
+	// The character's voice by feeling; isForce_p: the caller wants it now (voices always play).
+	public void PlaySound_HAPPY(bool isForce_p) { PlayVoice("HAPPY"); }
+	public void PlaySound_CURIOUS(bool isForce_p) { PlayVoice("CURIOUS"); }
+	public void PlaySound_CONFUSION(bool isForce_p) { PlayVoice("CONFUSION"); }
+	public void PlaySound_SPECIAL(bool isForce_p) { PlayVoice("SPECIAL"); }
+	public void PlaySound_IDLE() { PlayVoice("IDLE"); }
+
+	void PlayVoice(string feeling_p)
+	{
+		GamePlay.instance.audioManager.PlaySound(string.Format("SFX_VOICE_{0}_{1}", GamePlayData.readyCharCode, feeling_p));
+	}
+
 	public bool IsHitStopTrigger()
 	{
 		return hitStopMode != HIT_STOP_MODE.NONE;
@@ -243,4 +287,16 @@ public class Player : FieldCharacter
 	public bool IsComboFever() { return status.IsStatus(Status.STATUS_T.COMBO_FEVER); }
 	public bool IsScoreBonus() { return status.IsStatus(Status.STATUS_T.SCORE_BONUS); }
 	public bool IsItemBubble() { return status.IsStatus(Status.STATUS_T.ITEM_BUBBLE); }
+	public bool IsPoison() { return status.IsStatus(Status.STATUS_T.POISON); }
+
+	/// <summary>
+	/// How far hits have pushed the player back from where the run would have it; runs here do
+	/// not push back.
+	/// </summary>
+	public float GetScrollDamage() { return 0f; }
+
+	/// <summary>
+	/// Whether the ride under the player flies; the rides of this game all run on the ground.
+	/// </summary>
+	public bool IsFlyable() { return false; }
 }

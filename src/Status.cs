@@ -16,6 +16,7 @@ public class Status
 		COMBO_FEVER,
 		SCORE_BONUS,
 		ITEM_BUBBLE,
+		POISON,
 	}
 
 	private Dictionary<STATUS_T, float> endTimes = new Dictionary<STATUS_T, float>();

@@ -72,6 +72,12 @@ public class ToS_PLAY_STORY : ToS_PACKETBASE              // M-14 : 스토리 �
 	public int useShoe;
 }
 
+public class ToS_FINISH_STORY : ToS_PACKETBASE             // M-20 : 스테이지 종료
+{
+	public string stageId;
+	public Dictionary<string, string> playResult;
+}
+
 public class ToS_FIND_LOBBY_SERVER : ToS_PACKETBASE       // LOBBY SERVER 얻기
 {
 	public string battleType;

@@ -21,6 +21,13 @@ public class UIGamePlayBase : MonoBehaviour
 	public Font rixHeadGulimEBFont;
 
 	public UIGamePlayCommon uiCommon;
+	// The HUD of a boss stage, by its region (InitBoss): only the stage's own is made.
+	public UIGamePlayBossA uiBossA;
+	public UIGamePlayBossB uiBossB;
+	public UIGamePlayBossC uiBossC;
+	public UIGamePlayBossD uiBossD;
+	public UIGamePlayBossE uiBossE;
+	public UIGamePlayBossF uiBossF;
 
 	void Awake()
 	{
@@ -45,12 +52,49 @@ public class UIGamePlayBase : MonoBehaviour
 			instance = null;
 		}
 		uiCommon = null;
+		if (uiBossA != null) uiBossA.OnDestroy();
+		if (uiBossB != null) uiBossB.OnDestroy();
+		if (uiBossC != null) uiBossC.OnDestroy();
+		if (uiBossD != null) uiBossD.OnDestroy();
+		if (uiBossE != null) uiBossE.OnDestroy();
+		if (uiBossF != null) uiBossF.OnDestroy();
 	}
 
 	public void Init()
 	{
 		uiCommon = new UIGamePlayCommon();
 		uiCommon.Init();
+	}
+
+	/// <summary>
+	/// The boss HUD of the stage's region (A to F).
+	/// </summary>
+	public void InitBoss(string region_p)
+	{
+		switch (region_p)
+		{
+		case "A": uiBossA = new UIGamePlayBossA(); uiBossA.Init(); break;
+		case "B": uiBossB = new UIGamePlayBossB(); uiBossB.Init(); break;
+		case "C": uiBossC = new UIGamePlayBossC(); uiBossC.Init(); break;
+		case "D": uiBossD = new UIGamePlayBossD(); uiBossD.Init(); break;
+		case "E": uiBossE = new UIGamePlayBossE(); uiBossE.Init(); break;
+		case "F": uiBossF = new UIGamePlayBossF(); uiBossF.Init(); break;
+		}
+	}
+
+	public void RefreshBoss()
+	{
+		if (uiBossA != null) uiBossA.Refresh();
+		if (uiBossC != null) uiBossC.Refresh();
+		if (uiBossD != null) uiBossD.Refresh();
+		if (uiBossE != null) uiBossE.Refresh();
+		if (uiBossF != null) uiBossF.Refresh();
+	}
+
+	public UIResultBoss GetBossResult()
+	{
+		return uiBossA != null ? uiBossA.uiResultBoss : uiBossB != null ? uiBossB.uiResultBoss : uiBossC != null ? uiBossC.uiResultBoss
+			: uiBossD != null ? uiBossD.uiResultBoss : uiBossE != null ? uiBossE.uiResultBoss : uiBossF != null ? uiBossF.uiResultBoss : null;
 	}
 
 	public void ShowUIGamePlay()

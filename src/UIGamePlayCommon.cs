@@ -4,14 +4,18 @@ using UnityEngine;
 /// <summary>
 /// The HUD every run shows, under UIGamePlayBase's panels: score and distance, the power gauge,
 /// the jump button, the start sign, the combo, the clear bonus, floating texts, the damage flash,
-/// the low-power alert (below RED_ZONE_POWER) and a marker over the player.
+/// the low-power alert (below RED_ZONE_POWER) and a marker over the player. The character's
+/// corner (charInfo) holds the power gauge. Boss stages add the pause button and speech bubbles
+/// over the player and the boss.
 /// </summary>
 public class UIGamePlayCommon
 {
 	public const float RED_ZONE_POWER = 30f;
 
 	public UIGameScoreInfo scoreInfo;
+	public UIGameCharacterInfo charInfo;
 	public UIPowerGaugeNew powerGauge;
+	public UICustomButton btnPause;
 	public UICustomButton btnJump;
 	public UIGameStart uiGameStart;
 	public UIGameCombo combo;
@@ -20,6 +24,7 @@ public class UIGamePlayCommon
 	public UIRedZoneAlert redZoneAlert;
 	public UIObjectToWorldPos playerMarker;
 	public List<UIGameEtcText> etcTexts = new List<UIGameEtcText>();
+	private Dictionary<UISpeechbubble.TARGET, UISpeechbubble> speechBubbles = new Dictionary<UISpeechbubble.TARGET, UISpeechbubble>();
 
 	private float lastPower;
 	private int lastLife;
@@ -29,8 +34,11 @@ public class UIGamePlayCommon
 		UIGamePlayBase uiBase = UIGamePlayBase.instance;
 		scoreInfo = Load<UIGameScoreInfo>("UIInGame/UIGameScoreInfo", uiBase.anchorLeft_Depth10);
 		scoreInfo.Init();
-		powerGauge = Load<UIPowerGaugeNew>("UIInGame/UIPowerGaugeNew", uiBase.anchorLeft_Depth10);
-		powerGauge.Init();
+		charInfo = Load<UIGameCharacterInfo>("UIInGame/UIGameCharacterInfo", uiBase.anchorLeft_Depth10);
+		charInfo.Init();
+		powerGauge = charInfo.powerGauge;
+		btnPause = Load<UICustomButton>("UIInGame/BtnPause", uiBase.anchorRight_Depth10);
+		HideBtnPause();
 		btnJump = Load<UICustomButton>("UIInGame/BtnJump", uiBase.anchorRight_Depth10);
 		btnJump.SetDelegateOnClick(GamePlay.instance.OnClickJump);
 		uiGameStart = Load<UIGameStart>("UIInGame/UIGameStart", uiBase.pnlDepth10);
@@ -68,6 +76,16 @@ public class UIGamePlayCommon
 	/// </summary>
 	public void SetEtcText(int damage_p, Vector3 worldPos_p, bool isLocalPos_p)
 	{
+		GetEtcText().StartDisplay(damage_p, worldPos_p, GameCameraManager.instance.GetMainGameCamera(), isLocalPos_p);
+	}
+
+	public void SetEtcText(UIGameEtcText.TextType type_p, Vector3 worldPos_p, bool isLocalPos_p)
+	{
+		GetEtcText().StartDisplay(type_p, worldPos_p, GameCameraManager.instance.GetMainGameCamera(), isLocalPos_p);
+	}
+
+	UIGameEtcText GetEtcText()
+	{
 		UIGameEtcText etcText = etcTexts.Find(text => text.gameObject.activeSelf == false);
 		if (etcText == null)
 		{
@@ -75,7 +93,74 @@ public class UIGamePlayCommon
 			etcText.Init();
 			etcTexts.Add(etcText);
 		}
-		etcText.StartDisplay(damage_p, worldPos_p, GameCameraManager.instance.GetMainGameCamera(), isLocalPos_p);
+		return etcText;
+	}
+
+	public void ShowBtnPause()
+	{
+		btnPause.gameObject.SetActive(true);
+	}
+
+	public void HideBtnPause()
+	{
+		btnPause.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The speech bubble over the player, an NPC or the boss, made when first asked for.
+	/// </summary>
+	UISpeechbubble GetSpeechBubble(UISpeechbubble.TARGET target_p)
+	{
+		UISpeechbubble bubble;
+		if (speechBubbles.TryGetValue(target_p, out bubble) == false)
+		{
+			bubble = Load<UISpeechbubble>("UIInGame/UISpeechbubble", UIGamePlayBase.instance.pnlDepth10);
+			bubble.Init((int)target_p);
+			speechBubbles.Add(target_p, bubble);
+		}
+		return bubble;
+	}
+
+	/// <summary>
+	/// text_p in target_p's bubble, typed over time_p and left afterDelay_p more; fontType_p 1
+	/// is the heavy font (the boss's).
+	/// </summary>
+	public void StartSpeechBubble(UISpeechbubble.TARGET target_p, string text_p, float afterDelay_p = 1f, float time_p = 1.5f, int fontType_p = 0)
+	{
+		GetSpeechBubble(target_p).StartAlert(text_p, time_p, afterDelay_p, fontType_p);
+	}
+
+	public void StopSpeechBubble(UISpeechbubble.TARGET target_p)
+	{
+		GetSpeechBubble(target_p).Hide();
+	}
+
+	public void SetSpeechBubbleOnCompleteMethod(UISpeechbubble.TARGET target_p, UISpeechbubble.OnCompleteSpeechbubble onComplete_p)
+	{
+		GetSpeechBubble(target_p).SetOnonCompleteSpeechbubble(onComplete_p);
+	}
+
+	/// <summary>
+	/// Plays the text box lines of id_p (data_text_box) in their targets' bubbles, one after
+	/// another; isHoldPlayer_p holds the player still while they play.
+	/// </summary>
+	public void SetSpeechBubbleData(string id_p, bool isHoldPlayer_p)
+	{
+		List<TextBoxData> datas = ResourceManager.instance.GetTextBoxDatas(id_p);
+		if (isHoldPlayer_p)
+		{
+			GamePlay.instance.players[0].HitStopTrigger(HIT_STOP_MODE.RETIRE, 0f, 0f, true, null, null);
+		}
+		PlaySpeechBubbleData(datas, 0);
+	}
+
+	void PlaySpeechBubbleData(List<TextBoxData> datas_p, int index_p)
+	{
+		if (index_p < datas_p.Count)
+		{
+			UISpeechbubble.TARGET target = datas_p[index_p].target == "BOSS" ? UISpeechbubble.TARGET.BOSS : datas_p[index_p].target == "PLAYER" ? UISpeechbubble.TARGET.PLAYER : UISpeechbubble.TARGET.NPC;
+			GetSpeechBubble(target).SetData(datas_p[index_p], () => PlaySpeechBubbleData(datas_p, index_p + 1));
+		}
 	}
 
 	/// <summary>
@@ -90,7 +175,8 @@ public class UIGamePlayCommon
 	public void Refresh(Player player_p, GameScoreData scoreData_p, MiniMapInfo miniMapInfo_p)
 	{
 		scoreInfo.Refresh(scoreData_p.GetTotalScore(), miniMapInfo_p);
-		powerGauge.Refresh();
+		charInfo.lblGold.SetToScore(scoreData_p.GetTotalGold());
+		charInfo.Refresh();
 		if (player_p.GetLife() != lastLife)
 		{
 			lastLife = player_p.GetLife();

@@ -254,6 +254,15 @@ public class WebServer : MonoBehaviour
 		Send<ToC_PLAY_STORY>(GetGameUrl(), new ToS_PLAY_STORY { stageId = stageId_p, playerSetting = playSetting_p, useShoe = useShoe_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p, onError_p);
 	}
 
+	/// <summary>
+	/// The end of a story stage started with SendPlayStory: playResult_p is what the run earned
+	/// (on a boss stage BOSS_DAMAGE, the damage done to the boss).
+	/// </summary>
+	public void SendFinishStory(string stageId_p, Dictionary<string, string> playResult_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_FINISH_STORY>(new ToS_FINISH_STORY { stageId = stageId_p, playResult = playResult_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p);
+	}
+
 	public void SendStoryRegionDatas(OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_STORY_REGION_DATAS>(new ToS_STORY_REGION_DATAS(), r => {

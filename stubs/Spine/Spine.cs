@@ -28,6 +28,7 @@ namespace Spine
 
 namespace Spine.Unity
 {
+    [UnityEngine.RequireComponent(typeof(UnityEngine.MeshRenderer))]
     public class SkeletonAnimation : UnityEngine.MonoBehaviour
     {
         public string AnimationName;

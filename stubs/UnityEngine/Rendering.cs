@@ -292,6 +292,9 @@ namespace UnityEngine
         public string playingClip { get { return current; } }
         public bool Play() { current = clip != null ? clip.name : ""; return true; }
         public bool Play(string animation) { current = animation; return true; }
+        /// <summary>Stand-in only: how long a clip of a blank animation lasts, in seconds.</summary>
+        public float clipLength = 1f;
+        public AnimationClip GetClip(string name) { return new AnimationClip { name = name, length = clipLength }; }
         public bool IsPlaying(string name) { return current == name; }
         public void Stop() { current = null; }
         public void Stop(string name) { if (current == name) current = null; }
