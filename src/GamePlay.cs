@@ -319,9 +319,18 @@ public class GamePlay : MonoBehaviour
 		return index >= 0 && index < players.Length ? players[index] : null;
 	}
 
+	/// <summary>
+	/// On the Qube's stage what is picked up flies on to the Qube, and its rubies and crystals are
+	/// the Qube's to give.
+	/// </summary>
 	public void PickupItem(Item item_p)
 	{
 		item_p.Pickup();
+		BossD bossD = objectManager.GetBoss() as BossD;
+		if (bossD != null)
+		{
+			objectManager.SetNewBossDItem(item_p.GetX(), item_p.GetY(), 0f, item_p.GetItemType()).StartBossAttackProcess();
+		}
 		switch (item_p.GetItemType())
 		{
 		case Item.TYPE.COIN1:
@@ -331,10 +340,10 @@ public class GamePlay : MonoBehaviour
 			AddGold(4f);
 			break;
 		case Item.TYPE.CRYSTAL:
-			scoreData.AddCrystal(1);
+			if (bossD != null) bossD.SetBossItemCount(1, 1); else scoreData.AddCrystal(1);
 			break;
 		case Item.TYPE.RUBY:
-			scoreData.AddRuby(1);
+			if (bossD != null) bossD.SetBossItemCount(0, 1); else scoreData.AddRuby(1);
 			break;
 		case Item.TYPE.MAGNET:
 			players[0].status.StartStatus(Status.STATUS_T.MAGNET, BUFF_SEC);

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Goes from scene to scene (Title, Lobby, GamePlay) behind a loading screen. A scene is its root
 /// component, made by the engine's scene load. NORMAL covers the change with the cube transition
-/// (UISceneLoadingNormal), CHAMPIONSHIP with the championship backdrop, NONE shows nothing. The
-/// boss loading screen (UISceneLoadingBoss) is not joined yet: BOSS loads as NORMAL for now.
+/// (UISceneLoadingNormal), CHAMPIONSHIP with the championship backdrop, BOSS with the boss stage's
+/// picture (UISceneLoadingBoss), which stays until its start button is tapped, NONE shows nothing.
 /// </summary>
 public class SceneManager : MonoBehaviour {
 
@@ -31,6 +31,7 @@ public class SceneManager : MonoBehaviour {
 	public		Camera					loadingCamera;
 	public		GameShaderEffect		loadingShaderEffect;
 	public		UISceneLoadingNormal	uiSceneLoadingNormal;
+	public		UISceneLoadingBoss		uiSceneLoadingBoss;
 
 	private		LOADING_TYPE			loadingType;
 	private		string					loadingSceneName;
@@ -47,6 +48,7 @@ public class SceneManager : MonoBehaviour {
 		loadingCamera.gameObject.SetActive	(false);
 		loadingShaderEffect.enabled			= false;
 		uiSceneLoadingNormal.gameObject.SetActive	(false);
+		uiSceneLoadingBoss.gameObject.SetActive	(false);
 	}
 
 	void						OnDestroy					()								{
@@ -57,6 +59,7 @@ public class SceneManager : MonoBehaviour {
 		loadingCamera						= null;
 		loadingShaderEffect					= null;
 		uiSceneLoadingNormal				= null;
+		uiSceneLoadingBoss					= null;
 	}
 
 //================================================================================
@@ -86,8 +89,13 @@ public class SceneManager : MonoBehaviour {
 
 		switch (loadingType_p) {
 		case LOADING_TYPE.NORMAL:
-		case LOADING_TYPE.BOSS:
 			uiSceneLoadingNormal.ShowCubeTransition	(StartSceneLoad);
+			break;
+
+		case LOADING_TYPE.BOSS:
+			loadingCamera.gameObject.SetActive	(true);
+			uiSceneLoadingBoss.StartLoading	();
+			StartSceneLoad					();
 			break;
 
 		case LOADING_TYPE.CHAMPIONSHIP:
@@ -114,11 +122,15 @@ public class SceneManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One frame lets the new scene start before the loading screen goes away.
+	/// One frame lets the new scene start before the loading screen goes away; the boss loading
+	/// screen waits for its start button.
 	/// </summary>
 	IEnumerator					FinishLoadingProcess		()								{
 		yield return null;
 
+		if (loadingType == LOADING_TYPE.BOSS) {
+			yield break;
+		}
 		if (loadingType != LOADING_TYPE.NONE && uiSceneLoadingNormal.gameObject.activeSelf) {
 			uiSceneLoadingNormal.HideCubeTransition	();
 		}
@@ -132,6 +144,9 @@ public class SceneManager : MonoBehaviour {
 	/// </summary>
 	public		void			HideLoading					()								{
 		uiSceneLoadingNormal.FinishLoading	();
+		if (uiSceneLoadingBoss.gameObject.activeSelf) {
+			uiSceneLoadingBoss.FinishLoading	();
+		}
 		loadingCamera.gameObject.SetActive	(false);
 		loadingShaderEffect.enabled			= false;
 	}

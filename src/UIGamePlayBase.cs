@@ -80,6 +80,10 @@ public class UIGamePlayBase : MonoBehaviour
 		case "E": uiBossE = new UIGamePlayBossE(); uiBossE.Init(); break;
 		case "F": uiBossF = new UIGamePlayBossF(); uiBossF.Init(); break;
 		}
+		// The result's time-over panel with the Qube's and the StarFish's rewards, as its prefab holds it.
+		Transform timeOver = new GameObject("TimeOver").transform;
+		timeOver.parent = GetBossResult().transform;
+		new GameObject("pnlBossD").transform.parent = timeOver;
 	}
 
 	public void RefreshBoss()

@@ -45,6 +45,7 @@ namespace GameServer
         }
 
         public static int Int(JsonNode n) { return n == null ? 0 : int.Parse(n.ToString()); }
+        public static long Long(JsonNode n) { return n == null ? 0 : long.Parse(n.ToString()); }
         public static string Str(JsonNode n) { return n == null ? "" : n.ToString(); }
         public static JsonArray Strings(IEnumerable<string> list) { return new JsonArray(list.Select(x => (JsonNode)x).ToArray()); }
         public static long DailyLeftSec { get { return 86400 - (long)DateTime.UtcNow.TimeOfDay.TotalSeconds; } }

@@ -341,6 +341,20 @@ namespace GameServer
                     r["playerSetting"] = q["playerSetting"]?.DeepClone();
                     r["bossStage"] = account.Section("story")["bossStage"]?.DeepClone();
                     break;
+                case "FINISH_STORY":
+                {
+                    // What the stage earned goes to the account; a boss stage's damage is added to its region's boss.
+                    JsonObject result = q["playResult"].AsObject();
+                    foreach (string currency in new[] { "GOLD", "CRYSTAL", "RUBY" }) account.Add(currency, Int(result[currency]));
+                    JsonArray bosses = account.Section("story")["bossStage"].AsArray();
+                    int region = Str(q["stageId"])[0] - 'A';
+                    if (result["BOSS_DAMAGE"] != null && region < bosses.Count)
+                        bosses[region]["damagedHP"] = Math.Min(Long(bosses[region]["bossHP"]), Long(bosses[region]["damagedHP"]) + Long(result["BOSS_DAMAGE"]));
+                    r["stageId"] = Str(q["stageId"]);
+                    r["playResult"] = result.DeepClone();
+                    r["bossStage"] = bosses.DeepClone();
+                    break;
+                }
                 case "STORY_REGION_DATAS":
                     foreach (KeyValuePair<string, JsonNode> e in account.Section("story")) r[e.Key] = e.Value?.DeepClone();
                     break;
