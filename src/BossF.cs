@@ -586,10 +586,10 @@ public class BossF : BossCommon
 		GamePlay.instance.audioManager.StopLoopSound();
 		StartMoving(ACTION_STEP.SKILL_END, baseDx, baseDy, 1f, 0f);
 
-		// Unwinds from the current angle to the last full turn below it. An angle of -1400 has a
-		// remainder of -320 in C#, so the target is -680, which is at least one and under two full
-		// turns back, and the pose ends upright.
-		itemSetTimer.StartTime(PHASESETTING_TIME, GetAngle()%360-360, GetAngle());
+		// Unwinds from the current angle to the last full turn below it. The second argument is
+		// the change: an angle of -1400 turns 1400%360-360 = -40 more, to -1440, and the pose ends
+		// upright.
+		itemSetTimer.StartTime(PHASESETTING_TIME, -GetAngle()%360-360, GetAngle());
 		// Brings the spin offset back to zero over the same time as the unwind. The offset runs
 		// from its own value to zero, so the move has no jump at the start.
 		itemRemovePosX.StartTime(PHASESETTING_TIME, -newPos.x, newPos.x);

@@ -307,6 +307,8 @@ public class GameObjectManager : MonoBehaviour
 	public BossFItem SetNewBossFItem(string itemCode_p, int value_p, float x_p, float y_p, bool isBubbled_p)
 	{
 		BossFItem item = Add(bossFItems, ResourceManager.instance.LoadResource<BossFItem>("Field/BossFItem"));
+		// The bubble's float animation, as the prefab holds it.
+		item.gameObject.AddComponent<Animation>();
 		item.Init(itemCode_p, value_p, x_p, y_p, isBubbled_p);
 		return item;
 	}

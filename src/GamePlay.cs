@@ -49,6 +49,7 @@ public class GamePlay : MonoBehaviour
 	public const float CLEAR_BONUS_SEC = 3.5f;
 	public const float END_DELAY_SEC = 0.5f;
 	public const string STORY_MODE = "STORY";
+	public const float BUBBLE_SPEED = 30f;
 
 	public static readonly WaitForSeconds wait1Sec = new WaitForSeconds(1f);
 	// The screen against the size the game is laid out for; the stand-in's screen is that size.
@@ -173,7 +174,8 @@ public class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The region's boss as its prefab holds it (the Qube's model parts by name).
+	/// The region's boss as its prefab holds it (the Qube's model parts by name, the StarFish's five
+	/// item slots).
 	/// </summary>
 	BossCommon LoadBoss(string region_p)
 	{
@@ -195,7 +197,14 @@ public class GamePlay : MonoBehaviour
 			bossD.charAni.bossBodysAni = new[] { body.gameObject.AddComponent<Animation>() };
 			return bossD;
 		case "F":
-			return ResourceManager.instance.LoadResource<BossF>("Boss/BossF");
+			BossF bossF = ResourceManager.instance.LoadResource<BossF>("Boss/BossF");
+			bossF.effectObjs = new GameObject[5];
+			for (int i = 0; i < bossF.effectObjs.Length; i++)
+			{
+				bossF.effectObjs[i] = new GameObject("effectObjs[" + i + "]");
+				bossF.effectObjs[i].transform.parent = bossF.transform;
+			}
+			return bossF;
 		}
 		return null;
 	}
@@ -290,6 +299,20 @@ public class GamePlay : MonoBehaviour
 	public void AddGold(float gold_p)
 	{
 		scoreData.AddGold(gold_p);
+	}
+
+	/// <summary>
+	/// On the StarFish's stage a bubble flies ahead of the player, while it has shots left.
+	/// </summary>
+	public void ShootBossFBullet()
+	{
+		BossF bossF = objectManager.GetBoss() as BossF;
+		if (bossF != null && bossF.GetBubbleBullet() > 0)
+		{
+			bossF.AddBubbleBullet(-1);
+			objectManager.SetNewBossFBullet(players[0].GetX(), players[0].GetY(), players[0].GetNowSpeed() + BUBBLE_SPEED);
+			audioManager.PlaySound("SFX_INGAME_SKILL_BUBBLE_SHOT");
+		}
 	}
 
 	public bool IsStoryMode()

@@ -102,7 +102,7 @@ public class UIGameBossInfoF : MonoBehaviour {
 	}
 
 	public void HideRideSecGauge(){
-		this.rideSecGauge.gameObject.SetActive(true);
+		this.rideSecGauge.gameObject.SetActive(false);
 	}
 
 	public void Show(){

@@ -84,6 +84,10 @@ public class UIGamePlayBase : MonoBehaviour
 		Transform timeOver = new GameObject("TimeOver").transform;
 		timeOver.parent = GetBossResult().transform;
 		new GameObject("pnlBossD").transform.parent = timeOver;
+		if (uiBossF != null)
+		{
+			uiBossF.bossInfo.gameObject.AddComponent<Animator>();
+		}
 	}
 
 	public void RefreshBoss()

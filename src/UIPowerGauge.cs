@@ -288,7 +288,7 @@ public class UIPowerGauge : MonoBehaviour
 
 		if (effShield.activeSelf == true)
 		{
-			if (endPowerEffectTime < Time.time)
+			if (endPowerEffectTime < GamePlay.time)
 			{
 				effShield.SetActive(false);
 			}
@@ -363,7 +363,7 @@ public class UIPowerGauge : MonoBehaviour
 
 	public void StartPowerEffect()
 	{
-		// The shield stays on for 2 seconds; Refresh hides it once Time.time passes this point.
+		// The shield stays on for 2 seconds; Refresh hides it once GamePlay.time passes this point.
 		endPowerEffectTime = GamePlay.time + 2f;
 		effShield.SetActive(true);
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -82,7 +83,164 @@ public class BossStageTests : EngineTest
         Run(() => boss.IsOver(), 120f);
         Assert.Equal(100f, boss.GetHealth());
         Assert.True(GamePlayData.isEndSuccessed, "power " + game.players[0].GetPower() + " x " + game.players[0].GetX() + " t " + GamePlay.time + " " + string.Join(";", EngineLoop.exceptions));
-        Run(() => GameData.lastPlayedStoryBossData != null && ui.uiResultBoss.btnBattle != null && game.bossD_Ruby == boss.GetBossItemCount(0), 20f, true);
+        Assert.Equal(2, boss.GetBossItemCount(0));
+        Assert.Equal(1, boss.GetBossItemCount(1));
+        int ruby = GameData.ruby;
+        Run(() => GameData.ruby != ruby, 20f, true);
+        Assert.Equal(ruby + 2, GameData.ruby);
+        Assert.Equal(2L, game.bossD_Ruby);
+        Assert.Equal(1L, game.bossD_Crystal);
+        Run(() => ui.uiResultBoss.lblBossDItems[1].text != "", 20f);
+        Assert.Equal("X " + game.scoreData.GetTotalGold(), ui.uiResultBoss.lblBossDItems[0].text);
+        Assert.Equal("X 2", ui.uiResultBoss.lblBossDItems[1].text);
+        Assert.Equal("X 1", ui.uiResultBoss.lblBossDItems[2].text);
+        Assert.Equal("BossUI_TO_Nemo", ui.uiResultBoss.animator.lastState);
         Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void TheStarFishSpinsItsItemsThroughThreePhasesWithBonusRoundsAndItsShotItemsBubbleUp()
+    {
+        GamePlay game = StartBossStage("F");
+        BossF boss = (BossF)GameObjectManager.instance.GetBoss();
+        Assert.Equal(BossCommon.BossType.StarFish, boss.GetBossType());
+        UIGameBossInfoF info = game.uiGamePlayBase.uiBossF.bossInfo;
+        Run(() => info.bossFBulletGauge.lblBullet.text == "5", 20f);
+        Assert.True(info.bossFBulletGauge.gameObject.activeSelf);
+        Assert.Equal(5, boss.GetBubbleBullet());
+        float gold = game.scoreData.GetTotalGold();
+        UICamera.Tap(info.bossFSkill.gameObject);
+        Assert.Equal(4, boss.GetBubbleBullet());
+        Assert.Equal("4", info.bossFBulletGauge.lblBullet.text);
+        Run(() => GameObjectManager.instance.GetBubbledBossFItems().Count > 0, 5f);
+        Assert.Equal("coin_calculate", GameObjectManager.instance.GetBubbledBossFItems()[0].ItemCode());
+        Assert.InRange(game.scoreData.GetTotalGold() - gold, 100f, 101f);
+        Run(() => info.bossFBulletGauge.gameObject.activeSelf == false, 40f);
+        Wait(1.6f);
+        float angle = Mathf.Abs(boss.GetAngle() % 360f);
+        Assert.True(angle < 1f || angle > 359f, "the unwound StarFish stands at " + boss.GetAngle());
+        info.ShowRideSecGauge();
+        info.HideRideSecGauge();
+        Assert.False(info.rideSecGauge.gameObject.activeSelf);
+        Run(() => boss.IsOver(), 200f);
+        Assert.True(GamePlayData.isEndSuccessed);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+}
+
+/// <summary>The boss stages' parts on a stage of their own: the fireballs' clash, the fight-phase duel, the power gauge's shield.</summary>
+public class BossPartsTests : EngineTest
+{
+    static GamePlay LoadStage()
+    {
+        GamePlayData.SetGamePlayDatas("NORMAL", ResourceManager.instance.GetGameMapData("STAGE_1"), "C001_C1");
+        GameData.instance.SetTestPlay(true);
+        EngineLoop.LoadScene(SceneManager.GAMEPLAY_SCENE);
+        EngineLoop.Frame();
+        return GamePlay.instance;
+    }
+
+    [Fact]
+    public void FireballsThatMeetTradeTheirPowerTheStrongerGoesOnSmallerAndEqualOnesBothGo()
+    {
+        GamePlay game = LoadStage();
+        Player player = game.players[0];
+        BossEBullet reflect = GameObjectManager.instance.SetNewBossEBullet(BossEBullet.Type.BossEReflect, 100f, 20f, -10f, 30f);
+        BossEBullet skill = GameObjectManager.instance.SetNewBossEBullet(BossEBullet.Type.BossESkill, 92f, 15.5f, 10f, 20f);
+        Assert.Equal(1f + 10f * 0.017f, skill.transform.localScale.x, 3);
+        skill.Refresh(player);
+        reflect.Refresh(player);
+        Assert.Equal(10f, reflect.GetPower());
+        Assert.Equal(1f, reflect.transform.localScale.x, 3);
+        Assert.False(skill.gameObject.activeSelf);
+        Assert.Equal(5f, player.GetPower() - 145f);
+
+        BossEBullet other = GameObjectManager.instance.SetNewBossEBullet(BossEBullet.Type.BossESkill, reflect.GetX() - 8f, reflect.GetY() - 4.5f, 10f, 10f);
+        other.Refresh(player);
+        reflect.Refresh(player);
+        Assert.False(reflect.gameObject.activeSelf);
+        Assert.False(other.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    static void Press(UIButton button_p, bool isPress_p)
+    {
+        UIEventListener.Get(button_p.gameObject).onPress(button_p.gameObject, isPress_p);
+    }
+
+    [Fact]
+    public void TheFightPhaseDealsItsSlotsAndCountsTheMatchedPressesAMissLocksTheButtonsASecond()
+    {
+        GamePlay game = LoadStage();
+        GameGlobalEffectManager.instance.modeEffect.effectSources = Enumerable.Range(0, 10).Select(i => ResourceManager.instance.LoadResource<GameGlobalEffect>("Effect/BossMode" + i)).ToArray();
+        UIGameBossFightPhase phase = ResourceManager.instance.LoadResource<UIGameBossFightPhase>("UIInGame/UIGameBossFightPhase");
+        phase.transform.parent = game.uiGamePlayBase.pnlDepth11;
+        EngineLoop.Frame();
+        foreach (UIFightPhaseSlot slot in phase.fightPhaseSlots)
+        {
+            slot.effects = Enumerable.Range(0, 5).Select(i => new GameObject("effect" + i)).ToArray();
+        }
+        phase.Init();
+        Assert.False(phase.gameObject.activeSelf);
+        bool isDirected = false;
+        phase.Show(() => isDirected = true);
+        Wait(5f);
+        Assert.False(isDirected);
+        Wait(0.2f);
+        Assert.True(isDirected, GamePlay.time + " " + phase.gameObject.activeInHierarchy + " " + string.Join(";", EngineLoop.exceptions));
+        Assert.Equal(game.uiGamePlayBase.pnlDepth30, phase.pnlFightBtns.transform.parent);
+
+        foreach (UIFightPhaseSlot slot in phase.fightPhaseSlots)
+        {
+            Assert.True(slot.effects[4].activeSelf);
+            bool isFire = slot.spIcon.spriteName != "Boss05_Icon_IceBall";
+            bool isIce = slot.spIcon.spriteName != "Boss05_Icon_FireBall";
+            if (isFire) Press(phase.btnFightFire, true);
+            if (isIce) Press(phase.btnFightIce, true);
+            EngineLoop.Frame();
+            Press(phase.btnFightFire, false);
+            Press(phase.btnFightIce, false);
+            Assert.True(slot.effects[3].activeSelf);
+        }
+        Wait(0.5f);
+        UIFightPhaseSlot first = phase.fightPhaseSlots[0];
+        Assert.True(first.gameObject.activeSelf);
+        Press(first.spIcon.spriteName == "Boss05_Icon_FireBall" ? phase.btnFightIce : phase.btnFightFire, true);
+        EngineLoop.Frame();
+        Press(phase.btnFightFire, false);
+        Press(phase.btnFightIce, false);
+        Assert.True(first.effects[0].activeSelf || first.effects[1].activeSelf || first.effects[2].activeSelf);
+        Assert.Equal("miss", phase.uiAnimator.lastState);
+        Press(phase.btnFightFire, true);
+        Press(phase.btnFightIce, true);
+        EngineLoop.Frame();
+        Assert.False(phase.fightPhaseSlots[1].effects[3].activeSelf);
+        Press(phase.btnFightFire, false);
+        Press(phase.btnFightIce, false);
+
+        Assert.Equal(4, phase.End());
+        phase.Hide();
+        Assert.True(phase.gameObject.activeSelf);
+        Wait(1f);
+        Assert.False(phase.gameObject.activeSelf);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void ThePowerGaugesShieldStaysTwoSecondsOnAStageStartedLateInTheGame()
+    {
+        Wait(5f);
+        GamePlay game = LoadStage();
+        UIPowerGauge gauge = ResourceManager.instance.LoadResource<UIPowerGauge>("UIInGame/UIPowerGauge");
+        gauge.effectPowerObj = null;
+        gauge.effShield = null;
+        gauge.Init();
+        gauge.StartPowerEffect();
+        Wait(1f);
+        gauge.Refresh();
+        Assert.True(gauge.effShield.activeSelf);
+        Wait(1.1f);
+        gauge.Refresh();
+        Assert.False(gauge.effShield.activeSelf);
     }
 }

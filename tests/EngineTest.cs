@@ -12,6 +12,7 @@ public abstract class EngineTest : IDisposable
     {
         EngineLoop.Reset();
         GamePlay.time = 0f;
+        GameData.instance.SetTestPlay(false);
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     }
 

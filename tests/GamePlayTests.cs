@@ -12,6 +12,8 @@ public class GamePlayTests : EngineTest
     {
         Assert.NotNull(EssentialObjectManager.instance);
         GamePlayData.SetGamePlayDatas("NORMAL", ResourceManager.instance.GetGameMapData("STAGE_1"), "C001_C1");
+        // No account is signed in: played as a test play, the HUD keeps the face its prefab has.
+        GameData.instance.SetTestPlay(true);
         EngineLoop.LoadScene(SceneManager.GAMEPLAY_SCENE);
         EngineLoop.Frame();
         return GamePlay.instance;
