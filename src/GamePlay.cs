@@ -17,6 +17,10 @@ using WR3.Protocol;
 /// in, and ends when everyone has finished, gone down or retired: the places go to the web API
 /// with the result, and the mode's result screen shows (the championship's and the theme run's
 /// show after a run alone too).
+/// A story boss stage (its map's option BOSS names the region, A to F) also has the region's boss
+/// and boss HUD: the boss opens once the run starts and the boss's own rule ends the stage (the
+/// field goes on past its end); the result goes to the web API as the story's and the boss result
+/// stays up, with its way back to the lobby or a retry.
 /// </summary>
 public class GamePlay : MonoBehaviour
 {
@@ -63,6 +67,17 @@ public class GamePlay : MonoBehaviour
 	// Once someone has finished, the others have this long to finish too.
 	public const float FINISH_COUNTDOWN_SEC = 10f;
 	public const int SURVIVOR_HEART = 3;
+	public const string STORY_MODE = "STORY";
+	public const float BUBBLE_SPEED = 30f;
+
+	public static readonly WaitForSeconds wait1Sec = new WaitForSeconds(1f);
+	// The screen against the size the game is laid out for; the stand-in's screen is that size.
+	public static float screenWidthRateFromDefault = 1f;
+	public static float screenHeightRateFromDefault = 1f;
+	/// <summary>
+	/// 0 while the stage's objects load, 1 once they are in (the boss loading screen's bar).
+	/// </summary>
+	public static float objectLoadedProgressValue;
 
 	public static GamePlay instance;
 	public static float time;
@@ -83,6 +98,11 @@ public class GamePlay : MonoBehaviour
 	public GameScoreData scoreData = new GameScoreData();
 	public int monstercombo_inplay;
 	public bool isCameraRefresh = true;
+	// The rubies and crystals the boss gave, counted into the result at the end.
+	public long bossD_Ruby;
+	public long bossD_Crystal;
+
+	private bool isTestMode;
 
 	private STEP step = STEP.READY;
 	private MiniMapInfo miniMapInfo = new MiniMapInfo(0f);
@@ -104,9 +124,32 @@ public class GamePlay : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// The story screen's way into a stage: the server is told of the play (its shoes are spent),
+	/// then the stage's map is made ready with the given setting; a boss stage also takes its
+	/// boss's level and health from the account and loads behind the boss loading screen.
+	/// </summary>
+	public static void StartStoryGame(StoryData storyData_p, PlaySetting setting_p)
+	{
+		WebServer.instance.SendPlayStory(storyData_p.id, setting_p.GetPlaySetting(), storyData_p.useShoe, () => {
+			GameData.lastPlayedStoryData = storyData_p;
+			GameData.lastPlayedStoryBossData = storyData_p.isBoss ? GameData.GetStoryBossData(storyData_p.id[0] - 'A') : null;
+			GamePlayData.SetGamePlayDatas(STORY_MODE, ResourceManager.instance.GetGameMapData(storyData_p.startMap), setting_p.character, setting_p.ride, setting_p.pet, setting_p.capsule, storyData_p.id);
+			GamePlayData.readyStageId = storyData_p.id;
+			if (GameData.lastPlayedStoryBossData != null)
+			{
+				GamePlayData.readyStoryBossLevel = GameData.lastPlayedStoryBossData.level;
+				GamePlayData.readyStoryBossHp = GameData.lastPlayedStoryBossData.bossHP;
+				GamePlayData.readyStoryBossDamagedHp = GameData.lastPlayedStoryBossData.damagedHP;
+			}
+			SceneManager.instance.LoadGamePlayScene(storyData_p.isBoss ? SceneManager.LOADING_TYPE.BOSS : SceneManager.LOADING_TYPE.NORMAL, true);
+		}, popup_p => UISystemPopup.instance.Open(popup_p.text));
+	}
+
 	void Awake()
 	{
 		instance = this;
+		objectLoadedProgressValue = 0f;
 	}
 
 	void OnDestroy()
@@ -156,6 +199,14 @@ public class GamePlay : MonoBehaviour
 			}
 		}
 		uiGamePlayBase.Init();
+		string bossRegion;
+		if (mapOption.optionData.TryGetValue("BOSS", out bossRegion))
+		{
+			uiGamePlayBase.InitBoss(bossRegion);
+			objectManager.SetBoss(LoadBoss(bossRegion));
+			objectManager.GetBoss().Init("BOSS_" + bossRegion, GamePlayData.readyStoryBossLevel);
+		}
+		objectLoadedProgressValue = 1f;
 		if (IsMultiPlay())
 		{
 			StartMultiPlay();
@@ -192,6 +243,42 @@ public class GamePlay : MonoBehaviour
 		SocketManager.instance.SendLoadFinish();
 	}
 
+	/// <summary>
+	/// The region's boss as its prefab holds it (the Qube's model parts by name, the StarFish's five
+	/// item slots).
+	/// </summary>
+	BossCommon LoadBoss(string region_p)
+	{
+		switch (region_p)
+		{
+		case "C":
+			return ResourceManager.instance.LoadResource<BossC>("Boss/BossC");
+		case "D":
+			BossD bossD = ResourceManager.instance.LoadResource<BossD>("Boss/BossD");
+			Transform body = new GameObject("Body").transform;
+			body.parent = bossD.charAni.transform;
+			for (int i = 1; i <= 65; i++)
+			{
+				new GameObject(string.Format("Dummy0{0:00}", i)).transform.parent = body;
+			}
+			new GameObject("fx_01").transform.parent = body.Find("Dummy065");
+			new GameObject("fx_02").transform.parent = body.Find("Dummy065");
+			bossD.charAni.bossBodys = new[] { body.gameObject };
+			bossD.charAni.bossBodysAni = new[] { body.gameObject.AddComponent<Animation>() };
+			return bossD;
+		case "F":
+			BossF bossF = ResourceManager.instance.LoadResource<BossF>("Boss/BossF");
+			bossF.effectObjs = new GameObject[5];
+			for (int i = 0; i < bossF.effectObjs.Length; i++)
+			{
+				bossF.effectObjs[i] = new GameObject("effectObjs[" + i + "]");
+				bossF.effectObjs[i].transform.parent = bossF.transform;
+			}
+			return bossF;
+		}
+		return null;
+	}
+
 	void StartOpening()
 	{
 		step = STEP.OPENING;
@@ -212,6 +299,10 @@ public class GamePlay : MonoBehaviour
 		if (IsMultiPlay() && uiGamePlayBase.GetGameFinish() != null)
 		{
 			uiGamePlayBase.GetGameFinish().StartJumpCheckPlayerProcess();
+		}
+		if (objectManager.GetBoss() != null)
+		{
+			objectManager.GetBoss().StartOpening();
 		}
 	}
 
@@ -243,6 +334,14 @@ public class GamePlay : MonoBehaviour
 		else if (step == STEP.END)
 		{
 			players[0].Refresh();
+			if (objectManager.GetBoss() != null)
+			{
+				objectManager.RefreshBossObjects(players[0]);
+			}
+		}
+		if (objectManager.GetBoss() != null)
+		{
+			uiGamePlayBase.RefreshBoss();
 		}
 		if (isCameraRefresh)
 		{
@@ -423,7 +522,7 @@ public class GamePlay : MonoBehaviour
 		AddScore((player.GetX() - lastX) * SCORE_PER_UNIT);
 		miniMapInfo.SetDistanceRate(Mathf.Clamp01(player.GetX() / objectManager.GetMapEndX()));
 
-		if (player.GetX() >= objectManager.GetMapEndX())
+		if (player.GetX() >= objectManager.GetMapEndX() && objectManager.GetBoss() == null)
 		{
 			StartGameEnd(true, END_DELAY_SEC);
 		}
@@ -443,6 +542,33 @@ public class GamePlay : MonoBehaviour
 		scoreData.AddGold(gold_p);
 	}
 
+	/// <summary>
+	/// On the StarFish's stage a bubble flies ahead of the player, while it has shots left.
+	/// </summary>
+	public void ShootBossFBullet()
+	{
+		BossF bossF = objectManager.GetBoss() as BossF;
+		if (bossF != null && bossF.GetBubbleBullet() > 0)
+		{
+			bossF.AddBubbleBullet(-1);
+			objectManager.SetNewBossFBullet(players[0].GetX(), players[0].GetY(), players[0].GetNowSpeed() + BUBBLE_SPEED);
+			audioManager.PlaySound("SFX_INGAME_SKILL_BUBBLE_SHOT");
+		}
+	}
+
+	public bool IsStoryMode()
+	{
+		return GamePlayData.readyPlayMode == STORY_MODE;
+	}
+
+	/// <summary>
+	/// A test play is replayed in place of going back to the lobby.
+	/// </summary>
+	public void SetTestMode(bool isTestMode_p)
+	{
+		isTestMode = isTestMode_p;
+	}
+
 	public void SetJumpLock(bool isLock_p)
 	{
 		players[0].SetJumpLock(isLock_p);
@@ -457,9 +583,18 @@ public class GamePlay : MonoBehaviour
 		return index >= 0 && index < players.Count ? players[index] : null;
 	}
 
+	/// <summary>
+	/// On the Qube's stage what is picked up flies on to the Qube, and its rubies and crystals are
+	/// the Qube's to give.
+	/// </summary>
 	public void PickupItem(Item item_p)
 	{
 		item_p.Pickup();
+		BossD bossD = objectManager.GetBoss() as BossD;
+		if (bossD != null)
+		{
+			objectManager.SetNewBossDItem(item_p.GetX(), item_p.GetY(), 0f, item_p.GetItemType()).StartBossAttackProcess();
+		}
 		switch (item_p.GetItemType())
 		{
 		case Item.TYPE.COIN1:
@@ -469,10 +604,10 @@ public class GamePlay : MonoBehaviour
 			AddGold(4f);
 			break;
 		case Item.TYPE.CRYSTAL:
-			scoreData.AddCrystal(1);
+			if (bossD != null) bossD.SetBossItemCount(1, 1); else scoreData.AddCrystal(1);
 			break;
 		case Item.TYPE.RUBY:
-			scoreData.AddRuby(1);
+			if (bossD != null) bossD.SetBossItemCount(0, 1); else scoreData.AddRuby(1);
 			break;
 		case Item.TYPE.MAGNET:
 			players[0].status.StartStatus(Status.STATUS_T.MAGNET, BUFF_SEC);
@@ -553,6 +688,12 @@ public class GamePlay : MonoBehaviour
 
 	IEnumerator GameEndProcess(bool isSuccess_p, float delaySec_p)
 	{
+		if (objectManager.GetBoss() != null)
+		{
+			yield return new WaitForSeconds(delaySec_p);
+			BossGameEnd();
+			yield break;
+		}
 		Player player = players[0];
 		if (isSuccess_p)
 		{
@@ -595,6 +736,28 @@ public class GamePlay : MonoBehaviour
 			playResult["RANK"] = ranks[0].ToString();
 		}
 		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, playResult, OnCompleteFinishGame);
+	}
+
+	/// <summary>
+	/// A boss stage's end: a boss still fighting (the player went down) ends its fight; what the
+	/// boss gave joins the run's rewards, the result goes to the web API, and the boss result
+	/// (shown by the boss's ending) learns whether another try is open.
+	/// </summary>
+	void BossGameEnd()
+	{
+		BossCommon boss = objectManager.GetBoss();
+		if (boss.IsOver() == false)
+		{
+			boss.GameOver(false);
+		}
+		scoreData.AddRuby((int)bossD_Ruby);
+		scoreData.AddCrystal((int)bossD_Crystal);
+		Dictionary<string, string> playResult = scoreData.GetPlayResult(GamePlayData.isEndSuccessed, monstercombo_inplay);
+		playResult["BOSS_DAMAGE"] = System.Math.Max(0L, (long)(boss.GetMaxHealth() - boss.GetHealth()) - GamePlayData.readyStoryBossDamagedHp).ToString();
+		WebServer.instance.SendFinishStory(GamePlayData.readyStageId, playResult, () => {
+			GameData.lastPlayedStoryBossData = GameData.GetStoryBossData((int)boss.GetBossType() - 1);
+			uiGamePlayBase.GetBossResult().InitTimer();
+		});
 	}
 
 	/// <summary>

@@ -26,6 +26,13 @@ public class UIGamePlayBase : MonoBehaviour
 	public UIGamePlayBattle uiBattle;
 	public UIGamePlayGuild uiGuild;
 	public UIGamePlayChamp uiChamp;
+	// The HUD of a boss stage, by its region (InitBoss): only the stage's own is made.
+	public UIGamePlayBossA uiBossA;
+	public UIGamePlayBossB uiBossB;
+	public UIGamePlayBossC uiBossC;
+	public UIGamePlayBossD uiBossD;
+	public UIGamePlayBossE uiBossE;
+	public UIGamePlayBossF uiBossF;
 
 	void Awake()
 	{
@@ -53,6 +60,12 @@ public class UIGamePlayBase : MonoBehaviour
 		if (uiBattle != null) uiBattle.OnDestroy();
 		if (uiGuild != null) uiGuild.OnDestroy();
 		if (uiChamp != null) uiChamp.OnDestroy();
+		if (uiBossA != null) uiBossA.OnDestroy();
+		if (uiBossB != null) uiBossB.OnDestroy();
+		if (uiBossC != null) uiBossC.OnDestroy();
+		if (uiBossD != null) uiBossD.OnDestroy();
+		if (uiBossE != null) uiBossE.OnDestroy();
+		if (uiBossF != null) uiBossF.OnDestroy();
 	}
 
 	public void Init()
@@ -175,6 +188,45 @@ public class UIGamePlayBase : MonoBehaviour
 		else if (uiGuild != null) uiGuild.ShowGameResult();
 		else if (uiChamp != null) uiChamp.ShowGameResult();
 		return uiBattle != null || uiGuild != null || uiChamp != null;
+	}
+
+	/// <summary>
+	/// The boss HUD of the stage's region (A to F).
+	/// </summary>
+	public void InitBoss(string region_p)
+	{
+		switch (region_p)
+		{
+		case "A": uiBossA = new UIGamePlayBossA(); uiBossA.Init(); break;
+		case "B": uiBossB = new UIGamePlayBossB(); uiBossB.Init(); break;
+		case "C": uiBossC = new UIGamePlayBossC(); uiBossC.Init(); break;
+		case "D": uiBossD = new UIGamePlayBossD(); uiBossD.Init(); break;
+		case "E": uiBossE = new UIGamePlayBossE(); uiBossE.Init(); break;
+		case "F": uiBossF = new UIGamePlayBossF(); uiBossF.Init(); break;
+		}
+		// The result's time-over panel with the Qube's and the StarFish's rewards, as its prefab holds it.
+		Transform timeOver = new GameObject("TimeOver").transform;
+		timeOver.parent = GetBossResult().transform;
+		new GameObject("pnlBossD").transform.parent = timeOver;
+		if (uiBossF != null)
+		{
+			uiBossF.bossInfo.gameObject.AddComponent<Animator>();
+		}
+	}
+
+	public void RefreshBoss()
+	{
+		if (uiBossA != null) uiBossA.Refresh();
+		if (uiBossC != null) uiBossC.Refresh();
+		if (uiBossD != null) uiBossD.Refresh();
+		if (uiBossE != null) uiBossE.Refresh();
+		if (uiBossF != null) uiBossF.Refresh();
+	}
+
+	public UIResultBoss GetBossResult()
+	{
+		return uiBossA != null ? uiBossA.uiResultBoss : uiBossB != null ? uiBossB.uiResultBoss : uiBossC != null ? uiBossC.uiResultBoss
+			: uiBossD != null ? uiBossD.uiResultBoss : uiBossE != null ? uiBossE.uiResultBoss : uiBossF != null ? uiBossF.uiResultBoss : null;
 	}
 
 	public void ShowUIGamePlay()

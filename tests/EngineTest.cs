@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
         EngineLoop.Reset();
         GamePlay.time = 0f;
         typeof(AudioManager).GetField("lastPlayedSound", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        GameData.instance.SetTestPlay(false);
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     }
 
