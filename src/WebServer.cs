@@ -265,6 +265,9 @@ public class WebServer : MonoBehaviour
 				SocketManager.instance.lobbySvrAddr = r.lobbySvrAddr;
 				SocketManager.instance.lobbySvrKey = r.lobbySvrKey;
 				SocketManager.instance.battleType = r.battleType;
+				// The match that the room starts is played on the Game server the init options name.
+				SocketManager.instance.gameSvrAddr = GameData.GetInitOption("GAME_SVR_ADDR");
+				SocketManager.instance.gameSvrKey = GameData.GetInitOption("GAME_SVR_KEY");
 			}
 		}, onComplete_p);
 	}
@@ -286,6 +289,15 @@ public class WebServer : MonoBehaviour
 	public void SendPlayStory(string stageId_p, P_PlaySetting playSetting_p, int useShoe_p, OnCompleteRequest onComplete_p, OnErrorRequest onError_p)
 	{
 		Send<ToC_PLAY_STORY>(GetGameUrl(), new ToS_PLAY_STORY { stageId = stageId_p, playerSetting = playSetting_p, useShoe = useShoe_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p, onError_p);
+	}
+
+	/// <summary>
+	/// The end of a story stage started with SendPlayStory: playResult_p is what the run earned
+	/// (on a boss stage BOSS_DAMAGE, the damage done to the boss).
+	/// </summary>
+	public void SendFinishStory(string stageId_p, Dictionary<string, string> playResult_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_FINISH_STORY>(new ToS_FINISH_STORY { stageId = stageId_p, playResult = playResult_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p);
 	}
 
 	public void SendStoryRegionDatas(OnCompleteRequest onComplete_p)
