@@ -154,13 +154,8 @@ public class SocketManager : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// No web reply names the Game server: the match relay needs gameSvrAddr set by whoever knows it.
-    /// </summary>
     private void ConnectGame()
     {
-        if (string.IsNullOrEmpty(gameSvrAddr))
-            return;
         Connect(SocketConnector.TYPE_GAME, gameSvrAddr, gameSvrKey);
     }
 
