@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class Title : MonoBehaviour {
 
-	public		const		string		AGREEMENT_KEY				= "USER_AGREEMENT";
+	public		const		string		AGREEMENT_KEY				= "UserAgreement";
 	public		const		string		TITLE_BGM					= "BGM_TITLE";
 
 	public		TitleAnimationController	titleAnimation;
