@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The lobby scene's root. It holds the lobby's panels under its main camera, opens them (Go*)
-/// and keeps the stack of menus that the back button walks down.
+/// and keeps the stack of menus that the back button walks down. Over them stay the currency bar
+/// and the menu button, whose badge counts what waits in the menu.
 /// </summary>
 public class Lobby : MonoBehaviour
 {
@@ -21,10 +22,15 @@ public class Lobby : MonoBehaviour
 		ChampWating,
 	}
 
+	public const string LOBBY_BGM = "BGM_LOBBY";
+
 	public static Lobby instance;
 
 	public Camera lobbyMainCamera;
 	public AudioManager audioManager;
+	public UILobby uiLobby;
+	public UIPanelCurrency uiPanelCurrency;
+	public UIMenuButton btnMenu;
 
 	private List<MenuState> menuStates = new List<MenuState>();
 	private Dictionary<MenuState, UIPanelBase> menuPanels = new Dictionary<MenuState, UIPanelBase>();
@@ -32,6 +38,34 @@ public class Lobby : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+	}
+
+	/// <summary>
+	/// The lobby's sounds are those of the asset catalogue; the main screen opens with its buttons
+	/// appearing, then the login notices follow (once the first tutorial is done: until then the
+	/// camp button's opening brings them).
+	/// </summary>
+	void Start()
+	{
+		audioManager.LoadAudioData(ResourceManager.instance.assetVersion.lobbyAudioList);
+		audioManager.Init();
+		audioManager.PlayBgm(LOBBY_BGM);
+
+		btnMenu.SetDelegateOnClick(OnClickMenu);
+
+		uiLobby.Open(true);
+		uiLobby.AppearButtons();
+		RefreshMenuDatas();
+
+		if (GameData.IsCompletedTutorial("TUTO_START"))
+		{
+			CheckNoticePopupAtLogin();
+		}
+	}
+
+	void OnClickMenu(GameObject go)
+	{
+		UIPopupMenu.instance.Open();
 	}
 
 	void OnDestroy()
@@ -49,9 +83,15 @@ public class Lobby : MonoBehaviour
 
 	/// <summary>
 	/// Puts state_p on top of the menu stack; panel_p is what GoBack closes when it leaves that menu.
+	/// The screen it covers (the main screen or the menu below) is hidden until it comes back.
 	/// </summary>
 	private void PushMenu(MenuState state_p, UIPanelBase panel_p)
 	{
+		UIPanelBase top = menuStates.Count > 0 ? menuPanels[GetMenuState()] : uiLobby;
+		if (top != null && top != panel_p)
+		{
+			top.gameObject.SetActive(false);
+		}
 		menuStates.Remove(state_p);
 		menuStates.Add(state_p);
 		menuPanels[state_p] = panel_p;
@@ -72,7 +112,12 @@ public class Lobby : MonoBehaviour
 		{
 			menuPanels[state].Close();
 		}
-		UIPanelBase under = menuStates.Count > 0 ? menuPanels[GetMenuState()] : null;
+		if (menuStates.Count == 0)
+		{
+			OpenLobby(true);
+			return;
+		}
+		UIPanelBase under = menuPanels[GetMenuState()];
 		if (under != null)
 		{
 			under.gameObject.SetActive(true);
@@ -82,18 +127,64 @@ public class Lobby : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes every open menu; isAppear_p is whether the main screen's buttons appear again.
+	/// Closes every open menu and shows the main screen, its buttons appearing when isAppear_p.
 	/// </summary>
 	public void GoLobby(bool isAppear_p = true)
 	{
-		while (menuStates.Count > 0)
+		foreach (MenuState state in menuStates)
 		{
-			GoBack();
+			if (menuPanels[state] != null)
+			{
+				menuPanels[state].Close();
+			}
+		}
+		menuStates.Clear();
+		OpenLobby(isAppear_p);
+	}
+
+	private void OpenLobby(bool isAppear_p)
+	{
+		uiLobby.Open();
+		if (isAppear_p)
+		{
+			uiLobby.AppearButtons();
+		}
+		RefreshMenuDatas();
+	}
+
+	/// <summary>
+	/// The notices the server left for this login, one after another, then the attendance event
+	/// while one of its rewards waits.
+	/// </summary>
+	public void CheckNoticePopupAtLogin()
+	{
+		foreach (P_Popup popup in GameData.popupList)
+		{
+			SystemPopupManager.instance.AddPopup(new UISystemPopupData(UISystemPopupData.PopupType.NOTICE, popup.title, popup.text, popup.link));
+		}
+		GameData.popupList.Clear();
+
+		if (GameData.GetAttendanceEventReceptibleCount() > 0)
+		{
+			UIPopupEvent.instance.Open(EventData.EVT_ATTENDANCE);
+		}
+		else if (GameData.GetSeasonAttendanceEventReceptibleCount() > 0)
+		{
+			UIPopupEvent.instance.Open(EventData.EVT_SEASONATTENDANCE);
 		}
 	}
 
+	/// <summary>
+	/// After the player data changed: the currency bar, the menu badge and the main screen.
+	/// </summary>
 	public void RefreshMenuDatas()
 	{
+		uiPanelCurrency.RefreshCurrencyDatas();
+		btnMenu.RefreshData("LOBBY_MENU", false, GameData.messageCount + MissionManager.instance.GetTotalMissionReceptibleCount() + GameData.GetTotalEventReceptibleCount() + GameData.newEventNoticeList.Count);
+		if (GetMenuState() == MenuState.Lobby)
+		{
+			uiLobby.RefreshPanel();
+		}
 	}
 
 	#region Guild
