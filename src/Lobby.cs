@@ -174,6 +174,24 @@ public class Lobby : MonoBehaviour
 		}
 	}
 
+	#region Shop
+	private UIShopPanel uiShopPanel;
+
+	/// <summary>
+	/// Opens the shop on the page that shopType_p names (a UIShopPanel.ShopType), the first page
+	/// when empty.
+	/// </summary>
+	public void GoShop(string shopType_p)
+	{
+		if (uiShopPanel == null)
+		{
+			uiShopPanel = ResourceManager.instance.LoadResource<UIShopPanel>("UIPanel/UIShopPanel");
+		}
+		PushMenu(MenuState.Shop, uiShopPanel);
+		uiShopPanel.Open(shopType_p);
+	}
+	#endregion
+
 	/// <summary>
 	/// After the player data changed: the currency bar, the menu badge and the main screen.
 	/// </summary>
@@ -186,6 +204,32 @@ public class Lobby : MonoBehaviour
 			uiLobby.RefreshPanel();
 		}
 	}
+
+	#region Camp
+	public LobbyGame lobbyGame;
+	public UICampPanel uiCampPanel { get; private set; }
+
+	/// <summary>
+	/// option_p: the tab (a State name) or an object or costume code to show; empty for the team's
+	/// character. The panel comes from Resources the first time: its previews sit on its carousel (one
+	/// ellipse for every tab) and its page dots in a row.
+	/// </summary>
+	public void GoCamp(string option_p)
+	{
+		if (uiCampPanel == null)
+		{
+			uiCampPanel = ResourceManager.instance.LoadResource<UICampPanel>("UIPanel/UICampPanel");
+			UICircleScrollOption option = new UICircleScrollOption { radiusX = 420f, radiusY = 120f, pivotY = -60f, minScale = 0.4f, maxScale = 1f, addMaxScale = 0.2f };
+			uiCampPanel.characterOption = uiCampPanel.rideOption = uiCampPanel.petOption = uiCampPanel.capsuleOption = option;
+			uiCampPanel.uiPreviewCampSrc.transform.parent = uiCampPanel.uiCircleScroll.transform;
+			Transform pageDots = new GameObject("PageDots").transform;
+			pageDots.parent = uiCampPanel.transform;
+			uiCampPanel.uiPageDots.ForEach(x => x.transform.parent = pageDots);
+		}
+		PushMenu(MenuState.Camp, uiCampPanel);
+		uiCampPanel.Open(option_p);
+	}
+	#endregion
 
 	#region Guild
 	/// <summary>
