@@ -49,12 +49,12 @@ public class ShopTests : EngineTest
 	{
 		EngineLoop.LoadScene("Title");
 		Wait(0.1f);
-		EngineLoop.LoadScene("Lobby");
-		Wait(0.1f);
 		KakaoManager.instance.Login((result, msg, desc) => { });
 		bool done = false;
 		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
 		RunUntil(() => done);
+		EngineLoop.LoadScene("Lobby");
+		Wait(0.1f);
 		Lobby.instance.GoShop(shopType_p);
 		Wait(0.1f);
 		return Lobby.instance.GetComponentsInChildren<UIShopPanel>(true).Single();

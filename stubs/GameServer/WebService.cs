@@ -79,7 +79,7 @@ namespace GameServer
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
                 }
-                catch (Exception ex) when (ex is IOException || ex is HttpListenerException) { }
+                catch (Exception ex) when (ex is IOException || ex is HttpListenerException || ex is ObjectDisposedException) { }
             }
         }
 
