@@ -194,24 +194,11 @@ public class Lobby : MonoBehaviour
 		return panel_p;
 	}
 
-	/// <summary>
-	/// Hides the menu on top, which GoBack shows again, and puts panel_p above it.
-	/// </summary>
-	private void OpenMenu(MenuState state_p, UIPanelBase panel_p)
-	{
-		UIPanelBase top;
-		if (menuStates.Count > 0 && menuPanels.TryGetValue(GetMenuState(), out top) && top != null && top != panel_p)
-		{
-			top.gameObject.SetActive(false);
-		}
-		PushMenu(state_p, panel_p);
-	}
-
 	public void GoSpecial()
 	{
 		WebServer.instance.SendSpecialModeDatas(() => {
 			uiSpecialPanel = LoadPanel(uiSpecialPanel);
-			OpenMenu(MenuState.Special, uiSpecialPanel);
+			PushMenu(MenuState.Special, uiSpecialPanel);
 			uiSpecialPanel.Open();
 		});
 	}
@@ -219,14 +206,14 @@ public class Lobby : MonoBehaviour
 	public void GoBattle()
 	{
 		uiBattlePanel = LoadPanel(uiBattlePanel);
-		OpenMenu(MenuState.Battle, uiBattlePanel);
+		PushMenu(MenuState.Battle, uiBattlePanel);
 		uiBattlePanel.Open();
 	}
 
 	public void GoThema()
 	{
 		uiThemaPanel = LoadPanel(uiThemaPanel);
-		OpenMenu(MenuState.Thema, uiThemaPanel);
+		PushMenu(MenuState.Thema, uiThemaPanel);
 		uiThemaPanel.Open();
 	}
 
@@ -235,7 +222,7 @@ public class Lobby : MonoBehaviour
 		WebServer.instance.SendRefreshTermRecord(() => {
 			uiChampPanel = LoadPanel(uiChampPanel);
 			uiChampWaitingPanel = LoadPanel(uiChampWaitingPanel);
-			OpenMenu(MenuState.Championship, uiChampPanel);
+			PushMenu(MenuState.Championship, uiChampPanel);
 			uiChampPanel.Open();
 		});
 	}
@@ -250,7 +237,7 @@ public class Lobby : MonoBehaviour
 		{
 			roomInfo.CloseByEscape();
 		}
-		OpenMenu(MenuState.ChampWating, uiChampWaitingPanel);
+		PushMenu(MenuState.ChampWating, uiChampWaitingPanel);
 		uiChampWaitingPanel.Open();
 	}
 

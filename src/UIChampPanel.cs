@@ -47,6 +47,12 @@ public class UIChampPanel : UIPanelBase
 		uiStartShoe.RefreshData("CHAMPIONSHIP");
 		btnPlay.SetBtnText(TextDataManager.instance.GetText("TEXT_COMMON_START"));
 		btnParty.SetBtnText(TextDataManager.instance.GetText("UI_CHAMPIONSHIP_PARTY"));
+
+		if (string.IsNullOrEmpty(GameData.championshipTierResult) == false)
+		{
+			UIPopupLastLeague.instance.Open(GameData.championshipLastLeagueUserDatas, GameData.championshipLastLeagueFriendDatas, GameData.championshipTierResult);
+			GameData.championshipTierResult = null;
+		}
 	}
 
 	public bool IsEnoughChampionshipShoe()

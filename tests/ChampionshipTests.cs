@@ -361,4 +361,83 @@ public class ChampionshipTests : EngineTest
 		Wait(2f);
 		Assert.Empty(EngineLoop.exceptions);
 	}
+
+	/// <summary>Runs the last league popup to its close button, through Next when the result has a ranking step.</summary>
+	static UIPopupLastLeague RunLastLeague()
+	{
+		UIPopupLastLeague popup = UIPopupLastLeague.instance;
+		RunUntil(() => popup.btnNext.gameObject.activeSelf || popup.btnClose.gameObject.activeSelf);
+		if (popup.btnNext.gameObject.activeSelf)
+		{
+			Tap(popup.btnNext);
+		}
+		RunUntil(() => popup.btnClose.gameObject.activeSelf);
+		return popup;
+	}
+
+	[Fact]
+	public void TheLastLeagueResultOpensOnceWithTheStandInsLeagueRankingsAndRewards()
+	{
+		StartLobby();
+		JToken league = account["league"];
+		int last = (int)league["lastTermGrade"], current = (int)league["termGrade"];
+		OpenChampionship();
+		UIPopupLastLeague popup = UnityEngine.Object.FindObjectOfType<UIPopupLastLeague>();
+		Assert.NotNull(popup);
+		Assert.Equal(UIUtil.GetChampionshipLeagueText(last), popup.lblLastLeague.text);
+		Assert.Equal(((long)league["lastTermScore"]).ToString("#,0"), popup.lblBestScore.text);
+
+		RunUntil(() => popup.uiLastRanking.transform.localPosition == Vector3.zero);
+		// The last league's players, best first; the player's place gives his reward.
+		List<GameUserData> users = GameData.championshipLastLeagueUserDatas;
+		Assert.Equal("u_mina", users[0].userID);
+		Assert.Equal("Mina", popup.uiRankingLastLeague.uiRankings[0].lblUserName.text);
+		Assert.Equal("280,000", popup.uiRankingLastLeague.uiRankings[0].lblScore.text);
+		int place = GameData.myChampionshipLastLeagueRanking;
+		Assert.Equal(WebServer.instance.userID, users[place - 1].userID);
+		Assert.Equal(ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place).ToString("#,0"), popup.lblLeagueRuby.text);
+		Assert.True(popup.objKakao.activeSelf);
+
+		RunLastLeague();
+		Assert.True(popup.promotion.activeSelf);
+		Assert.False(popup.Degradation.activeSelf);
+		Assert.Equal(TextDataManager.instance.GetText("POPUP_LAST_LEAGUE_PROMOTION"), popup.lblState.text);
+		Assert.Equal(UIUtil.GetChampionshipLeagueText(current), popup.lblCurrentLeague.text);
+		Assert.Equal("UIPopupLastLeague_UpdateLeague_LeagueIcons_Finish", popup.leagueIconAnimator.lastState);
+		Assert.Equal(ResourceManager.instance.GetChampionshipLeagueReward(current, "RUBY", 10).ToString("#,0"), popup.lblRubies[3].text);
+
+		Tap(popup.btnClose);
+		Assert.False(popup.gameObject.activeSelf);
+		Lobby.instance.GoBack();
+		OpenChampionship();
+		Assert.False(popup.gameObject.activeSelf);
+	}
+
+	[Theory]
+	[InlineData("DEMOTION", 3, 2)]
+	[InlineData("KEEPING", 2, 2)]
+	[InlineData("PROMOTION", 0, 3)]
+	public void TheLastLeagueResultShowsPromotionDemotionKeepOrAFirstPlacement(string result_p, int last_p, int current_p)
+	{
+		StartLobby();
+		GameData.championshipLastLeague = last_p;
+		GameData.championshipLeague = current_p;
+		UIPopupLastLeague popup = UIPopupLastLeague.instance;
+		popup.Open(GameData.championshipLastLeagueUserDatas, GameData.championshipLastLeagueFriendDatas, result_p);
+		RunLastLeague();
+
+		Assert.Equal(last_p == 0, popup.placementAnimator.gameObject.activeSelf);
+		if (last_p == 0)
+		{
+			Assert.Equal(UIUtil.GetChampionshipLeagueText(current_p), popup.lblPlacementLeague.text);
+		}
+		else
+		{
+			Assert.Equal(result_p == "DEMOTION", popup.Degradation.activeSelf);
+			Assert.Equal(result_p == "KEEPING", popup.keep.activeSelf);
+			Assert.False(popup.promotion.activeSelf);
+			Assert.Equal(TextDataManager.instance.GetText(result_p == "DEMOTION" ? "POPUP_LAST_LEAGUE_DEGRADATION" : "POPUP_LAST_LEAGUE_KEEP"), popup.lblState.text);
+		}
+		Assert.StartsWith(UIUtil.GetChampionshipLeagueText(current_p), popup.lblRewardTitle.text);
+	}
 }
