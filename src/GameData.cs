@@ -101,6 +101,8 @@ public class GameData
 	public static int championshipLeague;
 	public static int championshipLastLeague;
 	public static long championshipLastLeagueScore;
+	// How the last term ended for the player (PROMOTION, DEMOTION, KEEPING), kept until it is shown.
+	public static string championshipTierResult;
 	public static float myChampionshipBestScore;
 	public static int championshipResetLeftsec;
 	public static int myChampionshipLastLeagueRanking;
@@ -396,6 +398,9 @@ public class GameData
 		championshipLeague = (int)data_p.termGrade;
 		championshipLastLeague = (int)data_p.lastTermGrade;
 		championshipLastLeagueScore = data_p.lastTermScore;
+		if (string.IsNullOrEmpty(data_p.tierResult) == false) {
+			championshipTierResult = data_p.tierResult;
+		}
 		myChampionshipBestScore = data_p.termScore;
 		championshipResetLeftsec = (int)data_p.resetLeftsec + (int)Time.realtimeSinceStartup;
 		championshipLeagueUserDatas = ToRankingList(data_p.termLeagueDatas);

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The lobby scene's root. It holds the lobby's panels under its main camera, opens them (Go*)
-/// and keeps the stack of menus that the back button walks down.
+/// and keeps the stack of menus that the back button walks down. Over them stay the currency bar
+/// and the menu button, whose badge counts what waits in the menu.
 /// </summary>
 public class Lobby : MonoBehaviour
 {
@@ -21,10 +22,15 @@ public class Lobby : MonoBehaviour
 		ChampWating,
 	}
 
+	public const string LOBBY_BGM = "BGM_LOBBY";
+
 	public static Lobby instance;
 
 	public Camera lobbyMainCamera;
 	public AudioManager audioManager;
+	public UILobby uiLobby;
+	public UIPanelCurrency uiPanelCurrency;
+	public UIMenuButton btnMenu;
 
 	private List<MenuState> menuStates = new List<MenuState>();
 	private Dictionary<MenuState, UIPanelBase> menuPanels = new Dictionary<MenuState, UIPanelBase>();
@@ -32,6 +38,34 @@ public class Lobby : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+	}
+
+	/// <summary>
+	/// The lobby's sounds are those of the asset catalogue; the main screen opens with its buttons
+	/// appearing, then the login notices follow (once the first tutorial is done: until then the
+	/// camp button's opening brings them).
+	/// </summary>
+	void Start()
+	{
+		audioManager.LoadAudioData(ResourceManager.instance.assetVersion.lobbyAudioList);
+		audioManager.Init();
+		audioManager.PlayBgm(LOBBY_BGM);
+
+		btnMenu.SetDelegateOnClick(OnClickMenu);
+
+		uiLobby.Open(true);
+		uiLobby.AppearButtons();
+		RefreshMenuDatas();
+
+		if (GameData.IsCompletedTutorial("TUTO_START"))
+		{
+			CheckNoticePopupAtLogin();
+		}
+	}
+
+	void OnClickMenu(GameObject go)
+	{
+		UIPopupMenu.instance.Open();
 	}
 
 	void OnDestroy()
@@ -49,9 +83,15 @@ public class Lobby : MonoBehaviour
 
 	/// <summary>
 	/// Puts state_p on top of the menu stack; panel_p is what GoBack closes when it leaves that menu.
+	/// The screen it covers (the main screen or the menu below) is hidden until it comes back.
 	/// </summary>
 	private void PushMenu(MenuState state_p, UIPanelBase panel_p)
 	{
+		UIPanelBase top = menuStates.Count > 0 ? menuPanels[GetMenuState()] : uiLobby;
+		if (top != null && top != panel_p)
+		{
+			top.gameObject.SetActive(false);
+		}
 		menuStates.Remove(state_p);
 		menuStates.Add(state_p);
 		menuPanels[state_p] = panel_p;
@@ -72,7 +112,12 @@ public class Lobby : MonoBehaviour
 		{
 			menuPanels[state].Close();
 		}
-		UIPanelBase under = menuStates.Count > 0 ? menuPanels[GetMenuState()] : null;
+		if (menuStates.Count == 0)
+		{
+			OpenLobby(true);
+			return;
+		}
+		UIPanelBase under = menuPanels[GetMenuState()];
 		if (under != null)
 		{
 			under.gameObject.SetActive(true);
@@ -82,15 +127,154 @@ public class Lobby : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Closes every open menu; isAppear_p is whether the main screen's buttons appear again.
+	/// Closes every open menu and shows the main screen, its buttons appearing when isAppear_p.
 	/// </summary>
 	public void GoLobby(bool isAppear_p = true)
 	{
-		while (menuStates.Count > 0)
+		foreach (MenuState state in menuStates)
 		{
-			GoBack();
+			if (menuPanels[state] != null)
+			{
+				menuPanels[state].Close();
+			}
+		}
+		menuStates.Clear();
+		OpenLobby(isAppear_p);
+	}
+
+	private void OpenLobby(bool isAppear_p)
+	{
+		uiLobby.Open();
+		if (isAppear_p)
+		{
+			uiLobby.AppearButtons();
+		}
+		RefreshMenuDatas();
+	}
+
+	/// <summary>
+	/// The notices the server left for this login, one after another, then the attendance event
+	/// while one of its rewards waits.
+	/// </summary>
+	public void CheckNoticePopupAtLogin()
+	{
+		foreach (P_Popup popup in GameData.popupList)
+		{
+			SystemPopupManager.instance.AddPopup(new UISystemPopupData(UISystemPopupData.PopupType.NOTICE, popup.title, popup.text, popup.link));
+		}
+		GameData.popupList.Clear();
+
+		if (GameData.GetAttendanceEventReceptibleCount() > 0)
+		{
+			UIPopupEvent.instance.Open(EventData.EVT_ATTENDANCE);
+		}
+		else if (GameData.GetSeasonAttendanceEventReceptibleCount() > 0)
+		{
+			UIPopupEvent.instance.Open(EventData.EVT_SEASONATTENDANCE);
 		}
 	}
+
+	#region Special mode and championship
+	public UISpecialPanel uiSpecialPanel { get; private set; }
+	public UIBattlePanel uiBattlePanel { get; private set; }
+	public UIThemaPanel uiThemaPanel { get; private set; }
+	public UIChampPanel uiChampPanel { get; private set; }
+	public UIChampWaitingPanel uiChampWaitingPanel { get; private set; }
+
+	/// <summary>
+	/// These panels come from Resources (UIPanel/ and the class name) the first time they are needed.
+	/// </summary>
+	private T LoadPanel<T>(T panel_p) where T : UIPanelBase
+	{
+		if (panel_p == null)
+		{
+			panel_p = ResourceManager.instance.LoadResource<T>("UIPanel/" + typeof(T).Name);
+			panel_p.gameObject.SetActive(false);
+		}
+		return panel_p;
+	}
+
+	public void GoSpecial()
+	{
+		WebServer.instance.SendSpecialModeDatas(() => {
+			uiSpecialPanel = LoadPanel(uiSpecialPanel);
+			PushMenu(MenuState.Special, uiSpecialPanel);
+			uiSpecialPanel.Open();
+		});
+	}
+
+	public void GoBattle()
+	{
+		uiBattlePanel = LoadPanel(uiBattlePanel);
+		PushMenu(MenuState.Battle, uiBattlePanel);
+		uiBattlePanel.Open();
+	}
+
+	public void GoThema()
+	{
+		uiThemaPanel = LoadPanel(uiThemaPanel);
+		PushMenu(MenuState.Thema, uiThemaPanel);
+		uiThemaPanel.Open();
+	}
+
+	public void GoChampionship()
+	{
+		WebServer.instance.SendRefreshTermRecord(() => {
+			uiChampPanel = LoadPanel(uiChampPanel);
+			uiChampWaitingPanel = LoadPanel(uiChampWaitingPanel);
+			PushMenu(MenuState.Championship, uiChampPanel);
+			uiChampPanel.Open();
+		});
+	}
+
+	/// <summary>
+	/// The Lobby server has put the player in a room: the room's screen replaces the room popup.
+	/// </summary>
+	public void GoChampWaiting()
+	{
+		UIPopupChampRoomInfo roomInfo = FindObjectOfType<UIPopupChampRoomInfo>();
+		if (roomInfo != null)
+		{
+			roomInfo.CloseByEscape();
+		}
+		PushMenu(MenuState.ChampWating, uiChampWaitingPanel);
+		uiChampWaitingPanel.Open();
+	}
+
+	/// <summary>
+	/// startStage_p: the warp stage (index in ChampionshipData); isSinglePlay_p: alone, else with the
+	/// players of GameData.championshipPartyRoomData.
+	/// </summary>
+	public void StartChampionshipGame(int startStage_p, bool isSinglePlay_p)
+	{
+		PlaySetting setting = GameData.curPlaySetting;
+		ChampionshipData stage = ResourceManager.instance.GetChampionshipDataList()[startStage_p];
+		GamePlayData.SetGamePlayDatas(isSinglePlay_p ? "CHAMPIONSHIP" : "CHAMPIONSHIP_PARTY", ResourceManager.instance.GetGameMapData(stage.map), setting.character, setting.ride, setting.pet, setting.capsule);
+		GamePlayData.readyChampionShipLevel = startStage_p;
+		GamePlayData.readyChampionShipScoreBonus = stage.scoreBonus;
+		GamePlayData.readyChampionShipGoldBonus = stage.goldBonus;
+
+		GameData.championshipPartyPlayerDatas.Clear();
+		if (isSinglePlay_p == false)
+		{
+			List<string> others = new List<string>();
+			foreach (ChampionshipPartyReadyPlayerData player in GameData.championshipPartyRoomData.playerList.Values)
+			{
+				GameData.championshipPartyPlayerDatas[player.playerId] = new ChampionshipPartyPlayerData(player);
+				if (player.playerId != WebServer.instance.userID)
+				{
+					others.Add(player.playerId);
+				}
+			}
+			while (others.Count < 3)
+			{
+				others.Add(string.Empty);
+			}
+			GamePlayData.SetMultiGamePlayDatas(others[0], others[1], others[2]);
+		}
+		SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.CHAMPIONSHIP, true);
+	}
+	#endregion
 
 	#region Shop
 	private UIShopPanel uiShopPanel;
@@ -110,8 +294,17 @@ public class Lobby : MonoBehaviour
 	}
 	#endregion
 
+	/// <summary>
+	/// After the player data changed: the currency bar, the menu badge and the main screen.
+	/// </summary>
 	public void RefreshMenuDatas()
 	{
+		uiPanelCurrency.RefreshCurrencyDatas();
+		btnMenu.RefreshData("LOBBY_MENU", false, GameData.messageCount + MissionManager.instance.GetTotalMissionReceptibleCount() + GameData.GetTotalEventReceptibleCount() + GameData.newEventNoticeList.Count);
+		if (GetMenuState() == MenuState.Lobby)
+		{
+			uiLobby.RefreshPanel();
+		}
 	}
 
 	#region Camp
