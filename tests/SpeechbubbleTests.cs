@@ -1,7 +1,3 @@
-#if SPEECH_BUBBLE
-// UISpeechbubble waits outside the build for BossCommon (GetSpeechPosition, IsSpeechRight,
-// GetBodyBoneWorldX/Y), GameObjectManager.GetBoss and Player.StartAnimationProcess/PlaySound_*;
-// this test comes in with it (it passed against stand-ins of those members).
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +8,7 @@ public class SpeechbubbleTests : EngineTest
 	public void TheBubbleWaitsItsStartDelayTypesTheLineStaysItsEndDelayThenHidesAndReports()
 	{
 		Assert.NotNull(EssentialObjectManager.instance);
+		GameData.instance.SetTestPlay(true);
 		GamePlayData.SetGamePlayDatas("NORMAL", ResourceManager.instance.GetGameMapData("STAGE_1"), "C001_C1");
 		EngineLoop.LoadScene(SceneManager.GAMEPLAY_SCENE);
 		EngineLoop.Frame();
@@ -47,4 +44,3 @@ public class SpeechbubbleTests : EngineTest
 		Assert.Empty(EngineLoop.exceptions);
 	}
 }
-#endif
