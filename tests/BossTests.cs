@@ -206,7 +206,7 @@ public class BossPartsTests : EngineTest
         UIFightPhaseSlot first = phase.fightPhaseSlots[0];
         Assert.True(first.gameObject.activeSelf);
         Press(first.spIcon.spriteName == "Boss05_Icon_FireBall" ? phase.btnFightIce : phase.btnFightFire, true);
-        EngineLoop.Frame();
+        Wait(0.2f);
         Press(phase.btnFightFire, false);
         Press(phase.btnFightIce, false);
         Assert.True(first.effects[0].activeSelf || first.effects[1].activeSelf || first.effects[2].activeSelf);
