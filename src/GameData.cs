@@ -97,6 +97,10 @@ public class GameData
 	public static List<GameUserData> championshipLeagueUserDatas = new List<GameUserData>();
 	public static List<GameUserData> championshipLastLeagueUserDatas = new List<GameUserData>();
 	public static List<GameUserData> championshipFriendDatas = new List<GameUserData>();
+	/// <summary>
+	/// The players' presence from the Comm server by id, laid on the ranking lists each time they are rebuilt.
+	/// </summary>
+	public static Dictionary<string, UserStatus> userStatuses = new Dictionary<string, UserStatus>();
 	public static List<GameUserData> championshipLastLeagueFriendDatas = new List<GameUserData>();
 	public static int championshipLeague;
 	public static int championshipLastLeague;
@@ -425,7 +429,12 @@ public class GameData
 		List<GameUserData> list = new List<GameUserData>();
 		if (datas_p != null) {
 			foreach (KeyValuePair<string, P_LeagueData> data in datas_p) {
-				list.Add(new GameUserData(data.Key, data.Value));
+				GameUserData user = new GameUserData(data.Key, data.Value);
+				UserStatus status;
+				if (userStatuses.TryGetValue(data.Key, out status)) {
+					user.RefreshStatus(status);
+				}
+				list.Add(user);
 			}
 		}
 		list.Sort((x, y) => y.score.CompareTo(x.score));
@@ -749,6 +758,16 @@ public class GameData
 	public static List<GameUserData> GetChampionshipFriendRankingList()
 	{
 		return new List<GameUserData>(championshipFriendDatas);
+	}
+
+	public static void SetUserStatus(string userID_p, UserStatus status_p)
+	{
+		userStatuses[userID_p] = status_p;
+		foreach (GameUserData user in championshipFriendDatas) {
+			if (user.userID == userID_p) {
+				user.RefreshStatus(status_p);
+			}
+		}
 	}
 
 	public static GameUserData GetChampionshipUserData(string userID_p)

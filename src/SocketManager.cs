@@ -591,7 +591,10 @@ public class SocketManager : MonoBehaviour
             case MessageId.CS2C_GuildChat:
                 // chatData: {"type":"STATUS","playerId","status"} or {"type":"CHAT","playerId","msg"}.
                 JsonData data = JsonMapper.ToObject(CS2C_GUILD_CHAT.GetRootAsCS2C_GUILD_CHAT(receive_p.buffer).ChatData);
-                if ((string) data["type"] == "STATUS" && Lobby.instance != null && Lobby.instance.uiChampWaitingPanel != null)
+                if ((string) data["type"] != "STATUS")
+                    break;
+                GameData.SetUserStatus((string) data["playerId"], Util.ParseEnum((string) data["status"], UserStatus.OFF));
+                if (Lobby.instance != null && Lobby.instance.uiChampWaitingPanel != null)
                     Lobby.instance.uiChampWaitingPanel.RefreshInviteFriendStatus((string) data["playerId"], Util.ParseEnum((string) data["status"], UserStatus.OFF));
                 break;
         }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The story screen: the regions the account has reached, the selected region's current stage
-/// with its play setting (the player's icon shows its character), and the region's reward popup.
+/// with its play setting (the player's icon shows its character) and its start, and the region's
+/// reward popup.
 /// </summary>
 public class UIStoryPanel : UIPanelBase
 {
@@ -12,13 +13,16 @@ public class UIStoryPanel : UIPanelBase
 	public UISprite sprPlayerIcon;
 	public UICustomButton btnAreaReward;
 	public UIStorySetting uiStorySetting;
+	public UICustomButton btnPlay;
 
 	private int selectedRegion;
+	private StoryData selectedStoryData;
 
 	protected override void Start()
 	{
 		base.Start();
 		btnAreaReward.SetDelegateOnClick(OnClickAreaReward);
+		btnPlay.SetDelegateOnClick(OnClickPlay);
 	}
 
 	/// <summary>
@@ -73,6 +77,7 @@ public class UIStoryPanel : UIPanelBase
 	void SelectStage(string stageID_p)
 	{
 		StoryData storyData = ResourceManager.instance.GetStoryData(stageID_p);
+		selectedStoryData = storyData;
 		lblStageTitle.text = storyData != null ? string.Format("{0} {1}", storyData.simpleStageTitle, storyData.stageTitle) : string.Empty;
 		uiStorySetting.Init(stageID_p);
 	}
@@ -83,6 +88,13 @@ public class UIStoryPanel : UIPanelBase
 		if (string.IsNullOrEmpty(code_p) == false) {
 			sprPlayerIcon.atlas = UIUtil.GetFaceIconAtlas(code_p);
 			sprPlayerIcon.spriteName = UIUtil.GetFaceIconSpriteName(code_p);
+		}
+	}
+
+	void OnClickPlay(GameObject go)
+	{
+		if (selectedStoryData != null) {
+			GamePlay.StartStoryGame(selectedStoryData, uiStorySetting.GetPlaySetting());
 		}
 	}
 

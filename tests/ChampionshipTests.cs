@@ -231,6 +231,27 @@ public class ChampionshipTests : EngineTest
 	}
 
 	[Fact]
+	public void LeagueFriendsInTheLobbyAreInvitedAllAndComeInReady()
+	{
+		StartLobby();
+		SocketManager sockets = SocketManager.instance;
+		sockets.playerId = WebServer.instance.userID;
+		sockets.nickName = GameData.nickname;
+		sockets.ConnectComm(WebServer.instance.authData.commSvrAddr, WebServer.instance.authData.commSvrKey);
+		RunUntil(() => GameData.userStatuses.ContainsKey("u_mina"));
+		UIChampWaitingPanel panel = CreateRoom();
+		Tap(panel.btnInviteFriend);
+		RunUntil(() => panel.uiInviteCustomGrid.GetComponentsInChildren<UIContentChampionshipInviteFriend>().Length == 2);
+		Assert.All(panel.uiInviteCustomGrid.GetComponentsInChildren<UIContentChampionshipInviteFriend>(), f => Assert.True(f.IsOnLine()));
+
+		Tap(panel.btnSendInviteFriendAll);
+		UIChampionshipWatingUser[] slots = panel.championshipWatingUsers;
+		RunUntil(() => slots[1].lblID.text == "Mina" && slots[2].lblID.text == "Joon");
+		Assert.True(slots[1].goReady.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void AGuestJoinsByNumberTogglesReadyAndGoesIntoTheGameWhenTheHostStarts()
 	{
 		List<KeyValuePair<MessageId, ByteBuffer>> got = new List<KeyValuePair<MessageId, ByteBuffer>>();

@@ -220,25 +220,25 @@ public class GuildTests : EngineTest
 		UIGuildChatPanel chat = Lobby.instance.uiGuildChatPanel;
 		UICamera.Tap(chat.btnOpenGuildChat.gameObject);
 		Assert.True(chat.objChat.activeSelf);
-		RunUntil(() => chat.lblOnline.text == "Online 1 / 4");
+		RunUntil(() => chat.lblOnline.text == "Online 3 / 4");
 
 		chat.inputChat.value = "hello guild";
 		UICamera.Tap(chat.btnSend.gameObject);
 		Assert.Equal(string.Empty, chat.inputChat.value);
 		RunUntil(() => chat.lblChat.text == "Dash : hello guild");
 
-		SocketConnector mina = new SocketConnector();
+		SocketConnector sol = new SocketConnector();
 		string[] address = server.CommAddress.Split(':');
-		mina.onConnect = (type, ip) =>
+		sol.onConnect = (type, ip) =>
 		{
 			Google.FlatBuffers.FlatBufferBuilder b = new Google.FlatBuffers.FlatBufferBuilder(64);
-			b.Finish(WR3.Protocol.C2CS_REQ_LOGIN.CreateC2CS_REQ_LOGIN(b, b.CreateString("u_mina"), b.CreateString("LB")).Value);
-			mina.Send(WR3.Protocol.MessageId.C2CS_ReqLogin, b.SizedByteArray());
+			b.Finish(WR3.Protocol.C2CS_REQ_LOGIN.CreateC2CS_REQ_LOGIN(b, b.CreateString("u_sol"), b.CreateString("LB")).Value);
+			sol.Send(WR3.Protocol.MessageId.C2CS_ReqLogin, b.SizedByteArray());
 		};
-		mina.Connect(SocketConnector.TYPE_COMM, address[0], int.Parse(address[1]), server.CommKey);
-		RunUntil(() => chat.lblOnline.text == "Online 2 / 4");
-		mina.Destroy();
-		RunUntil(() => chat.lblOnline.text == "Online 1 / 4");
+		sol.Connect(SocketConnector.TYPE_COMM, address[0], int.Parse(address[1]), server.CommKey);
+		RunUntil(() => chat.lblOnline.text == "Online 4 / 4");
+		sol.Destroy();
+		RunUntil(() => chat.lblOnline.text == "Online 3 / 4");
 		Assert.Empty(EngineLoop.exceptions);
 	}
 }

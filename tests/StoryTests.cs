@@ -83,6 +83,14 @@ public class StoryTests : EngineTest
 		Assert.True(UICamera.Tap(panel.uiStoryRegions[1].btnStage.gameObject));
 		Assert.True(UICamera.Tap(panel.uiStoryRegions[0].btnStage.gameObject));
 		Assert.Equal("Face_C001_C2", panel.sprPlayerIcon.spriteName);
+
+		// The start plays the stage shown: the region's boss stage, its shoe spent.
+		int shoes = GameData.shoe;
+		Assert.True(UICamera.Tap(panel.btnPlay.gameObject));
+		RunUntil(() => GamePlay.instance != null && GamePlay.instance.players[0] != null);
+		Assert.Equal("A03", GamePlayData.readyStageId);
+		Assert.IsType<BossD>(GameObjectManager.instance.GetBoss());
+		Assert.Equal(shoes - 1, GameData.shoe);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

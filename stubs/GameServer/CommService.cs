@@ -1,6 +1,6 @@
 // Stand-in for the game's Comm server: presence and guild chat in memory. A player logs in with
 // his status ("LB" in the lobby) and changes it with C2CS_UPDATE_STATUS; every change reaches the
-// other players online, and a newcomer hears everyone's. Guild chat goes to the guild's players
+// other players online, and a newcomer hears everyone's, the Game server's bots ("LB") among them. Guild chat goes to the guild's players
 // online and is kept for C2CS_REQ_GUILD_ROOM. Both travel as CS2C_GUILD_CHAT, whose chatData is
 // JSON: {"type":"STATUS","playerId","status"} or {"type":"CHAT","playerId","msg"}.
 using System;
@@ -28,6 +28,9 @@ namespace GameServer
         /// </summary>
         public Func<string, string> guildOf = id => "";
 
+        /// <summary>The players that the Game server's bots run for (the league friends): in the lobby.</summary>
+        public Func<IEnumerable<string>> botsOf = () => new string[0];
+
         public void OnMessage(Session session, MessageId id, byte[] body)
         {
             ByteBuffer bb = new ByteBuffer(body);
@@ -40,6 +43,8 @@ namespace GameServer
                 player = new CommPlayer { PlayerId = req.PlayerId, Status = req.Status ?? "LB" };
                 foreach (CommPlayer other in players.Values)
                     Send(session, Status(other.PlayerId, other.Status));
+                foreach (string bot in botsOf())
+                    if (bot != player.PlayerId && !players.Values.Any(p => p.PlayerId == bot)) Send(session, Status(bot, "LB"));
                 players[session] = player;
                 Broadcast(Status(player.PlayerId, player.Status), session);
                 return;

@@ -36,6 +36,7 @@ namespace GameServer
             game.onMatchEnd = lobby.EndMatch;
             web = new WebService(this);
             comm.guildOf = web.GuildOf;
+            comm.botsOf = web.LeagueFriends;
         }
 
         public void Start(ServerOptions options)

@@ -60,6 +60,12 @@ namespace GameServer
             return Str(guild["guildId"]);
         }
 
+        public IEnumerable<string> LeagueFriends()
+        {
+            JsonObject users = account == null ? null : account.Section("league")["users"] as JsonObject;
+            return users == null ? new List<string>() : users.Select(u => u.Key).Where(id => id != UserId).ToList();
+        }
+
         void Loop()
         {
             while (true)
