@@ -6,34 +6,18 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Story boss stages started as the story screen starts them, against the server stand-in, run frame by frame.</summary>
-public class BossStageTests : EngineTest
+public class BossStageTests : ServerTest
 {
-    readonly GameServer.Server server = new GameServer.Server();
-    readonly string accountFile = Path.GetTempFileName();
-
     public BossStageTests()
     {
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
-        server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-        Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-    }
-
-    public override void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER", null);
-        server.Stop();
-        File.Delete(accountFile);
-        base.Dispose();
+        StartServer();
     }
 
     /// <summary>Signs in, starts the region's boss stage as the story screen does and taps through the loading screen and the start.</summary>
     static GamePlay StartBossStage(string region_p)
     {
         Assert.NotNull(EssentialObjectManager.instance);
-        KakaoManager.instance.Login((result, msg, desc) => { });
-        bool signedIn = false;
-        WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => signedIn = true));
-        Run(() => signedIn, 60f, true);
+        SignInAsGuest();
         StoryData story = new StoryData(region_p + "11", region_p, "BOSS", "", "", "", "", "", "BG1_1", "1", "BOSS_" + region_p, "", "", "", "", "", "1", "C001", "R001", "P001", "K001", "0", "0", "0", "0", "");
         GamePlay.StartStoryGame(story, GameData.curPlaySetting);
         Run(() => GamePlay.instance != null && GamePlay.instance.players[0] != null, 60f, true);

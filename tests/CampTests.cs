@@ -6,41 +6,17 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The camp, its card trade and the unlock announcement, in the lobby against the server stand-in.</summary>
-public class CampTests : EngineTest
+public class CampTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
 	readonly JObject account = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "account.json")));
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
 
 	/// <summary>Signs in on the account as changed, opens the lobby and the camp, and lets its previews load.</summary>
 	UICampPanel OpenCamp()
 	{
 		File.WriteAllText(accountFile, account.ToString());
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+		StartServer();
 		EssentialObjectManager boot = EssentialObjectManager.instance;
-		KakaoManager.instance.Login((result, msg, desc) => { });
-		bool done = false;
-		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-		RunUntil(() => done);
+		SignInAsGuest();
 		EngineLoop.LoadScene("Lobby");
 		Wait(0.1f);
 		Lobby.instance.GoCamp(string.Empty);

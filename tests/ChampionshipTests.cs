@@ -13,19 +13,15 @@ using Xunit;
 /// stand-in (web and socket parts, in-process, on a copy of the account file). Other players are
 /// plain socket connections to the Lobby server.
 /// </summary>
-public class ChampionshipTests : EngineTest
+public class ChampionshipTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
 	readonly JObject account;
 	readonly List<SocketConnector> others = new List<SocketConnector>();
 
 	public ChampionshipTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
 		account = JObject.Parse(File.ReadAllText(accountFile));
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+		StartServer();
 		GameData.championshipPartyRoomData = null;
 		SocketManagerTests.LoadTexts();
 	}
@@ -37,29 +33,13 @@ public class ChampionshipTests : EngineTest
 			other.isClose = true;
 			other.Destroy();
 		}
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
 		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done_p)
-	{
-		for (int i = 0; i < 1000 && !done_p(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done_p(), string.Join("\n", EngineLoop.exceptions));
 	}
 
 	/// <summary>Signs in, reads the player's data and opens the lobby scene, as the boot does.</summary>
 	void StartLobby()
 	{
-		KakaoManager.instance.Login((result, msg, desc) => { });
-		bool done = false;
-		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-		RunUntil(() => done);
+		SignInAsGuest();
 		if (SocketManager.instance == null)
 		{
 			new GameObject("SocketManager").AddComponent<SocketManager>();

@@ -25,3 +25,50 @@ public abstract class EngineTest : IDisposable
 
     protected static void Wait(float seconds) { EngineLoop.Run(seconds); }
 }
+
+/// <summary>An engine test against the server stand-in, started in-process on a copy of its account
+/// file (StartServer), with the game pointed at it.</summary>
+public abstract class ServerTest : EngineTest
+{
+    protected GameServer.Server server = new GameServer.Server();
+    protected readonly string accountFile = Path.GetTempFileName();
+
+    protected ServerTest()
+    {
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+    }
+
+    protected void StartServer()
+    {
+        server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
+        Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+    }
+
+    public override void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER", null);
+        server.Stop();
+        File.Delete(accountFile);
+        base.Dispose();
+    }
+
+    /// <summary>The guest sign-in, the auth and the player's data (INIT), as the title runs them.</summary>
+    protected static void SignInAsGuest()
+    {
+        KakaoManager.instance.Login((result, msg, desc) => { });
+        bool done = false;
+        WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
+        RunUntil(() => done);
+    }
+
+    /// <summary>Runs frames, giving the web and socket replies time to come, until done_p.</summary>
+    protected static void RunUntil(Func<bool> done_p)
+    {
+        for (int i = 0; i < 1000 && !done_p(); i++)
+        {
+            EngineLoop.Frame();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(done_p(), string.Join("\n", EngineLoop.exceptions));
+    }
+}

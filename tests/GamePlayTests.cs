@@ -209,33 +209,17 @@ public class GamePlayTests : EngineTest
 }
 
 /// <summary>A run started from the lobby against the server stand-in, as the lobby's start button does.</summary>
-public class GamePlayWebTests : EngineTest
+public class GamePlayWebTests : ServerTest
 {
-    readonly GameServer.Server server = new GameServer.Server();
-    readonly string accountFile = Path.GetTempFileName();
-
     public GamePlayWebTests()
     {
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
-        server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-        Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-    }
-
-    public override void Dispose()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER", null);
-        server.Stop();
-        File.Delete(accountFile);
-        base.Dispose();
+        StartServer();
     }
 
     void StartFromLobby()
     {
         Assert.NotNull(EssentialObjectManager.instance);
-        KakaoManager.instance.Login((result, msg, desc) => { });
-        bool signedIn = false;
-        WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => signedIn = true));
-        Run(() => signedIn);
+        SignInAsGuest();
         EngineLoop.LoadScene(SceneManager.LOBBY_SCENE);
         Run(() => Lobby.instance != null);
 

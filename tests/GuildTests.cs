@@ -7,49 +7,18 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The guild window from the lobby, against the server stand-in (web and Comm) with a copy of the account file.</summary>
-public class GuildTests : EngineTest
+public class GuildTests : ServerTest
 {
-	GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
-
 	public GuildTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
 		StartServer();
-	}
-
-	void StartServer()
-	{
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		base.Dispose();
-		server.Stop();
-		File.Delete(accountFile);
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
 	}
 
 	/// <summary>Signs in, loads the lobby (with the Comm link when asked) and opens the guild window.</summary>
 	static UIGuildPanel OpenGuild(bool withComm_p = false)
 	{
 		Assert.NotNull(EssentialObjectManager.instance);
-		KakaoManager.instance.Login((result, msg, desc) => { });
-		bool done = false;
-		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-		RunUntil(() => done);
+		SignInAsGuest();
 		if (withComm_p)
 		{
 			SocketManager sockets = new GameObject("SocketManager").AddComponent<SocketManager>();

@@ -6,36 +6,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>From the title through sign-in and login into the lobby, against the server stand-in started in-process.</summary>
-public class LobbyTests : EngineTest
+public class LobbyTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
 	readonly JObject account;
 
 	public LobbyTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
 		account = JObject.Parse(File.ReadAllText(accountFile));
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
+		StartServer();
 	}
 
 	/// <summary>A touch as the host gives it: the frame after it runs (a popup opened by it starts).</summary>

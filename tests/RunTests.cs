@@ -13,25 +13,13 @@ using Xunit;
 /// battle with an invited friend whom the Game server runs, and a theme run alone, each to its
 /// result screen.
 /// </summary>
-public class RunTests : EngineTest
+public class RunTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
 	readonly List<KeyValuePair<MessageId, ByteBuffer>> received = new List<KeyValuePair<MessageId, ByteBuffer>>();
 
 	public RunTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
+		StartServer();
 	}
 
 	static void Run(Func<bool> done_p, bool isJumping_p = true)

@@ -7,35 +7,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The shop in the lobby, signed in to the server stand-in started in-process with a copy of the account file.</summary>
-public class ShopTests : EngineTest
+public class ShopTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
-
 	public ShopTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+		StartServer();
 		GooglePaymentHelper.answerPaid = false;
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
 	}
 
 	static void Tap(Component c)
@@ -49,10 +26,7 @@ public class ShopTests : EngineTest
 	{
 		EngineLoop.LoadScene("Title");
 		Wait(0.1f);
-		KakaoManager.instance.Login((result, msg, desc) => { });
-		bool done = false;
-		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-		RunUntil(() => done);
+		SignInAsGuest();
 		EngineLoop.LoadScene("Lobby");
 		Wait(0.1f);
 		Lobby.instance.GoShop(shopType_p);

@@ -5,44 +5,18 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The story screen from the lobby, signed in to the server stand-in with a copy of its account file.</summary>
-public class StoryTests : EngineTest
+public class StoryTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
-
 	public StoryTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
+		StartServer();
 	}
 
 	static UIStoryPanel OpenStory(string stageID)
 	{
 		EngineLoop.LoadScene("Title");
 		Wait(0.1f);
-		KakaoManager.instance.Login((result, msg, desc) => { });
-		bool done = false;
-		WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
-		RunUntil(() => done);
+		SignInAsGuest();
 		EngineLoop.LoadScene("Lobby");
 		Wait(0.1f);
 		Lobby.instance.GoStory(stageID);

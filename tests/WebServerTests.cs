@@ -7,36 +7,14 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The web client against the server stand-in, started in-process on free ports with a copy of the account file.</summary>
-public class WebServerTests : EngineTest
+public class WebServerTests : ServerTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
-	readonly string accountFile = Path.GetTempFileName();
 	readonly JObject account;
 
 	public WebServerTests()
 	{
-		File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
 		account = JObject.Parse(File.ReadAllText(accountFile));
-		server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
-		Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
-	}
-
-	public override void Dispose()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		server.Stop();
-		File.Delete(accountFile);
-		base.Dispose();
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			EngineLoop.Frame();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
+		StartServer();
 	}
 
 	void SignIn()
