@@ -3,7 +3,8 @@
 // component on an object with each serialized reference field filled by a blank child carrying
 // that component; art (textures, clips, materials, fonts) is a blank placeholder. An array or
 // list of objects gets blankArrayLength entries, or the number that BlankPrefabs.json in the
-// Resources folder gives the field ("Type.field": n), where the game counts on the prefab's.
+// Resources folder gives the field ("Type.field": n), where the game counts on the prefab's; "n under
+// other" puts them under the object of the field other, as the prefab holds them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace UnityEngine
         public static int blankArrayLength = 4;
 
         const int MaxDepth = 5;
-        static Dictionary<string, int> arrayLengths;
+        static Dictionary<string, string> arrayLengths;
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", "" };
 
@@ -113,7 +114,7 @@ namespace UnityEngine
                         if (value != null && ((Array)value).Length > 0) continue;
                         int n = Fillable(et) ? ArrayLength(t, f.Name) : 0;
                         Array a = Array.CreateInstance(et, n);
-                        for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path), i);
+                        for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path, PartsParent(c, t, f.Name)), i);
                         f.SetValue(c, a);
                         continue;
                     }
@@ -122,7 +123,7 @@ namespace UnityEngine
                         Type et = ft.GetGenericArguments()[0];
                         IList list = (IList)(value ?? Activator.CreateInstance(ft));
                         if (list.Count == 0 && Fillable(et))
-                            for (int i = 0; i < ArrayLength(t, f.Name); i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path));
+                            for (int i = 0; i < ArrayLength(t, f.Name); i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path, PartsParent(c, t, f.Name)));
                         f.SetValue(c, list);
                         continue;
                     }
@@ -133,15 +134,35 @@ namespace UnityEngine
             }
         }
 
-        static int ArrayLength(Type owner, string field)
+        static string ArrayEntry(Type owner, string field)
         {
             if (arrayLengths == null)
             {
                 string file = Path.Combine(directory, "BlankPrefabs.json");
-                arrayLengths = File.Exists(file) ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(file)) : new Dictionary<string, int>();
+                arrayLengths = new Dictionary<string, string>();
+                if (File.Exists(file))
+                    foreach (KeyValuePair<string, System.Text.Json.JsonElement> e in System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, System.Text.Json.JsonElement>>(File.ReadAllText(file)))
+                        arrayLengths[e.Key] = e.Value.ToString();
             }
-            int n;
-            return arrayLengths.TryGetValue(owner.Name + "." + field, out n) ? n : blankArrayLength;
+            string entry;
+            return arrayLengths.TryGetValue(owner.Name + "." + field, out entry) ? entry : null;
+        }
+
+        static int ArrayLength(Type owner, string field)
+        {
+            string entry = ArrayEntry(owner, field);
+            return entry != null ? int.Parse(entry.Split(' ')[0]) : blankArrayLength;
+        }
+
+        // The object that a field's blank entries go under: the owner's, or that of the field the
+        // entry names after "under".
+        static Transform PartsParent(Component owner, Type t, string field)
+        {
+            string entry = ArrayEntry(t, field);
+            int at = entry == null ? -1 : entry.IndexOf(" under ");
+            if (at < 0) return owner.transform;
+            object under = t.GetField(entry.Substring(at + 7), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+            return under is GameObject ? ((GameObject)under).transform : ((Component)under).transform;
         }
 
         static bool Fillable(Type t)
@@ -152,13 +173,13 @@ namespace UnityEngine
 
         // The blank part a field of type t holds: a child object for objects and components
         // (filled in turn unless its type is already on the path), a placeholder for art.
-        static Object Part(Component owner, Type t, string name, int depth, List<Type> path)
+        static Object Part(Component owner, Type t, string name, int depth, List<Type> path, Transform parent = null)
         {
             if (!Fillable(t)) return null;
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 GameObject go = new GameObject(name.StartsWith("m_") ? name.Substring(2) : name);
-                go.transform.SetParent(owner.transform, false);
+                go.transform.SetParent(parent ?? owner.transform, false);
                 if (t == typeof(GameObject)) return go;
                 Component part = t == typeof(Transform) ? go.transform : go.AddComponent(t);
                 if (depth + 1 < MaxDepth && !path.Contains(t))
