@@ -593,9 +593,10 @@ public class SocketManager : MonoBehaviour
                 JsonData data = JsonMapper.ToObject(CS2C_GUILD_CHAT.GetRootAsCS2C_GUILD_CHAT(receive_p.buffer).ChatData);
                 if ((string) data["type"] != "STATUS")
                     break;
-                GameData.SetUserStatus((string) data["playerId"], Util.ParseEnum((string) data["status"], UserStatus.OFF));
+                UserStatus status = Util.ParseEnum((string) data["status"], UserStatus.OFF);
+                GameData.SetUserStatus((string) data["playerId"], status);
                 if (Lobby.instance != null && Lobby.instance.uiChampWaitingPanel != null)
-                    Lobby.instance.uiChampWaitingPanel.RefreshInviteFriendStatus((string) data["playerId"], Util.ParseEnum((string) data["status"], UserStatus.OFF));
+                    Lobby.instance.uiChampWaitingPanel.RefreshInviteFriendStatus((string) data["playerId"], status);
                 break;
         }
     }

@@ -1,8 +1,9 @@
 // Stand-in for the game's Comm server: presence and guild chat in memory. A player logs in with
 // his status ("LB" in the lobby) and changes it with C2CS_UPDATE_STATUS; every change reaches the
-// other players online, and a newcomer hears everyone's, the Game server's bots ("LB") among them. Guild chat goes to the guild's players
-// online and is kept for C2CS_REQ_GUILD_ROOM. Both travel as CS2C_GUILD_CHAT, whose chatData is
-// JSON: {"type":"STATUS","playerId","status"} or {"type":"CHAT","playerId","msg"}.
+// other players online, and a newcomer hears everyone's, the Game server's bots ("LB") among them.
+// Guild chat goes to the guild's players online and is kept for C2CS_REQ_GUILD_ROOM. Both travel as
+// CS2C_GUILD_CHAT, whose chatData is JSON: {"type":"STATUS","playerId","status"} or
+// {"type":"CHAT","playerId","msg"}.
 using System;
 using System.Collections.Generic;
 using System.Linq;

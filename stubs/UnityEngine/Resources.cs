@@ -114,7 +114,8 @@ namespace UnityEngine
                         if (value != null && ((Array)value).Length > 0) continue;
                         int n = Fillable(et) ? ArrayLength(t, f.Name) : 0;
                         Array a = Array.CreateInstance(et, n);
-                        for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path, PartsParent(c, t, f.Name)), i);
+                        Transform under = n > 0 ? PartsParent(c, t, f.Name) : null;
+                        for (int i = 0; i < n; i++) a.SetValue(Part(c, et, f.Name + "[" + i + "]", depth, path, under), i);
                         f.SetValue(c, a);
                         continue;
                     }
@@ -123,7 +124,10 @@ namespace UnityEngine
                         Type et = ft.GetGenericArguments()[0];
                         IList list = (IList)(value ?? Activator.CreateInstance(ft));
                         if (list.Count == 0 && Fillable(et))
-                            for (int i = 0; i < ArrayLength(t, f.Name); i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path, PartsParent(c, t, f.Name)));
+                        {
+                            Transform under = PartsParent(c, t, f.Name);
+                            for (int i = 0; i < ArrayLength(t, f.Name); i++) list.Add(Part(c, et, f.Name + "[" + i + "]", depth, path, under));
+                        }
                         f.SetValue(c, list);
                         continue;
                     }
