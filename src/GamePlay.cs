@@ -43,7 +43,6 @@ public class GamePlay : MonoBehaviour
 		END,
 	}
 
-	public static readonly List<string> IN_GAME_AUDIO_DATAS = new List<string> { "AudioData_InGame" };
 	public const string IN_GAME_BGM = "BGM_INGAME";
 	public const int PLAY_SQ = 1;
 	public const float START_X = 4f;
@@ -174,7 +173,7 @@ public class GamePlay : MonoBehaviour
 		GameMapData mapData = GamePlayData.readyMapData ?? ResourceManager.instance.GetGameMapData(DEFAULT_MAP);
 		GameMapOptionData mapOption = new GameMapOptionData(mapData.optionDatas[0]);
 
-		audioManager.LoadAudioData(IN_GAME_AUDIO_DATAS);
+		audioManager.LoadAudioData(ResourceManager.instance.assetVersion.gamePlayAudioList);
 		audioManager.Init();
 		audioManager.PlayBgm(IN_GAME_BGM);
 

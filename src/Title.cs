@@ -2,8 +2,9 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// The title scene's root. It boots the managers (once), plays the title music and the title
-/// animation, and on the first run asks for the user agreement, which is then kept in PlayerPrefs.
+/// The title scene's root. It boots the managers (once), plays the title music (on the scene's
+/// audioManager, so it goes with the scene) and the title animation, and on the first run asks for
+/// the user agreement, which is then kept in PlayerPrefs.
 /// The flow ends in OnReadyToLogin, where sign-in and the way on to the lobby follow.
 /// </summary>
 public class Title : MonoBehaviour {
@@ -11,6 +12,7 @@ public class Title : MonoBehaviour {
 	public		const		string		AGREEMENT_KEY				= "UserAgreement";
 	public		const		string		TITLE_BGM					= "BGM_TITLE";
 
+	public		AudioManager			audioManager;
 	public		TitleAnimationController	titleAnimation;
 	public		UIPopupUserAgreement	uiPopupUserAgreement;
 
@@ -24,16 +26,15 @@ public class Title : MonoBehaviour {
 	}
 
 	void						OnDestroy					()								{
-		if (SystemPopupManager.instance != null) {
-			SystemPopupManager.instance.audioManager.StopBgm	();
-		}
-
+		audioManager						= null;
 		titleAnimation						= null;
 		uiPopupUserAgreement				= null;
 	}
 
 	void						Start						()								{
-		SystemPopupManager.instance.audioManager.PlayBgm	(TITLE_BGM);
+		audioManager.LoadAudioData			(EssentialObjectManager.SYSTEM_AUDIO_DATAS);
+		audioManager.Init					();
+		audioManager.PlayBgm				(TITLE_BGM);
 
 		if (PlayerPrefs.GetInt(AGREEMENT_KEY, 0) > 0) {
 			OnReadyToLogin					();
@@ -73,12 +74,43 @@ public class Title : MonoBehaviour {
 			Country							= RegionInfo.CurrentRegion.TwoLetterISORegionName,
 			AndroidVersion					= SystemInfo.operatingSystem,
 		};
-		WebServer.instance.SendAuth			(KakaoManager.instance.player.PlayerId, deviceInfo, OnAuth);
+		WebServer.instance.SendAuth			(KakaoManager.instance.player.PlayerId, deviceInfo, OnAuth, OnLoginFailed);
 	}
 
+	/// <summary>
+	/// A failed auth or INIT is told and the login tried again from its popup.
+	/// </summary>
+	void						OnLoginFailed				(P_Popup popup_p)				{
+		UISystemPopup.instance.Open			(popup_p.text, OnReadyToLogin);
+	}
+
+	/// <summary>
+	/// The auth's popups go first, by their TYPE option: MAINTENANCE or UPDATE opens its popup and
+	/// the login stops there; any other queues as a notice.
+	/// </summary>
 	void						OnAuth						()								{
+		if (WebServer.instance.authData.popups != null) {
+			foreach (P_Popup popup in WebServer.instance.authData.popups) {
+				string			type				= popup.options != null && popup.options.ContainsKey("TYPE") ? popup.options["TYPE"] : string.Empty;
+
+				switch (type) {
+				case "MAINTENANCE":
+					SystemPopupManager.instance.OpenMaintenance	(popup);
+					return;
+
+				case "UPDATE":
+					SystemPopupManager.instance.OpenUpdate	(popup);
+					return;
+
+				default:
+					SystemPopupManager.instance.AddPopup	(new UISystemPopupData(UISystemPopupData.PopupType.NOTICE, popup.title, popup.text, popup.link));
+					break;
+				}
+			}
+		}
+
 		ResourceManager.instance.LoadAssetVersion	();
-		WebServer.instance.SendInit			(OnInit);
+		WebServer.instance.SendInit			(OnInit, OnLoginFailed);
 	}
 
 	/// <summary>

@@ -13,8 +13,8 @@ using UnityEngine;
 /// request is posted to. A reply is the ToC_ packet's JSON with HTTP 200, or {"errorPopup":
 /// {"title", "text", ...}} (ToC_ERROR, with any HTTP status) when the server refuses. INIT replaces GameData, any other
 /// reply's C_ maps are merged into it; then the reply's own fields are taken and the callback runs,
-/// on the main thread. A refusal goes to the request's error callback or, without one, shows its
-/// text; a failed request shows the ErrorMsg text.
+/// on the main thread. A refusal, or a failed request with the ErrorMsg text, goes to the request's
+/// error callback or, without one, shows its text.
 /// </summary>
 public class WebServer : MonoBehaviour
 {
@@ -64,19 +64,19 @@ public class WebServer : MonoBehaviour
 	}
 
 	#region Requests
-	public void SendAuth(string userID_p, DeviceInfo deviceInfo_p, OnCompleteRequest onComplete_p)
+	public void SendAuth(string userID_p, DeviceInfo deviceInfo_p, OnCompleteRequest onComplete_p, OnErrorRequest onError_p = null)
 	{
 		userID = userID_p;
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER") ?? string.Empty;
 		Send<ToC_AUTH>(server.TrimEnd('/') + "/auth", new ToS_AUTH { clientVersion = GetClientVersion(), deviceInfo = deviceInfo_p }, r => {
 			authData = r;
 			accessToken = r.accessToken;
-		}, onComplete_p);
+		}, onComplete_p, onError_p);
 	}
 
-	public void SendInit(OnCompleteRequest onComplete_p)
+	public void SendInit(OnCompleteRequest onComplete_p, OnErrorRequest onError_p = null)
 	{
-		Send<ToC_INIT>(new ToS_INIT(), null, onComplete_p);
+		Send<ToC_INIT>(GetGameUrl(), new ToS_INIT(), null, onComplete_p, onError_p);
 	}
 
 	public void SendChangePlaySetting(List<P_PlaySetting> playSettings_p, int selectPlaySetting_p, List<List<string>> charCostumes_p, List<List<string>> rideCostumes_p, List<List<string>> petCostumes_p, List<List<string>> capsuleCostumes_p, OnCompleteRequest onComplete_p)
@@ -370,7 +370,9 @@ public class WebServer : MonoBehaviour
 			}
 			if (errCode_p != ErrCode.DEFAULT || reply == null)
 			{
-				OpenSystemPopup(ErrorMsg.GetErrStr(errCode_p != ErrCode.DEFAULT ? errCode_p : ErrCode.DATA_FORMAT_ERROR));
+				P_Popup failure = new P_Popup { text = ErrorMsg.GetErrStr(errCode_p != ErrCode.DEFAULT ? errCode_p : ErrCode.DATA_FORMAT_ERROR) };
+				if (onError_p != null) onError_p(failure);
+				else OpenSystemPopup(failure.text);
 				return;
 			}
 			if (reply is ToC_INIT) GameData.SetInitData(reply as ToC_INIT);

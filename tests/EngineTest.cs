@@ -56,6 +56,7 @@ public abstract class ServerTest : EngineTest
     protected static void SignInAsGuest()
     {
         KakaoManager.instance.Login((result, msg, desc) => { });
+        ResourceManager.instance.LoadAssetVersion();
         bool done = false;
         WebServer.instance.SendAuth(KakaoManager.instance.player.PlayerId, new DeviceInfo { Model = "test" }, () => WebServer.instance.SendInit(() => done = true));
         RunUntil(() => done);

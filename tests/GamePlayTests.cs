@@ -227,6 +227,7 @@ public class GamePlayWebTests : ServerTest
         Run(() => GamePlay.instance != null && GamePlay.instance.players[0] != null);
         Assert.Equal(GameData.curPlaySetting.character, (string)GamePlayData.readyCharCode);
         Assert.Equal(160f, GameObjectManager.instance.GetMapEndX());
+        Assert.True(GamePlay.instance.audioManager.bgmSource.isPlaying);
     }
 
     static void Run(Func<bool> done_p, bool isJumping_p = false)

@@ -52,6 +52,17 @@ public class LobbyTests : ServerTest
 	}
 
 	[Fact]
+	public void MusicOffAndOnInTheOptionsPlaysOnlyTheLobbyMusic()
+	{
+		Lobby lobby = Login();
+		Click(lobby.btnMenu);
+		Click(UIPopupMenu.instance.btnOption);
+		Click(UIPopupOption.instance.tgBgm);
+		Click(UIPopupOption.instance.tgBgm);
+		Assert.Equal(new[] { lobby.audioManager }, Array.FindAll(UnityEngine.Object.FindObjectsOfType<AudioManager>(), a => a.bgmSource.isPlaying));
+	}
+
+	[Fact]
 	public void CampShopAndGuildButtonsUnlockByTutorialStateAndRank()
 	{
 		UILobby uiLobby = Login().uiLobby;

@@ -110,8 +110,7 @@ public class SystemUITests : EngineTest
     [Fact]
     public void MusicPlayedSoonAfterStoppingIsNotFadedOutByTheEarlierStop()
     {
-        StartTitle();
-        AudioManager audio = SystemPopupManager.instance.audioManager;
+        AudioManager audio = StartTitle().audioManager;
         Assert.True(audio.bgmSource.isPlaying);
 
         audio.StopBgm();

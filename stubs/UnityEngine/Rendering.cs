@@ -393,6 +393,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
+        public override string Describe() { return playing ? "playing " + clip.name : null; }
     }
 
     public class AudioListener : Behaviour
