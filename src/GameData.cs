@@ -387,6 +387,16 @@ public class GameData
 	}
 
 	/// <summary>
+	/// The accepted messages (their ids joined by ',') leave the inbox.
+	/// </summary>
+	public static void RemoveMessages(string msgIdList_p)
+	{
+		List<string> ids = new List<string>((msgIdList_p ?? string.Empty).Split(','));
+		messageDataList.RemoveAll(x => ids.Contains(x.id));
+		messageCount = messageDataList.Count;
+	}
+
+	/// <summary>
 	/// A message was sent to friendId_p: one fewer left today and none more to that friend.
 	/// </summary>
 	public static void SetSentMessage(string friendId_p)
@@ -705,11 +715,11 @@ public class GameData
 	}
 
 	/// <summary>
-	/// A gift can go to a friend not given one today, while sends are left and the wait is over.
+	/// A gift can go to a friend (not the player) not given one today, while sends are left and the wait is over.
 	/// </summary>
 	public static bool IsPossibleSendMessageFriend(string userID_p)
 	{
-		return sentMsgFriendList.Contains(userID_p) == false && sendMsgLeftCount > 0 && nextMsgLeftSec <= (int)Time.realtimeSinceStartup;
+		return userID_p != WebServer.instance.userID && sentMsgFriendList.Contains(userID_p) == false && sendMsgLeftCount > 0 && nextMsgLeftSec <= (int)Time.realtimeSinceStartup;
 	}
 
 	public static bool IsCompletedTutorial(string tutorialId_p)

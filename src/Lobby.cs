@@ -121,7 +121,6 @@ public class Lobby : MonoBehaviour
 		if (under != null)
 		{
 			under.gameObject.SetActive(true);
-			under.RefreshPanel();
 		}
 		RefreshMenuDatas();
 	}
@@ -295,15 +294,16 @@ public class Lobby : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// After the player data changed: the currency bar, the menu badge and the main screen.
+	/// After the player data changed: the currency bar, the menu badge and the screen that is open.
 	/// </summary>
 	public void RefreshMenuDatas()
 	{
 		uiPanelCurrency.RefreshCurrencyDatas();
 		btnMenu.RefreshData("LOBBY_MENU", false, GameData.messageCount + MissionManager.instance.GetTotalMissionReceptibleCount() + GameData.GetTotalEventReceptibleCount() + GameData.newEventNoticeList.Count);
-		if (GetMenuState() == MenuState.Lobby)
+		UIPanelBase panel = GetMenuState() == MenuState.Lobby ? uiLobby : menuPanels[GetMenuState()];
+		if (panel != null)
 		{
-			uiLobby.RefreshPanel();
+			panel.RefreshPanel();
 		}
 	}
 

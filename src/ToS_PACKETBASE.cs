@@ -101,6 +101,11 @@ public class ToS_SEND_MESSAGE : ToS_PACKETBASE            // MS-0 : 메시지 �
 	public string msgType;
 }
 
+public class ToS_ACCEPT_MESSAGE : ToS_PACKETBASE          // MS-2 : 메시지 수락하기
+{
+	public List<string> msgIdList;
+}
+
 public class ToS_TOP_RANKING : ToS_PACKETBASE             // LA-3 : 리그 Top최상위 유저 랭킹
 {
 }

@@ -64,6 +64,7 @@ public class UIContentThemaHistory : MonoBehaviour
 	{
 		historyData.FinishReward();
 		RefreshReward();
+		Lobby.instance.RefreshMenuDatas();
 	}
 
 	public void Disable()

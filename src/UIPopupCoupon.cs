@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The coupon popup: a field to type a coupon code in.
+/// The coupon popup: a field to type a coupon code in and a button that sends it; the server gives
+/// the coupon's reward or refuses the code.
 /// </summary>
 public class UIPopupCoupon : UIPopupBase
 {
@@ -21,11 +22,32 @@ public class UIPopupCoupon : UIPopupBase
 
 	public UILabel lblTitle;
 	public UIInput inputCoupon;
+	public UICustomButton btnConfirm;
 
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		_instance = null;
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+
+		btnConfirm.SetDelegateOnClick(go => WebServer.instance.SendCouponReward(inputCoupon.value, OnCompleteCoupon));
+	}
+
+	/// <summary>
+	/// The reward came: the currencies show it.
+	/// </summary>
+	private void OnCompleteCoupon()
+	{
+		Close();
+		Lobby.instance.RefreshMenuDatas();
+		if (GameData.isChangedCurrency)
+		{
+			UIGlobalCurrency.instance.OpenWithCenterNotice();
+		}
 	}
 
 	public void Open()

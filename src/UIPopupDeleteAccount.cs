@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The account deletion popup: what deleting the account means.
+/// The account deletion popup: what deleting the account means, and its confirm button.
 /// </summary>
 public class UIPopupDeleteAccount : UIPopupBase
 {
@@ -21,11 +21,30 @@ public class UIPopupDeleteAccount : UIPopupBase
 
 	public UILabel lblTitle;
 	public UILabel lblDesc;
+	public UICustomButton btnConfirm;
 
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		_instance = null;
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+
+		btnConfirm.SetDelegateOnClick(go => WebServer.instance.SendDeleteAccount(OnCompleteDeleteAccount));
+	}
+
+	/// <summary>
+	/// The server has reset the account: the player is signed out and the game goes back to the
+	/// title, as the Kakao sign-out does.
+	/// </summary>
+	private void OnCompleteDeleteAccount()
+	{
+		Close();
+		SystemPopupManager.instance.ShowLoading();
+		KakaoManager.instance.Logout(UIPopupOption.instance.OnCompleteKakaoLogout);
 	}
 
 	public void Open()

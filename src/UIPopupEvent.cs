@@ -66,6 +66,7 @@ public class UIPopupEvent : UIPopupBase
 		{
 			uiContentEvents[tab++].RefreshData(notice, OnOpenNotice, false);
 		}
+		RefreshBadges();
 
 		OnOpenEvent(string.IsNullOrEmpty(eventId_p) && events.Count > 0 ? events[0].eventId : eventId_p);
 	}
@@ -144,11 +145,10 @@ public class UIPopupEvent : UIPopupBase
 	}
 
 	/// <summary>
-	/// The reward came: the currencies show it, the tabs' badges and the lobby's menu badge follow.
+	/// Each tab's badge: what its event has to receive, "N" while a notice is unread.
 	/// </summary>
-	private void OnCompleteReceive()
+	private void RefreshBadges()
 	{
-		UIGlobalCurrency.instance.OpenWithCenterNotice();
 		foreach (UIContentEvent tab in uiContentEvents)
 		{
 			if (tab.gameObject.activeSelf)
@@ -156,6 +156,15 @@ public class UIPopupEvent : UIPopupBase
 				tab.RefreshBadge();
 			}
 		}
+	}
+
+	/// <summary>
+	/// The reward came: the currencies show it, the tabs' badges and the lobby's menu badge follow.
+	/// </summary>
+	private void OnCompleteReceive()
+	{
+		UIGlobalCurrency.instance.OpenWithCenterNotice();
+		RefreshBadges();
 		OnOpenEvent(selectedId);
 		Lobby.instance.RefreshMenuDatas();
 	}

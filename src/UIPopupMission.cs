@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The missions popup: the daily missions or the achievements (its two tabs), one a row with its
-/// progress and reward; guild missions are the guild's.
+/// progress and reward, and a receive button while its reward can be claimed; guild missions are the
+/// guild's.
 /// </summary>
 public class UIPopupMission : UIPopupBase
 {
@@ -33,6 +34,9 @@ public class UIPopupMission : UIPopupBase
 	public UICustomToggle tgDaily;
 	public UICustomToggle tgAchievement;
 	public List<UILabel> lblMissions;
+	public List<UICustomButton> btnReceives;
+
+	private MissionType missionType;
 
 	protected override void OnDestroy()
 	{
@@ -63,6 +67,7 @@ public class UIPopupMission : UIPopupBase
 	/// </summary>
 	private void RefreshMissions(MissionType type_p)
 	{
+		missionType = type_p;
 		tgDaily.SetToggle(type_p == MissionType.DAILY);
 		tgAchievement.SetToggle(type_p == MissionType.ACHIEVEMENT);
 
@@ -71,11 +76,40 @@ public class UIPopupMission : UIPopupBase
 		missions.Sort((x, y) => string.CompareOrdinal(x.id, y.id));
 
 		UIUtil.FillRows(lblMissions, missions.Count, ROW_HEIGHT);
+		UIUtil.FillRows(btnReceives, missions.Count, ROW_HEIGHT);
 		for (int i = 0; i < missions.Count; ++i)
 		{
 			MissionData mission = missions[i];
 			string state = mission.isCompleted ? "POPUP_MISSION_DONE" : mission.isReceptible ? "POPUP_MISSION_RECEPTIBLE" : "POPUP_MISSION_ONGOING";
 			lblMissions[i].text = string.Format("{0} {1}/{2} {3} {4} - {5}", mission.GetMissionDesc(), mission.progress, mission.goal, UIUtil.GetCurrencyText(mission.rewardType), mission.rewardValue, TextDataManager.instance.GetText(state));
+			btnReceives[i].gameObject.SetActive(mission.isReceptible);
+			btnReceives[i].SetDelegateOnClick(go => OnClickReceive(mission));
+		}
+	}
+
+	private void OnClickReceive(MissionData mission_p)
+	{
+		if (missionType == MissionType.DAILY)
+		{
+			WebServer.instance.SendReceiveMissionReward(mission_p.uniqueId, OnCompleteReceive);
+		}
+		else
+		{
+			WebServer.instance.SendReceiveAchievementReward(mission_p.uniqueId, OnCompleteReceive);
+		}
+	}
+
+	/// <summary>
+	/// The reward came: the rows, the currencies and the menu's badges follow.
+	/// </summary>
+	private void OnCompleteReceive()
+	{
+		RefreshMissions(missionType);
+		UIPopupMenu.instance.RefreshBadges();
+		Lobby.instance.RefreshMenuDatas();
+		if (GameData.isChangedCurrency)
+		{
+			UIGlobalCurrency.instance.OpenWithCenterNotice();
 		}
 	}
 }

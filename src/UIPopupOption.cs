@@ -447,7 +447,7 @@ public class UIPopupOption : UIPopupBase {
     /// After a full logout the downloaded photos are removed and the agreement flag is reset, so
     /// the next login asks for agreement again.
     /// </summary>
-    void OnCompleteKakaoLogout(KakaoResult result_p, string msg_p, string description_p) {
+    public void OnCompleteKakaoLogout(KakaoResult result_p, string msg_p, string description_p) {
         SystemPopupManager.instance.HideLoading();
       
         if(result_p != KakaoResult.Success) {

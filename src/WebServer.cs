@@ -130,6 +130,14 @@ public class WebServer : MonoBehaviour
 		Send<ToC_MESSAGE_LIST>(new ToS_MESSAGE_LIST(), r => GameData.SetMessageDatas(r.messages), onComplete_p);
 	}
 
+	/// <summary>
+	/// The messages' rewards; the messages leave the inbox.
+	/// </summary>
+	public void SendAcceptMessage(List<string> msgIdList_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_ACCEPT_MESSAGE>(new ToS_ACCEPT_MESSAGE { msgIdList = msgIdList_p }, r => GameData.RemoveMessages(r.deletedMsgIdList), onComplete_p);
+	}
+
 	public void SendRequestGuildInfoDetail(string guildId_p, OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_GUILD_INFO_DETAIL>(new ToS_GUILD_INFO_DETAIL { guildId = guildId_p, infoType = "info" }, r => {
@@ -227,6 +235,29 @@ public class WebServer : MonoBehaviour
 	public void SendRefreshMissionData(OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_REFRESH_MISSION_DATA>(new ToS_REFRESH_MISSION_DATA(), null, onComplete_p);
+	}
+
+	public void SendReceiveMissionReward(string missionId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_RECEIVE_MISSION_REWARD>(new ToS_RECEIVE_MISSION_REWARD { missionId = missionId_p }, null, onComplete_p);
+	}
+
+	public void SendReceiveAchievementReward(string achievementId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_RECEIVE_ACHIEVEMENT_REWARD>(new ToS_RECEIVE_ACHIEVEMENT_REWARD { achievementId = achievementId_p }, null, onComplete_p);
+	}
+
+	public void SendCouponReward(string couponCode_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_COUPON_REWARD>(new ToS_COUPON_REWARD { couponCode = couponCode_p }, null, onComplete_p);
+	}
+
+	/// <summary>
+	/// The server resets the player's account.
+	/// </summary>
+	public void SendDeleteAccount(OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_DELETE_ACCOUNT>(new ToS_DELETE_ACCOUNT(), null, onComplete_p);
 	}
 
 	public void SendRequestTop100(OnCompleteRequest onComplete_p)

@@ -31,11 +31,15 @@ namespace GameServer
         static readonly string[] ObjectMaps = { "characters", "rides", "pets", "capsules" };
 
         public JsonObject data;
+        readonly string file;
         JsonNode backup;
         readonly Random random = new Random(1);
         readonly List<KeyValuePair<string, string>> changed = new List<KeyValuePair<string, string>>();
 
-        public Account(string file) { data = JsonNode.Parse(File.ReadAllText(file)).AsObject(); }
+        public Account(string file_p) { file = file_p; Reset(); }
+
+        /// <summary>Back to the account file's data.</summary>
+        public void Reset() { data = JsonNode.Parse(File.ReadAllText(file)).AsObject(); }
 
         public JsonObject Section(string key)
         {

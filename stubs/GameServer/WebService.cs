@@ -199,6 +199,7 @@ namespace GameServer
                 {
                     string friend = Str(q["friendId"]);
                     if (a["sentMsgFriendList"] == null) a["sentMsgFriendList"] = new JsonArray();
+                    if (friend == userId) throw new Refusal("A gift can not go to yourself.");
                     if (a["sentMsgFriendList"].AsArray().Any(f => Str(f) == friend)) throw new Refusal("A gift already went to this friend today.");
                     if (Int(a["sendMsgLeftCount"]) <= 0) throw new Refusal("No gifts left to send today.");
                     a["sentMsgFriendList"].AsArray().Add(friend);
@@ -210,6 +211,22 @@ namespace GameServer
                 case "MESSAGE_LIST":
                     r["messages"] = account.Section("messages").DeepClone();
                     break;
+                case "ACCEPT_MESSAGE":
+                {
+                    // Each message's reward, once: the message goes with it.
+                    List<string> ids = (q["msgIdList"]?.AsArray() ?? new JsonArray()).Select(Str).Distinct().ToList();
+                    JsonObject messages = account.Section("messages");
+                    if (ids.Count == 0 || ids.Any(id => messages[id] == null)) throw new Refusal("This message is no longer in the inbox.");
+                    List<string> rewards = new List<string>();
+                    foreach (string id in ids)
+                    {
+                        rewards.AddRange(account.Grant(Str(messages[id]["reward"])));
+                        messages.Remove(id);
+                    }
+                    r["reward"] = Strings(rewards);
+                    r["deletedMsgIdList"] = string.Join(",", ids);
+                    break;
+                }
                 case "GUILD_INFO_DETAIL":
                 {
                     JsonObject guild = Guilds(userId).FirstOrDefault(g => Str(g["guildId"]) == Str(q["guildId"]));
@@ -370,6 +387,21 @@ namespace GameServer
                     league["tierResult"] = "";
                     break;
                 }
+                case "COUPON_REWARD":
+                {
+                    // A code of the account's coupons gives its reward once.
+                    JsonObject coupons = account.Section("coupons");
+                    string code = Str(q["couponCode"]);
+                    if (coupons[code] == null) throw new Refusal("No such coupon.");
+                    if (Str(coupons[code]) == "") throw new Refusal("This coupon was already used.");
+                    r["reward"] = Strings(account.Grant(Str(coupons[code])));
+                    coupons[code] = "";
+                    break;
+                }
+                case "DELETE_ACCOUNT":
+                    // The player starts again with the account file's data.
+                    account.Reset();
+                    break;
                 case "CHANGE_OPTION":
                     foreach (KeyValuePair<string, JsonNode> o in q["options"]?.AsObject() ?? new JsonObject()) account.Section("options")[o.Key] = Str(o.Value);
                     break;
