@@ -307,6 +307,7 @@ public class ChampionshipTests : ServerTest
 		RunUntil(() => rows[0].btnReward.gameObject.activeSelf == false);
 		Assert.Equal(ruby + 10, GameData.ruby);
 		Assert.Equal(gold + 3000, GameData.gold);
+		Assert.Equal(Util.GetCommaString(gold + 3000), Lobby.instance.uiPanelCurrency.uiGold.lblCount.text);
 		Assert.Equal(TextDataManager.instance.GetText("POPUP_THEMA_HISTORY_NO_REWARD"), rows[0].lblReward.text);
 
 		bool done = false;

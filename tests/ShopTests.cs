@@ -148,6 +148,9 @@ public class ShopTests : ServerTest
 		Wait(2f);
 		Assert.False(UIPopupOpenBox.instance.gameObject.activeSelf);
 		Assert.Single(ShownCards());
+		// The free box is taken: the page shows its next price (the account's "then") without reopening.
+		Assert.Equal("Icon_Currency_GOLD", shop.uiCardProducts[0].sprPrice.spriteName);
+		Assert.Equal("1,000", shop.uiCardProducts[0].lblPrice.text);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
