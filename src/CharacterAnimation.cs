@@ -52,16 +52,18 @@ public class CharacterAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True once the last animation has played through once; a looping one counts its first pass
-	/// unless isLoopEnd_p is false. A time scale of 0 holds it.
+	/// True once the last animation has played through once; a looping one passed isLoopEnd_p
+	/// false ends with the pass under way (on the frame before it starts again). A time scale of
+	/// 0 holds it.
 	/// </summary>
 	public bool IsAniEndTime(bool isLoopEnd_p = true)
 	{
+		float time = (Time.time - aniStartTime) * skelAni.timeScale;
 		if (skelAni.loop && !isLoopEnd_p)
 		{
-			return false;
+			time = time % skelAni.animationDuration + Time.deltaTime * skelAni.timeScale;
 		}
-		return (Time.time - aniStartTime) * skelAni.timeScale >= skelAni.animationDuration;
+		return time >= skelAni.animationDuration;
 	}
 
 	public string GetLastAnimationName()

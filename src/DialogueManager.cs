@@ -15,6 +15,8 @@ public class DialogueManager : MonoBehaviour
 	{
 		END,
 		TUTORIAL,
+		INTRO,
+		START,
 	}
 
 	private static DialogueManager _instance;

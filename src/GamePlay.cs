@@ -127,14 +127,15 @@ public class GamePlay : MonoBehaviour
 	/// <summary>
 	/// The story screen's way into a stage: the server is told of the play (its shoes are spent),
 	/// then the stage's map is made ready with the given setting; a boss stage also takes its
-	/// boss's level and health from the account and loads behind the boss loading screen.
+	/// boss's level and health from the account and loads behind the boss loading screen. The
+	/// stage's intro script plays before it loads.
 	/// </summary>
 	public static void StartStoryGame(StoryData storyData_p, PlaySetting setting_p)
 	{
 		WebServer.instance.SendPlayStory(storyData_p.id, setting_p.GetPlaySetting(), storyData_p.useShoe, () => {
 			GameData.lastPlayedStoryData = storyData_p;
 			GameData.lastPlayedStoryBossData = storyData_p.isBoss ? GameData.GetStoryBossData(storyData_p.id[0] - 'A') : null;
-			GamePlayData.SetGamePlayDatas(STORY_MODE, ResourceManager.instance.GetGameMapData(storyData_p.startMap), setting_p.character, setting_p.ride, setting_p.pet, setting_p.capsule, storyData_p.id);
+			GamePlayData.SetGamePlayDatas(STORY_MODE, ResourceManager.instance.GetGameMapData(storyData_p.startMap), setting_p.character, setting_p.ride, setting_p.pet, setting_p.capsule, storyData_p.bg);
 			GamePlayData.readyStageId = storyData_p.id;
 			if (GameData.lastPlayedStoryBossData != null)
 			{
@@ -142,7 +143,7 @@ public class GamePlay : MonoBehaviour
 				GamePlayData.readyStoryBossHp = GameData.lastPlayedStoryBossData.bossHP;
 				GamePlayData.readyStoryBossDamagedHp = GameData.lastPlayedStoryBossData.damagedHP;
 			}
-			SceneManager.instance.LoadGamePlayScene(storyData_p.isBoss ? SceneManager.LOADING_TYPE.BOSS : SceneManager.LOADING_TYPE.NORMAL, true);
+			PlayStoryScript(storyData_p.introscriptID, DialogueManager.DialogueType.INTRO, () => SceneManager.instance.LoadGamePlayScene(storyData_p.isBoss ? SceneManager.LOADING_TYPE.BOSS : SceneManager.LOADING_TYPE.NORMAL, true));
 		}, popup_p => UISystemPopup.instance.Open(popup_p.text));
 	}
 
@@ -211,9 +212,14 @@ public class GamePlay : MonoBehaviour
 		{
 			StartMultiPlay();
 		}
-		else if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING)
+		else
 		{
-			StartOpening();
+			// A story stage's start script plays first: until it ends the run waits as in its opening.
+			step = STEP.OPENING;
+			PlayStoryScript(IsStoryMode() ? GameData.lastPlayedStoryData.startscriptID : null, DialogueManager.DialogueType.START, () => {
+				step = STEP.READY;
+				if (mapOption.openingType == GameMapOptionData.OPENING_KEEPGOING) StartOpening();
+			});
 		}
 	}
 
@@ -562,6 +568,20 @@ public class GamePlay : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A story stage's script id_p (the story table's intro, start or end script) on the dialogue
+	/// panel, "PLAYER" being the stage's character; then onComplete_p, at once when there is none.
+	/// </summary>
+	public static void PlayStoryScript(string id_p, DialogueManager.DialogueType type_p, DialogueManager.OnCompleteDialogue onComplete_p)
+	{
+		if (string.IsNullOrEmpty(id_p))
+		{
+			onComplete_p();
+			return;
+		}
+		DialogueManager.instance.SetDialogue(id_p, type_p, GameData.lastPlayedStoryData.character, onComplete_p, false);
+	}
+
+	/// <summary>
 	/// A test play is replayed in place of going back to the lobby.
 	/// </summary>
 	public void SetTestMode(bool isTestMode_p)
@@ -585,7 +605,7 @@ public class GamePlay : MonoBehaviour
 
 	/// <summary>
 	/// On the Qube's stage what is picked up flies on to the Qube, and its rubies and crystals are
-	/// the Qube's to give.
+	/// the Qube's to give; the Qube's HUD counts them and the gold, and flashes the kind picked up.
 	/// </summary>
 	public void PickupItem(Item item_p)
 	{
@@ -615,6 +635,16 @@ public class GamePlay : MonoBehaviour
 		case Item.TYPE.SCORE_BONUS:
 			players[0].status.StartStatus(Status.STATUS_T.SCORE_BONUS, BUFF_SEC);
 			break;
+		}
+		if (bossD != null)
+		{
+			UIGameBossInfoD bossInfo = uiGamePlayBase.uiBossD.bossInfo;
+			bossInfo.lblRuby.SetToScore(bossD.GetBossItemCount(0));
+			bossInfo.lblCrystal.SetToScore(bossD.GetBossItemCount(1));
+			bossInfo.lblGold.SetToScore(scoreData.GetTotalGold());
+			if (item_p.GetItemType() == Item.TYPE.RUBY) bossInfo.StartEffectPickupRuby();
+			else if (item_p.GetItemType() == Item.TYPE.CRYSTAL) bossInfo.StartEffectPickupCrystal();
+			else if (item_p.GetItemType() == Item.TYPE.COIN1 || item_p.GetItemType() == Item.TYPE.COIN4) bossInfo.StartEffectPickupGold();
 		}
 		AddScore(ITEM_SCORE);
 		globalEffectManager.StartEffect(GameGlobalEffectManager.Index.GGEffectPickupItem, item_p.GetX(), item_p.GetY(), 0.3f);
@@ -735,13 +765,19 @@ public class GamePlay : MonoBehaviour
 			}
 			playResult["RANK"] = ranks[0].ToString();
 		}
+		// A story stage's end goes to the story (a clear's end script plays), and the lobby comes back.
+		if (IsStoryMode())
+		{
+			WebServer.instance.SendFinishStory(GamePlayData.readyStageId, playResult, () => PlayStoryScript(isSuccess_p ? GameData.lastPlayedStoryData.endscriptID : null, DialogueManager.DialogueType.END, OnCompleteFinishGame));
+			yield break;
+		}
 		WebServer.instance.SendFinishGame(GamePlayData.readyPlayMode, PLAY_SQ, playResult, OnCompleteFinishGame);
 	}
 
 	/// <summary>
 	/// A boss stage's end: a boss still fighting (the player went down) ends its fight; what the
 	/// boss gave joins the run's rewards, the result goes to the web API, and the boss result
-	/// (shown by the boss's ending) learns whether another try is open.
+	/// (shown by the boss's ending) learns whether another try is open; a clear's end script plays.
 	/// </summary>
 	void BossGameEnd()
 	{
@@ -757,6 +793,7 @@ public class GamePlay : MonoBehaviour
 		WebServer.instance.SendFinishStory(GamePlayData.readyStageId, playResult, () => {
 			GameData.lastPlayedStoryBossData = GameData.GetStoryBossData((int)boss.GetBossType() - 1);
 			uiGamePlayBase.GetBossResult().InitTimer();
+			PlayStoryScript(GamePlayData.isEndSuccessed ? GameData.lastPlayedStoryData.endscriptID : null, DialogueManager.DialogueType.END, delegate { });
 		});
 	}
 

@@ -293,11 +293,15 @@ public class WebServer : MonoBehaviour
 
 	/// <summary>
 	/// The end of a story stage started with SendPlayStory: playResult_p is what the run earned
-	/// (on a boss stage BOSS_DAMAGE, the damage done to the boss).
+	/// (on a boss stage BOSS_DAMAGE, the damage done to the boss). The story's records come back
+	/// with the stage's grade, so the next stage opens.
 	/// </summary>
 	public void SendFinishStory(string stageId_p, Dictionary<string, string> playResult_p, OnCompleteRequest onComplete_p)
 	{
-		Send<ToC_FINISH_STORY>(new ToS_FINISH_STORY { stageId = stageId_p, playResult = playResult_p }, r => GameData.SetStoryBossDatas(r.bossStage), onComplete_p);
+		Send<ToC_FINISH_STORY>(new ToS_FINISH_STORY { stageId = stageId_p, playResult = playResult_p }, r => {
+			GameData.SetStoryRegionDatas(r.stageInfo, r.regionReward);
+			GameData.SetStoryBossDatas(r.bossStage);
+		}, onComplete_p);
 	}
 
 	public void SendStoryRegionDatas(OnCompleteRequest onComplete_p)

@@ -18,8 +18,7 @@ public class BossStageTests : ServerTest
     {
         Assert.NotNull(EssentialObjectManager.instance);
         SignInAsGuest();
-        StoryData story = new StoryData(region_p + "11", region_p, "BOSS", "", "", "", "", "", "BG1_1", "1", "BOSS_" + region_p, "", "", "", "", "", "1", "C001", "R001", "P001", "K001", "0", "0", "0", "0", "");
-        GamePlay.StartStoryGame(story, GameData.curPlaySetting);
+        GamePlay.StartStoryGame(ResourceManager.instance.GetStoryData(region_p + "01"), GameData.curPlaySetting);
         Run(() => GamePlay.instance != null && GamePlay.instance.players[0] != null, 60f, true);
         UISceneLoadingBoss loading = SceneManager.instance.uiSceneLoadingBoss;
         Run(() => loading.btnStart.gameObject.activeSelf);
@@ -60,6 +59,11 @@ public class BossStageTests : ServerTest
         UIGamePlayBossD ui = game.uiGamePlayBase.uiBossD;
         Run(() => ui.bossIntro.gameObject.activeSelf, 5f);
         Run(() => boss.IsOver() == false && ui.bossInfo.gameObject.activeSelf, 10f);
+        Run(() => boss.GetBossItemCount(1) == 1, 20f);
+        Assert.True(ui.bossInfo.effPickupCrystals[0].gameObject.activeSelf);
+        Wait(0.5f);
+        Assert.Equal(new[] { "2", "1" }, new[] { ui.bossInfo.lblRuby.continuityLabel.text, ui.bossInfo.lblCrystal.continuityLabel.text });
+        Assert.NotEqual("0", ui.bossInfo.lblGold.continuityLabel.text);
         Run(() => boss.GetBerserkStep() == 1, 120f);
         Assert.InRange(boss.GetHealth(), 40f, 42f);
         Run(() => boss.GetBerserkStep() == 2, 120f);
@@ -108,6 +112,9 @@ public class BossStageTests : ServerTest
         Assert.False(info.rideSecGauge.gameObject.activeSelf);
         Run(() => boss.IsOver(), 200f);
         Assert.True(GamePlayData.isEndSuccessed);
+        UIResultBoss result = game.uiGamePlayBase.uiBossF.uiResultBoss;
+        Run(() => result.lblBossDItems[1].text != "", 10f);
+        Assert.Equal("BossUI_TO_Nemo", result.animator.lastState);
         Assert.Empty(EngineLoop.exceptions);
     }
 }

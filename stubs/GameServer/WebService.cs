@@ -5,7 +5,8 @@
 // refusal is {"errorPopup": {"title", "text", "link", "options"}} and leaves the account as it was.
 // A shop price may carry "then": the price it becomes after a FREE use or when the player can no
 // longer pay it (a FREE one without it becomes SOLD_OUT). PAYMENT grants a real-money product once
-// per store order; it trusts the order, as no store stands behind it.
+// per store order; it trusts the order, as no store stands behind it. FINISH_STORY grades a story
+// stage by the game's story table (Resources/data_story.json, copied beside the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -435,15 +436,31 @@ namespace GameServer
                 case "FINISH_STORY":
                 {
                     // What the stage earned goes to the account; a boss stage's damage is added to its region's boss.
-                    JsonObject result = q["playResult"].AsObject();
+                    JsonObject result = q["playResult"].AsObject(), story = account.Section("story");
                     foreach (string currency in new[] { "GOLD", "CRYSTAL", "RUBY" }) account.Add(currency, Int(result[currency]));
-                    JsonArray bosses = account.Section("story")["bossStage"].AsArray();
-                    int region = Str(q["stageId"])[0] - 'A';
+                    JsonArray bosses = story["bossStage"].AsArray();
+                    string stageId = Str(q["stageId"]);
+                    int region = stageId[0] - 'A';
                     if (result["BOSS_DAMAGE"] != null && region < bosses.Count)
                         bosses[region]["damagedHP"] = Math.Min(Long(bosses[region]["bossHP"]), Long(bosses[region]["damagedHP"]) + Long(result["BOSS_DAMAGE"]));
-                    r["stageId"] = Str(q["stageId"]);
+                    // A clear is graded by the story table's cut lines; the best grade and score stay, the first clear earns the stage's REWARD.
+                    Dictionary<string, string> row = StoryRow(stageId);
+                    JsonArray stages = story["stageInfo"].AsArray()[region].AsArray();
+                    JsonNode stage = stages.FirstOrDefault(x => Str(x["stageId"]) == stageId);
+                    if (stage == null) throw new Refusal("Stage " + stageId + " is not open.");
+                    long score = Long(result["SCORE"]);
+                    string grade = Str(result["CLEAR"]) != "Y" ? "" : new[] { "S", "A", "B", "C" }.FirstOrDefault(g => score >= long.Parse(row["RANK" + g])) ?? "";
+                    if (grade != "" && Str(stage["grade"]) == "") r["reward"] = Strings(account.Grant(row["REWARD"]));
+                    if (Array.IndexOf(Grades, grade) > Array.IndexOf(Grades, Str(stage["grade"]))) stage["grade"] = grade;
+                    stage["bestScore"] = Math.Max(Long(stage["bestScore"]), score);
+                    // A region reward tier opens once every stage of the region has its rank or a better one.
+                    foreach (JsonNode tier in story["regionReward"].AsArray()[region].AsArray())
+                        if (Str(tier["state"]) == "LOCK" && stages.All(x => Array.IndexOf(Grades, Str(x["grade"])) >= Array.IndexOf(Grades, Str(tier["rank"]))))
+                            tier["state"] = "OPEN";
+                    r["stageId"] = stageId;
+                    r["region"] = stageId.Substring(0, 1);
                     r["playResult"] = result.DeepClone();
-                    r["bossStage"] = bosses.DeepClone();
+                    foreach (string key in new[] { "stageInfo", "regionReward", "bossStage" }) r[key] = story[key].DeepClone();
                     break;
                 }
                 case "STORY_REGION_DATAS":
@@ -452,7 +469,8 @@ namespace GameServer
                 case "RECEIVE_REGION_REWARD":
                 {
                     int region = Str(q["region"]).FirstOrDefault() - 'A';
-                    JsonArray tiers = account.Section("story")["regionReward"]?[region]?.AsArray() ?? new JsonArray();
+                    JsonArray regions = account.Section("story")["regionReward"]?.AsArray() ?? new JsonArray();
+                    JsonArray tiers = region >= 0 && region < regions.Count ? regions[region].AsArray() : new JsonArray();
                     JsonNode tier = tiers.FirstOrDefault(t => Str(t["rank"]) == Str(q["rank"]));
                     if (tier == null || Str(tier["state"]) != "OPEN") throw new Refusal("This reward cannot be received.");
                     tier["state"] = "DONE";
@@ -488,6 +506,17 @@ namespace GameServer
                     throw new Refusal("Unknown request " + cmd + ".");
             }
             return r;
+        }
+
+        static readonly string[] Grades = { "", "C", "B", "A", "S" };
+
+        /// <summary>A stage's row of the game's story table (data_story, beside the program), by column.</summary>
+        static Dictionary<string, string> StoryRow(string stageId)
+        {
+            JsonArray table = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "data_story.json"))).AsArray();
+            JsonNode row = table.FirstOrDefault(x => Str(x[0]) == stageId);
+            if (row == null) throw new Refusal("No story stage " + stageId + ".");
+            return table[0].AsArray().Select((column, i) => new KeyValuePair<string, string>(Str(column), Str(row[i]))).ToDictionary(x => x.Key, x => x.Value);
         }
 
         void SelectCostume(int team, string code)
