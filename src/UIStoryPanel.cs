@@ -26,8 +26,7 @@ public class UIStoryPanel : UIPanelBase
 	}
 
 	/// <summary>
-	/// Opens on the region of stageID_p, or on the last region reached when it is empty, at the
-	/// region's current stage (after a clear, the next one).
+	/// Opens on the region of stageID_p and that stage, or on the last region reached when it is empty.
 	/// </summary>
 	public void Open(string stageID_p)
 	{
@@ -45,6 +44,7 @@ public class UIStoryPanel : UIPanelBase
 			SelectRegion(count - 1);
 		} else {
 			SelectRegion(Mathf.Clamp(stageID_p[0] - 'A', 0, count - 1));
+			SelectStage(stageID_p);
 		}
 	}
 

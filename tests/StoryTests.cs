@@ -98,6 +98,9 @@ public class StoryTests : ServerTest
 		Assert.Equal(cards + 1, GameData.GetRideData("R001").cardCount);
 		Lobby.instance.GoStory(GameData.lastPlayedStoryData.id);
 		RunUntil(() => Lobby.instance.GetMenuState() == Lobby.MenuState.Story);
+		Wait(0.1f);
+		Assert.Equal("2-1 Desert Road", Lobby.instance.uiStoryPanel.lblStageTitle.text);
+		Assert.True(UICamera.Tap(Lobby.instance.uiStoryPanel.uiStoryRegions[1].btnStage.gameObject));
 		Assert.Equal("2-2 Sand Storm", Lobby.instance.uiStoryPanel.lblStageTitle.text);
 		Assert.Empty(EngineLoop.exceptions);
 	}
