@@ -58,6 +58,7 @@ public class SocketManager : MonoBehaviour
     private Dictionary<string, SocketConnector> connectors = new Dictionary<string, SocketConnector>();
     private Dictionary<string, Queue<SocketRequsetObject>> requestQueues = new Dictionary<string, Queue<SocketRequsetObject>>();
     private HashSet<string> loggedIn = new HashSet<string>();
+    private HashSet<string> lostLinks = new HashSet<string>();
     private readonly object receiveLock = new object();
     private Queue<SocketReceiveObject> receiveQueue = new Queue<SocketReceiveObject>();
     private Queue<KeyValuePair<string, Exception>> exceptionQueue = new Queue<KeyValuePair<string, Exception>>();
@@ -263,7 +264,29 @@ public class SocketManager : MonoBehaviour
     {
         connectors.Remove(type_p);
         loggedIn.Remove(type_p);
-        ShowSocketError(SocketErrorMsg.GetErrStr(type_p == SocketConnector.TYPE_GAME ? SocketErrCode.TIMEOUT_INGAME : SocketErrCode.DISCONNECT));
+        lostLinks.Add(type_p);
+        ShowSocketError(SocketErrorMsg.GetErrStr(lostLinks.Contains(SocketConnector.TYPE_GAME) ? SocketErrCode.TIMEOUT_INGAME : SocketErrCode.DISCONNECT));
+    }
+
+    /// <summary>
+    /// The error popup's OK: a lost match ends back in the lobby; a lost Comm or Lobby link connects
+    /// again with the address and key it had and then sends what waited meanwhile.
+    /// </summary>
+    private void OnClickErrorOk()
+    {
+        foreach (string type in new List<string>(lostLinks))
+        {
+            lostLinks.Remove(type);
+            if (type == SocketConnector.TYPE_GAME)
+            {
+                SceneManager.instance.LoadLobbyScene(SceneManager.LOADING_TYPE.NORMAL);
+                continue;
+            }
+            Queue<SocketRequsetObject> waiting = requestQueues[type];
+            bool isComm = type == SocketConnector.TYPE_COMM;
+            Connect(type, isComm ? commSvrAddr : lobbySvrAddr, isComm ? commSvrKey : lobbySvrKey);
+            requestQueues[type] = waiting;
+        }
     }
 
     private void ParseMessage(SocketReceiveObject receive_p)
@@ -375,6 +398,17 @@ public class SocketManager : MonoBehaviour
         StringOffset state = builder.CreateString(status_p);
         builder.Finish(C2CS_UPDATE_STATUS.CreateC2CS_UPDATE_STATUS(builder, state).Value);
         Send(SocketConnector.TYPE_COMM, MessageId.C2CS_UpdateStatus, builder);
+    }
+
+    /// <summary>
+    /// Enters the player's guild room on the Comm server: the lines said there come back as guild chat.
+    /// </summary>
+    public void RequestGuildRoom()
+    {
+        FlatBufferBuilder builder = new FlatBufferBuilder(16);
+        C2CS_REQ_GUILD_ROOM.StartC2CS_REQ_GUILD_ROOM(builder);
+        builder.Finish(C2CS_REQ_GUILD_ROOM.EndC2CS_REQ_GUILD_ROOM(builder).Value);
+        Send(SocketConnector.TYPE_COMM, MessageId.C2CS_ReqGuildRoom, builder);
     }
 
     public void RequestGuildChat(string msg_p)
@@ -531,7 +565,7 @@ public class SocketManager : MonoBehaviour
 
     private void OpenErrorPopup(string text_p)
     {
-        UISystemPopup.instance.Open(text_p, null);
+        UISystemPopup.instance.Open(text_p, OnClickErrorOk);
     }
 
     private void OnSocketMessage(SocketReceiveObject receive_p)

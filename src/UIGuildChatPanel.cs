@@ -32,7 +32,6 @@ public class UIGuildChatPanel : MonoBehaviour
 
 	private Status status = Status.Disable;
 	private List<string> chatLines = new List<string>();
-	private HashSet<string> onlinePlayers = new HashSet<string>();
 
 	void Start()
 	{
@@ -43,6 +42,9 @@ public class UIGuildChatPanel : MonoBehaviour
 		if (SocketManager.instance != null)
 		{
 			SocketManager.instance.onReceive += OnReceive;
+			// The guild's room gives the lines said in it before.
+			if (GameData.guildData != null)
+				SocketManager.instance.RequestGuildRoom();
 		}
 
 		RefreshStatus(GameData.guildData != null ? Status.Close : Status.Disable);
@@ -110,17 +112,9 @@ public class UIGuildChatPanel : MonoBehaviour
 			return;
 
 		JsonData data = JsonMapper.ToObject(CS2C_GUILD_CHAT.GetRootAsCS2C_GUILD_CHAT(buffer_p).ChatData);
-		string playerId = (string)data["playerId"];
-		if ((string)data["type"] == "STATUS")
+		if ((string)data["type"] != "STATUS" && status != Status.Disable)
 		{
-			if ((string)data["status"] == UserStatus.OFF.ToString())
-				onlinePlayers.Remove(playerId);
-			else
-				onlinePlayers.Add(playerId);
-		}
-		else if (status != Status.Disable)
-		{
-			chatLines.Add(string.Format("{0} : {1}", GetUserName(playerId), (string)data["msg"]));
+			chatLines.Add(string.Format("{0} : {1}", GetUserName((string)data["playerId"]), (string)data["msg"]));
 			if (chatLines.Count > MAX_CHAT_LINE)
 				chatLines.RemoveAt(0);
 		}
@@ -139,12 +133,14 @@ public class UIGuildChatPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The Comm server tells everyone's presence; only the guild's members count, the player among them.
+	/// The presence the Comm server told (kept on GameData since its login); only the guild's members
+	/// count, the player among them.
 	/// </summary>
 	private void RefreshOnline()
 	{
 		List<GuildMemberData> members = GameData.guildData.GetGuildMemberDatas();
-		int count = members.FindAll(x => x.userID == WebServer.instance.userID || onlinePlayers.Contains(x.userID)).Count;
+		UserStatus userStatus;
+		int count = members.FindAll(x => x.userID == WebServer.instance.userID || (GameData.userStatuses.TryGetValue(x.userID, out userStatus) && userStatus != UserStatus.OFF)).Count;
 		lblOnline.text = TextDataManager.instance.GetText("UI_GUILD_CHAT_ONLINE", count, members.Count);
 	}
 

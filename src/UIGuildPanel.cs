@@ -227,6 +227,13 @@ public class UIGuildPanel : UIPanelBase
                         this.uiGuildFairy.transform.localPosition = Vector3.zero;
                         this.uiGuildFairy.transform.localEulerAngles = Vector3.zero;
                         this.uiGuildFairy.transform.localScale = Vector3.one;
+                        // As the camp's carousel: the circle's options, the previews on the circle and
+                        // the page dots in a row of their own.
+                        this.uiGuildFairy.uiCircleScroll.option = new UICircleScrollOption { radiusX = 420f, radiusY = 120f, pivotY = -60f, minScale = 0.4f, maxScale = 1f, addMaxScale = 0.2f };
+                        this.uiGuildFairy.uiPreviewFairySrc.transform.parent = this.uiGuildFairy.uiCircleScroll.transform;
+                        Transform pageDots = new GameObject("PageDots").transform;
+                        pageDots.parent = this.uiGuildFairy.transform;
+                        this.uiGuildFairy.uiPageDots.ForEach(x => x.transform.parent = pageDots);
                     }
 
                     this.uiGuildFairy.gameObject.SetActive(true);

@@ -137,6 +137,11 @@ public class WebServer : MonoBehaviour
 		}, onComplete_p);
 	}
 
+	public void SendReceiveGuildMissionReward(string missionId_p, OnCompleteRequest onComplete_p)
+	{
+		Send<ToC_RECEIVE_GUILD_MISSION_REWARD>(new ToS_RECEIVE_GUILD_MISSION_REWARD { missionId = missionId_p }, r => GameData.SetGuildData(r.guildInfo), onComplete_p);
+	}
+
 	public void SendRequestQuitGuild(OnCompleteRequest onComplete_p)
 	{
 		Send<ToC_QUIT_GUILD>(new ToS_QUIT_GUILD(), r => GameData.SetGuildData(null), onComplete_p);

@@ -14,16 +14,19 @@ public class GuildTests : ServerTest
 		StartServer();
 	}
 
-	/// <summary>Signs in, loads the lobby (with the Comm link when asked) and opens the guild window.</summary>
+	/// <summary>Signs in, loads the lobby (with the Comm link made before, as the title makes it, when
+	/// asked) and opens the guild window.</summary>
 	static UIGuildPanel OpenGuild(bool withComm_p = false)
 	{
 		Assert.NotNull(EssentialObjectManager.instance);
 		SignInAsGuest();
 		if (withComm_p)
 		{
+			GameData.userStatuses.Clear();
 			SocketManager sockets = new GameObject("SocketManager").AddComponent<SocketManager>();
 			sockets.playerId = WebServer.instance.userID;
 			sockets.ConnectComm(WebServer.instance.authData.commSvrAddr, WebServer.instance.authData.commSvrKey);
+			RunUntil(() => GameData.userStatuses.ContainsKey("u_mina") && GameData.userStatuses.ContainsKey("u_joon"));
 		}
 		EngineLoop.LoadScene("Lobby");
 		EngineLoop.Frame();
@@ -121,7 +124,14 @@ public class GuildTests : ServerTest
 		UICamera.Tap(panel.tabGuildFairy.gameObject);
 		EngineLoop.Run(0.5f);
 		UIGuildFairy fairy = UnityEngine.Object.FindObjectOfType<UIGuildFairy>();
-		Assert.Equal(6, fairy.GetComponentsInChildren<UIPreviewGuildFairy>().Length);
+		// On the circle: the first in front, low and largest, the fourth at the back; the panel stays put.
+		UIPreviewGuildFairy[] fairies = fairy.uiCircleScroll.GetComponentsInChildren<UIPreviewGuildFairy>();
+		Assert.Equal(6, fairies.Length);
+		Assert.Equal(-60f, fairies[0].transform.localPosition.y, 3);
+		Assert.Equal(60f, fairies[3].transform.localPosition.y, 3);
+		Assert.True(fairies[1].transform.localPosition.x > 300f && fairies[5].transform.localPosition.x < -300f);
+		Assert.True(fairies[0].transform.localScale.x > fairies[3].transform.localScale.x && fairies[3].transform.localScale.x > 0f);
+		Assert.Equal(0f, fairy.transform.localPosition.x);
 		UICamera.Tap(fairy.btnDonation.gameObject);
 		Assert.Equal("The guild asks for no card today.", UIPopupGuildDonation.instance.lblDesc.text);
 
@@ -149,6 +159,33 @@ public class GuildTests : ServerTest
 		Assert.Equal("Sky Dashers", UIPopupGuildProfile.instance.lblGuildName.text);
 		Assert.Equal("Kai", UIPopupGuildProfile.instance.lblGuildMasterUserName.text);
 		Assert.Equal("By approval", UIPopupGuildProfile.instance.lblJoinType.text);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AFinishedMissionIsReceivedOnceAndItsGxpGoesToTheGuild()
+	{
+		server.Stop();
+		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace("\"prog\": 6,", "\"prog\": 10,"));
+		server = new GameServer.Server();
+		StartServer();
+		UIGuildPanel panel = OpenGuild();
+		UICamera.Tap(panel.tabGuildMission.gameObject);
+		EngineLoop.Run(0.1f);
+		UIContentGuildMission mission = UnityEngine.Object.FindObjectOfType<UIGuildMission>().uiCustomGrid.GetComponentInChildren<UIContentGuildMission>();
+		Assert.Equal("10 / 10", mission.lblProgress.text);
+		Assert.False(mission.objCompleted.activeSelf);
+
+		UICamera.Tap(mission.btnReceive.gameObject);
+		RunUntil(() => mission.objCompleted.activeSelf);
+		Assert.Equal(15300, GameData.guildData.gxp);
+		Assert.False(mission.btnReceive.isEnabled);
+		Assert.Equal(1f, mission.transform.localScale.y);
+
+		WebServer.instance.SendReceiveGuildMissionReward("GM_1:1", () => Assert.Fail("received twice"));
+		RunUntil(() => UISystemPopup.instance.gameObject.activeSelf);
+		Assert.Equal("This reward was already received.", UISystemPopup.instance.lblText.text);
+		Assert.Equal(15300, GameData.guildData.gxp);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -183,29 +220,37 @@ public class GuildTests : ServerTest
 	}
 
 	[Fact]
-	public void AChatLineSentComesBackAndAMemberComingOnlineIsCounted()
+	public void TheChatShowsWhatWasSaidBeforeCountsWhoIsOnlineAndALineSentComesBack()
 	{
-		OpenGuild(true);
-		UIGuildChatPanel chat = Lobby.instance.uiGuildChatPanel;
-		UICamera.Tap(chat.btnOpenGuildChat.gameObject);
-		Assert.True(chat.objChat.activeSelf);
-		RunUntil(() => chat.lblOnline.text == "Online 3 / 4");
-
-		chat.inputChat.value = "hello guild";
-		UICamera.Tap(chat.btnSend.gameObject);
-		Assert.Equal(string.Empty, chat.inputChat.value);
-		RunUntil(() => chat.lblChat.text == "Dash : hello guild");
-
+		// Sol, in a game of his own, says a line before this player logs in.
 		SocketConnector sol = new SocketConnector();
+		bool said = false;
 		string[] address = server.CommAddress.Split(':');
 		sol.onConnect = (type, ip) =>
 		{
 			Google.FlatBuffers.FlatBufferBuilder b = new Google.FlatBuffers.FlatBufferBuilder(64);
 			b.Finish(WR3.Protocol.C2CS_REQ_LOGIN.CreateC2CS_REQ_LOGIN(b, b.CreateString("u_sol"), b.CreateString("LB")).Value);
 			sol.Send(WR3.Protocol.MessageId.C2CS_ReqLogin, b.SizedByteArray());
+			b = new Google.FlatBuffers.FlatBufferBuilder(64);
+			b.Finish(WR3.Protocol.C2CS_GUILD_CHAT.CreateC2CS_GUILD_CHAT(b, b.CreateString("see you at nine")).Value);
+			sol.Send(WR3.Protocol.MessageId.C2CS_GuildChat, b.SizedByteArray());
 		};
+		sol.packetParser = (type, id, body) => said |= WR3.Protocol.CS2C_GUILD_CHAT.GetRootAsCS2C_GUILD_CHAT(new Google.FlatBuffers.ByteBuffer(body)).ChatData.Contains("see you at nine");
 		sol.Connect(SocketConnector.TYPE_COMM, address[0], int.Parse(address[1]), server.CommKey);
-		RunUntil(() => chat.lblOnline.text == "Online 4 / 4");
+		RunUntil(() => said);
+
+		OpenGuild(true);
+		UIGuildChatPanel chat = Lobby.instance.uiGuildChatPanel;
+		UICamera.Tap(chat.btnOpenGuildChat.gameObject);
+		Assert.True(chat.objChat.activeSelf);
+		RunUntil(() => chat.lblChat.text == "Sol : see you at nine");
+		Assert.Equal("Online 4 / 4", chat.lblOnline.text);
+
+		chat.inputChat.value = "hello guild";
+		UICamera.Tap(chat.btnSend.gameObject);
+		Assert.Equal(string.Empty, chat.inputChat.value);
+		RunUntil(() => chat.lblChat.text == "Sol : see you at nine\nDash : hello guild");
+
 		sol.Destroy();
 		RunUntil(() => chat.lblOnline.text == "Online 3 / 4");
 		Assert.Empty(EngineLoop.exceptions);

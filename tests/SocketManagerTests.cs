@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>SocketManager against the server stand-in, started in-process on free ports.</summary>
 public class SocketManagerTests : EngineTest
 {
-	readonly GameServer.Server server = new GameServer.Server();
+	GameServer.Server server = new GameServer.Server();
 	readonly SocketManager manager;
 	readonly List<KeyValuePair<MessageId, ByteBuffer>> received = new List<KeyValuePair<MessageId, ByteBuffer>>();
 	readonly List<int> threads = new List<int>();
@@ -179,10 +179,35 @@ public class SocketManagerTests : EngineTest
 	}
 
 	[Fact]
-	public void AStartedMatchMeetsOnTheGameServerAndARetireReachesTheOther()
+	public void OkOnALostLinkConnectsAgainOnTheSamePortsAndKeysAndSendsWhatWaited()
 	{
-		List<KeyValuePair<MessageId, ByteBuffer>> guest = new List<KeyValuePair<MessageId, ByteBuffer>>();
-		SocketConnector guestLobby = JoinAsGuest(CreateRoom().RoomNumber, guest);
+		manager.ConnectComm(server.CommAddress, server.CommKey);
+		CreateRoom();
+		server.Stop();
+		Until(() => !manager.IsConnected(SocketConnector.TYPE_COMM) && !manager.IsConnected(SocketConnector.TYPE_LOBBY));
+		Assert.Equal(SocketErrorMsg.GetErrStr(SocketErrCode.DISCONNECT), UISystemPopup.instance.lblText.text);
+		manager.RequestGuildChat("back again");
+		server = new GameServer.Server();
+		server.Start(new GameServer.ServerOptions { FreePorts = true, CommPort = Port(manager.commSvrAddr), LobbyPort = Port(manager.lobbySvrAddr),
+			CommKey = manager.commSvrKey, LobbyKey = manager.lobbySvrKey });
+
+		UICamera.Tap(UISystemPopup.instance.btnOk.gameObject);
+		Until(() => ChatData().Contains("{\"type\":\"CHAT\",\"playerId\":\"host\",\"msg\":\"back again\"}"));
+		Until(() => manager.IsConnected(SocketConnector.TYPE_LOBBY));
+		manager.RequestLeaveRoom();
+		Until(() => Last(MessageId.LS2C_NotifyError) != null);
+		Assert.Equal(string.Format(SocketErrorMsg.GetErrStr(SocketErrCode.ERROR_NUMBER), GameServer.LobbyService.ERR_NOT_IN_ROOM), manager.lastErrorText);
+	}
+
+	static int Port(string address_p)
+	{
+		return int.Parse(address_p.Substring(address_p.LastIndexOf(':') + 1));
+	}
+
+	// A guest joins the host's room, gets ready and the host starts the match.
+	void StartMatch(List<KeyValuePair<MessageId, ByteBuffer>> guest_p)
+	{
+		SocketConnector guestLobby = JoinAsGuest(CreateRoom().RoomNumber, guest_p);
 		FlatBufferBuilder ready = new FlatBufferBuilder(16);
 		C2LS_REQUEST_TOGGLE_GAME_READY.StartC2LS_REQUEST_TOGGLE_GAME_READY(ready);
 		guestLobby.Send(MessageId.C2LS_RequestToggleGameReady, Finish(ready, C2LS_REQUEST_TOGGLE_GAME_READY.EndC2LS_REQUEST_TOGGLE_GAME_READY(ready).Value));
@@ -191,6 +216,26 @@ public class SocketManagerTests : EngineTest
 
 		manager.RequestStartMatch(() => Assert.Fail("start refused"));
 		Until(() => manager.IsConnected(SocketConnector.TYPE_GAME));
+	}
+
+	[Fact]
+	public void AMatchWhoseServerStopsGoesBackToTheLobbyOnOk()
+	{
+		StartMatch(new List<KeyValuePair<MessageId, ByteBuffer>>());
+		ResourceManager.instance.LoadResource<SceneManager>("SceneManager");
+		server.Stop();
+		Until(() => manager.lastErrorText == SocketErrorMsg.GetErrStr(SocketErrCode.TIMEOUT_INGAME) && !manager.IsConnected(SocketConnector.TYPE_LOBBY));
+		Assert.Equal(manager.lastErrorText, UISystemPopup.instance.lblText.text);
+
+		UICamera.Tap(UISystemPopup.instance.btnOk.gameObject);
+		Until(() => Lobby.instance != null);
+	}
+
+	[Fact]
+	public void AStartedMatchMeetsOnTheGameServerAndARetireReachesTheOther()
+	{
+		List<KeyValuePair<MessageId, ByteBuffer>> guest = new List<KeyValuePair<MessageId, ByteBuffer>>();
+		StartMatch(guest);
 		GameRoom room = LS2C_NOTIFY_CHANGE_ROOM_INFO.GetRootAsLS2C_NOTIFY_CHANGE_ROOM_INFO(Last(MessageId.LS2C_NotifyChangeRoomInfo)).RoomInfo.Value;
 		Assert.Equal(RoomState.RoomState_Playing, room.RoomState);
 

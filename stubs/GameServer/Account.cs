@@ -180,13 +180,19 @@ namespace GameServer
         /// <summary>A done mission's or achievement's reward, once.</summary>
         public List<string> Claim(string map, string id)
         {
-            JsonObject m = Section(map)[id ?? ""] as JsonObject;
+            Touch(map, id);
+            return Claim(Section(map), id);
+        }
+
+        /// <summary>A done mission of the given missions (the guild's, say), its reward once.</summary>
+        public List<string> Claim(JsonObject missions, string id)
+        {
+            JsonObject m = missions[id ?? ""] as JsonObject;
             if (m == null) throw new Refusal("No such mission " + id + ".");
             string[] reward = Str(m["reward"]).Split(';');
             if (reward.Length > 1 && reward[1] == "COMPLETE") throw new Refusal("This reward was already received.");
             if (Int(m["prog"]) < Int(m["goal"])) throw new Refusal("This mission is not done yet.");
             m["reward"] = reward[0] + ";COMPLETE";
-            Touch(map, id);
             return Grant(reward[0]);
         }
     }

@@ -219,6 +219,10 @@ namespace GameServer
                         foreach (string key in new[] { "memberGrade", "guildInviteCount" }) r[key] = a[key]?.DeepClone();
                     break;
                 }
+                case "RECEIVE_GUILD_MISSION_REWARD":
+                    r["result"] = Strings(account.Claim(a["guild"]?["missions"] as JsonObject ?? new JsonObject(), Str(q["missionId"])));
+                    r["guildInfo"] = GuildInfo(userId);
+                    break;
                 case "QUIT_GUILD":
                     if (a["guild"] == null) throw new Refusal("You are in no guild.");
                     a.Remove("guild");
