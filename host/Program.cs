@@ -3,7 +3,8 @@
 //   show           prints the active objects (paths, positions, what their widgets display)
 //   click PATH     touches the object at PATH (press, release, click, delivered as NGUI's UICamera does)
 //   key NAME       presses a key (KeyCode name, e.g. Escape for the back button)
-//   type PATH TEXT types TEXT into the input field at PATH, in place of what it held
+//   type PATH TEXT touches the input field at PATH (it takes the focus: `key Return` submits it) and
+//                  types TEXT into it, in place of what it held
 //   wait SECONDS   runs frames for that much game time
 //   quit
 // Options: --server URL (or GAME_SERVER) points the game at a server on this machine;
@@ -134,6 +135,7 @@ static class Program
             GameObject go = Find(arg.Substring(0, space));
             UIInput input = go != null && go.activeInHierarchy ? go.GetComponent<UIInput>() : null;
             if (input == null) continue;
+            UICamera.Tap(go);
             input.value = arg.Substring(space + 1);
             RunFrames(1);
             return;

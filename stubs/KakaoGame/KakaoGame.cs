@@ -51,7 +51,8 @@ namespace KakaoGame.SDK
 		{
 			if (!isLoggedIn)
 			{
-				PlayerPrefs.SetString(PLAYER_KEY, string.Format("{0:D8}", Random.Range(10000000, 99999999)));
+				// Each install its own id: not the engine's Random, whose seed is fixed so that runs repeat.
+				PlayerPrefs.SetString(PLAYER_KEY, string.Format("{0:D8}", new System.Random().Next(10000000, 99999999)));
 				PlayerPrefs.SetInt(KAKAO_KEY, 0);
 			}
 			return KakaoResult.Success;

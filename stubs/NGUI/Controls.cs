@@ -90,6 +90,23 @@ public class UIInput : MonoBehaviour
         }
     }
 
+    /// <summary>It has the focus: the object touched last (UICamera.selectedObject).</summary>
+    public bool isSelected { get { return UICamera.selectedObject == gameObject; } }
+
+    void Update()
+    {
+        if (isSelected && Input.GetKeyDown(KeyCode.Return)) Submit();
+    }
+
+    /// <summary>Return in the focused field: onSubmit runs with current set to this field.</summary>
+    public void Submit()
+    {
+        if (current != null) return;
+        current = this;
+        try { EventDelegate.Execute(onSubmit); }
+        finally { current = null; }
+    }
+
     public override string Describe() { return "input \"" + mValue + "\""; }
 }
 

@@ -46,9 +46,10 @@ public class EventDelegate
         if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
         MethodInfo m = null;
         for (Type t = mTarget.GetType(); t != null && m == null; t = t.BaseType)
-            m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), x => x.Name == mMethodName);
         if (m == null) return false;
-        try { m.Invoke(mTarget, null); }
+        // A method's parameters that the event does not set get null (zero), as NGUI passes them.
+        try { m.Invoke(mTarget, new object[m.GetParameters().Length]); }
         catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         return true;
     }

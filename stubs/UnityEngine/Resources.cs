@@ -4,7 +4,9 @@
 // that component; art (textures, clips, materials, fonts) is a blank placeholder. An array or
 // list of objects gets blankArrayLength entries, or the number that BlankPrefabs.json in the
 // Resources folder gives the field ("Type.field": n), where the game counts on the prefab's; "n under
-// other" puts them under the object of the field other, as the prefab holds them.
+// other" puts them under the object of the field other, as the prefab holds them. For a single
+// field, "event Method" has the blank part's event list (e.g. an input's onSubmit) call the
+// owner's Method, as the prefab's event is set.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,7 +134,7 @@ namespace UnityEngine
                         continue;
                     }
                     if (value != null) continue;
-                    if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Part(c, ft, f.Name, depth, path));
+                    if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Wire(c, t, f.Name, Part(c, ft, f.Name, depth, path)));
                     else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
                 }
             }
@@ -167,6 +169,17 @@ namespace UnityEngine
             if (at < 0) return owner.transform;
             object under = t.GetField(entry.Substring(at + 7), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
             return under is GameObject ? ((GameObject)under).transform : ((Component)under).transform;
+        }
+
+        // The entry "event Method" of a single field: the part's event list gets a call of the owner's Method.
+        static Object Wire(Component owner, Type t, string field, Object part)
+        {
+            string entry = ArrayEntry(t, field);
+            if (entry == null || part == null) return part;
+            string[] e = entry.Split(' ');
+            IList list = (IList)part.GetType().GetField(e[0]).GetValue(part);
+            list.Add(Activator.CreateInstance(list.GetType().GetGenericArguments()[0], owner, e[1]));
+            return part;
         }
 
         static bool Fillable(Type t)
