@@ -253,7 +253,27 @@ public class Lobby : MonoBehaviour
 		GamePlayData.readyChampionShipLevel = startStage_p;
 		GamePlayData.readyChampionShipScoreBonus = stage.scoreBonus;
 		GamePlayData.readyChampionShipGoldBonus = stage.goldBonus;
+		SetPartyPlayDatas(isSinglePlay_p);
+		SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.CHAMPIONSHIP, true);
+	}
 
+	/// <summary>
+	/// The special battle's room plays (UIBattlePanel.StartGame): today's battle on its map with the
+	/// room's players.
+	/// </summary>
+	public void StartBattleGame()
+	{
+		PlaySetting setting = GameData.curPlaySetting;
+		GamePlayData.SetGamePlayDatas(GamePlay.BATTLE_MODE, ResourceManager.instance.GetGameMapData(GameData.todayBattleList[0].mapId), setting.character, setting.ride, setting.pet, setting.capsule);
+		SetPartyPlayDatas(false);
+		SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.NORMAL, true);
+	}
+
+	/// <summary>
+	/// The run's party: none alone, else the players of GameData.championshipPartyRoomData.
+	/// </summary>
+	void SetPartyPlayDatas(bool isSinglePlay_p)
+	{
 		GameData.championshipPartyPlayerDatas.Clear();
 		if (isSinglePlay_p == false)
 		{
@@ -272,7 +292,6 @@ public class Lobby : MonoBehaviour
 			}
 			GamePlayData.SetMultiGamePlayDatas(others[0], others[1], others[2]);
 		}
-		SceneManager.instance.LoadGamePlayScene(SceneManager.LOADING_TYPE.CHAMPIONSHIP, true);
 	}
 	#endregion
 

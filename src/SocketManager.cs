@@ -543,10 +543,18 @@ public class SocketManager : MonoBehaviour
                 LS2C_NOTIFY_CHANGE_ROOM_INFO info = LS2C_NOTIFY_CHANGE_ROOM_INFO.GetRootAsLS2C_NOTIFY_CHANGE_ROOM_INFO(receive_p.buffer);
                 GameData.championshipPartyRoomData = new ChampionshipPartyRoomData(info.RoomInfo.Value);
                 GameData.championshipPartyRoomData.PlayerOrderListSort();
-                RefreshRoomPanel(true);
+                // A room of one of today's battle types is the special battle's, which has no waiting screen.
+                bool isBattle = GameData.todayBattleList.Exists(b => b.battleType == GameData.championshipPartyRoomData.gameType);
+                if (isBattle == false)
+                    RefreshRoomPanel(true);
                 // The host started the match: every player of the room goes into the game.
                 if (GameData.championshipPartyRoomData.roomState == RoomState.RoomState_Playing && (room == null || room.roomState != RoomState.RoomState_Playing) && Lobby.instance != null)
-                    Lobby.instance.StartChampionshipGame(GameOptions.GetChampionshipWarpStage(), false);
+                {
+                    if (isBattle)
+                        Lobby.instance.StartBattleGame();
+                    else
+                        Lobby.instance.StartChampionshipGame(GameOptions.GetChampionshipWarpStage(), false);
+                }
                 break;
             case MessageId.LS2C_CharacterSlotAppear:
                 GamePlayer appear = LS2C_CHARACTER_SLOT_APPEAR.GetRootAsLS2C_CHARACTER_SLOT_APPEAR(receive_p.buffer).Player.Value;

@@ -48,8 +48,17 @@ public class UIBattlePanel : UIPanelBase
 		}
 	}
 
+	/// <summary>
+	/// The play is told (its ticket or paid play), then the battle is a match on the Lobby server: a
+	/// room of today's battle type, which the server fills with players, and its start
+	/// (Lobby.StartBattleGame once the room plays).
+	/// </summary>
 	public void StartGame()
 	{
-		GamePlay.StartGame("BATTLE", GameData.todayBattleList[0].mapId);
+		WebServer.instance.SendPlayGame(GameData.curPlaySetting.GetPlaySetting(), GameData.curTeamIndex, GamePlay.BATTLE_MODE, GamePlay.PLAY_SQ, () =>
+			WebServer.instance.SendFindLobbyServer(GameData.todayBattleList[0].battleType, "-1", () => {
+				SocketManager.instance.RequestConnectLobby();
+				SocketManager.instance.RequestStartMatch(null);
+			}));
 	}
 }

@@ -17,8 +17,7 @@ public class CampTests : ServerTest
 		StartServer();
 		EssentialObjectManager boot = EssentialObjectManager.instance;
 		SignInAsGuest();
-		EngineLoop.LoadScene("Lobby");
-		Wait(0.1f);
+		OpenLobby();
 		Lobby.instance.GoCamp(string.Empty);
 		Wait(1f);
 		return Lobby.instance.uiCampPanel;

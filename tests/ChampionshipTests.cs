@@ -44,8 +44,7 @@ public class ChampionshipTests : ServerTest
 		{
 			new GameObject("SocketManager").AddComponent<SocketManager>();
 		}
-		EngineLoop.LoadScene("Lobby");
-		EngineLoop.Frame();
+		OpenLobby();
 	}
 
 	UIChampWaitingPanel OpenChampionship()
@@ -153,6 +152,13 @@ public class ChampionshipTests : ServerTest
 		Send(mina, MessageId.C2LS_RequestToggleGameReady);
 		RunUntil(() => slots[1].goReady.activeSelf);
 
+		// A line typed into the room's input goes to everyone in the room on Return.
+		UICamera.Tap(panel.inputSpeech.gameObject);
+		panel.inputSpeech.value = "Ready?";
+		Input.Press(KeyCode.Return);
+		RunUntil(() => slots[0].lblSpeech.text == "Ready?" && Got(got, MessageId.LS2C_Chat));
+		Assert.Equal("", panel.inputSpeech.value);
+
 		Send(mina, MessageId.C2LS_RequestLeaveRoom);
 		RunUntil(() => slots[1].goUserInfo.activeSelf == false);
 		Assert.True(slots[1].goRandom.activeSelf);
@@ -164,9 +170,36 @@ public class ChampionshipTests : ServerTest
 		RunUntil(() => slots[1].lblID.text == "Joon");
 		Send(joon, MessageId.C2LS_RequestToggleGameReady);
 		RunUntil(() => slots[1].goReady.activeSelf);
+		int shoe = GameData.shoe;
 		Tap(panel.btnPlay);
 		RunUntil(() => GamePlayData.readyPlayMode == "CHAMPIONSHIP_PARTY");
 		Assert.Equal("u_joon", GamePlayData.GetMultiPlayerPartyCode(0));
+		bool told = false;
+		WebServer.instance.SendRefreshTermRecord(() => told = true);
+		RunUntil(() => told);
+		Assert.Equal(shoe - 1, GameData.shoe);
+	}
+
+	[Fact]
+	public void TheWarpGoesAsFarAsTheBestScoreReachesAndAStartAloneSpendsTheShoeItShows()
+	{
+		StartLobby();
+		ResourceManager.instance.LoadResource<SceneManager>("SceneManager");
+		OpenChampionship();
+		UIChampPanel champ = Lobby.instance.uiChampPanel;
+		// The best score, 152,000, reaches the third stage (150,000) and not the fourth.
+		for (int i = 0; i < 3; i++)
+		{
+			Tap(champ.uiStageWarp.btnNext);
+		}
+		Assert.Equal("3", champ.uiStageWarp.lblStage.text);
+
+		int shoe = GameData.shoe;
+		Assert.Equal(shoe + "/1", champ.uiStartShoe.lblShoe.text);
+		Tap(champ.btnPlay);
+		RunUntil(() => GamePlayData.readyPlayMode == "CHAMPIONSHIP");
+		Assert.Equal(2, (int)GamePlayData.readyChampionShipLevel);
+		Assert.Equal(shoe - 1, GameData.shoe);
 	}
 
 	[Fact]
@@ -356,10 +389,22 @@ public class ChampionshipTests : ServerTest
 		Assert.True(ticket.gameObject.activeSelf);
 		Assert.Equal(TextDataManager.instance.GetText("POPUP_SPECIAL_TICKET_INFO_1", 10), ticket.lblText1.text);
 		Tap(ticket.btnOk);
-		RunUntil(() => GamePlayData.readyPlayMode == "BATTLE");
+		// The battle is a match in a room of today's battle, which the Lobby server fills with the
+		// league friends whom the Game server runs.
+		RunUntil(() => GamePlay.instance != null && GamePlay.instance.uiGamePlayBase.uiBattle != null);
 		Assert.Equal(ruby - 10, GameData.ruby);
 		Assert.Equal((string)account["playSetting"][0]["character"], (string)GamePlayData.readyCharCode);
-		Wait(2f);
+		GamePlay game = GamePlay.instance;
+		UIGamePlayBattle ui = game.uiGamePlayBase.uiBattle;
+		Assert.Equal(4, game.players.Count);
+		Assert.Equal("Mina", ui.playerNames[1].lblPlayerName.text);
+
+		// The run ends in the result with the places; the player's place's reward reaches the account.
+		int gold = GameData.gold;
+		GamePlayTestsPlay.Play(() => ui.uiResultBattle.gameObject.activeSelf, true);
+		ChampionshipPartyPlayerData me = GameData.championshipPartyPlayerDatas[WebServer.instance.userID];
+		Assert.Equal(me.nickName, ui.uiResultBattle.users[me.grade].lblUserName.text);
+		Assert.Equal(gold + (int)game.scoreData.GetTotalGold() + int.Parse(ui.uiResultBattle.users[me.grade].lblGold.text), GameData.gold);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -382,6 +427,7 @@ public class ChampionshipTests : ServerTest
 		StartLobby();
 		JToken league = account["league"];
 		int last = (int)league["lastTermGrade"], current = (int)league["termGrade"];
+		int ruby = (int)account["player"]["RUBY"];
 		OpenChampionship();
 		UIPopupLastLeague popup = UnityEngine.Object.FindObjectOfType<UIPopupLastLeague>();
 		Assert.NotNull(popup);
@@ -397,6 +443,8 @@ public class ChampionshipTests : ServerTest
 		int place = GameData.myChampionshipLastLeagueRanking;
 		Assert.Equal(WebServer.instance.userID, users[place - 1].userID);
 		Assert.Equal(ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place).ToString("#,0"), popup.lblLeagueRuby.text);
+		// The reward came with the term record once.
+		Assert.Equal(ruby + ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place), GameData.ruby);
 		Assert.True(popup.objKakao.activeSelf);
 
 		RunLastLeague();
@@ -412,6 +460,7 @@ public class ChampionshipTests : ServerTest
 		Lobby.instance.GoBack();
 		OpenChampionship();
 		Assert.False(popup.gameObject.activeSelf);
+		Assert.Equal(ruby + ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place), GameData.ruby);
 	}
 
 	[Theory]

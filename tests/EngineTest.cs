@@ -61,6 +61,14 @@ public abstract class ServerTest : EngineTest
         RunUntil(() => done);
     }
 
+    /// <summary>Opens the lobby scene and waits for the term record that it asks for at its start, with
+    /// which the last league's reward comes.</summary>
+    protected static void OpenLobby()
+    {
+        EngineLoop.LoadScene("Lobby");
+        RunUntil(() => Lobby.instance != null && Lobby.instance.uiLobby.uiChampionshipButton.lblLeague.text != "");
+    }
+
     /// <summary>Runs frames, giving the web and socket replies time to come, until done_p.</summary>
     protected static void RunUntil(Func<bool> done_p)
     {

@@ -29,7 +29,7 @@ public class LobbyTests : ServerTest
 		PlayerPrefs.SetInt(Title.AGREEMENT_KEY, 1);
 		EngineLoop.LoadScene("Title");
 		// The lobby asks for the league and the special mode at its start; the attendance due opens the events.
-		RunUntil(() => Lobby.instance != null && Lobby.instance.uiLobby.uiSpecialButton.lblTicket.text != "");
+		RunUntil(() => Lobby.instance != null && Lobby.instance.uiLobby.uiSpecialButton.lblTicket.text != "" && Lobby.instance.uiLobby.uiChampionshipButton.lblLeague.text != "");
 		Assert.True(UIPopupEvent.instance.gameObject.activeSelf);
 		Click(UIPopupEvent.instance.btnClose);
 		Assert.False(UIPopupEvent.instance.gameObject.activeSelf);
@@ -42,10 +42,10 @@ public class LobbyTests : ServerTest
 		Lobby lobby = Login();
 
 		Assert.Equal((string)account["player"]["NICKNAME"], GameData.nickname);
-		Assert.Equal((int)account["player"]["GOLD"], GameData.gold);
+		Assert.Equal((int)account["player"]["CRYSTAL"], GameData.crystal);
 		Assert.Equal(GameData.nickname, lobby.uiLobby.userInfo.lblName.text);
 		Assert.Equal("Rank." + account["player"]["LEVEL"], lobby.uiLobby.userInfo.lblLevel.text);
-		Assert.Equal(Util.GetCommaString((int)account["player"]["GOLD"]), lobby.uiPanelCurrency.uiGold.lblCount.text);
+		Assert.Equal(Util.GetCommaString((int)account["player"]["CRYSTAL"]), lobby.uiPanelCurrency.uiCrystal.lblCount.text);
 		Assert.Equal(server.CommAddress, SocketManager.instance.commSvrAddr);
 		RunUntil(() => SocketManager.instance.IsConnected(SocketConnector.TYPE_COMM));
 		Assert.Empty(EngineLoop.exceptions);

@@ -27,8 +27,7 @@ public class ShopTests : ServerTest
 		EngineLoop.LoadScene("Title");
 		Wait(0.1f);
 		SignInAsGuest();
-		EngineLoop.LoadScene("Lobby");
-		Wait(0.1f);
+		OpenLobby();
 		Lobby.instance.GoShop(shopType_p);
 		Wait(0.1f);
 		return Lobby.instance.GetComponentsInChildren<UIShopPanel>(true).Single();

@@ -50,8 +50,9 @@ namespace GameServer
         public static JsonArray Strings(IEnumerable<string> list) { return new JsonArray(list.Select(x => (JsonNode)x).ToArray()); }
         public static long DailyLeftSec { get { return 86400 - (long)DateTime.UtcNow.TimeOfDay.TotalSeconds; } }
 
-        /// <summary>A request starts: a refusal puts the account back as it was here.</summary>
-        public void Begin() { backup = data.DeepClone(); changed.Clear(); }
+        /// <summary>A request starts: a refusal puts the account back as it was here. What changed since the
+        /// last reply (e.g. a match's start on the Lobby server) goes out with this one.</summary>
+        public void Begin() { backup = data.DeepClone(); }
         public void Undo() { data = backup.AsObject(); changed.Clear(); }
 
         public void Touch(string map, string id) { changed.Add(new KeyValuePair<string, string>(map, id)); }

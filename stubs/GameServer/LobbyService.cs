@@ -2,7 +2,8 @@
 // and leave a room, ready and lock toggles, play settings, room chat and the start of a match;
 // each change goes to the room's players as LS2C_NOTIFY_CHANGE_ROOM_INFO (the whole room) or
 // LS2C_CHARACTER_SLOT_APPEAR/CHANGE/DISAPPEAR (one player). A refusal is LS2C_NOTIFY_ERROR.
-// A friend invited to a room comes in as a bot (AddBot): ready at once, run by the Game server.
+// A friend invited to a room comes in as a bot (AddBot): ready at once, run by the Game server; a
+// room of a special battle's type is filled with bots as it is made (botsFor).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,7 @@ namespace GameServer
         public const int ERR_NOT_READY = 107;
         public const int ERR_ALONE = 108;
         public const int ERR_NOT_IN_ROOM = 109;
+        public const int ERR_NOT_PAID = 110;
 
         readonly Dictionary<Session, LobbyPlayer> players = new Dictionary<Session, LobbyPlayer>();
         readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
@@ -29,6 +31,10 @@ namespace GameServer
 
         /// <summary>Called when a match starts, so that its players can meet on the Game server.</summary>
         public Action<Room> onMatchStart;
+        /// <summary>The bots that fill a new room of a game type (a special battle's), ready at once.</summary>
+        public Func<string, IEnumerable<LobbyPlayer>> botsFor = gameType => new LobbyPlayer[0];
+        /// <summary>Pays a match's start; false refuses it.</summary>
+        public Func<Room, bool> payMatch = room => true;
 
         public Room FindRoom(string number) { Room r; return rooms.TryGetValue(number, out r) ? r : null; }
 
@@ -61,6 +67,7 @@ namespace GameServer
                     Enter(player, room);
                     room.Leader = player;
                     SendRoomInfo(room);
+                    foreach (LobbyPlayer bot in botsFor(room.GameType)) AddBot(room, bot);
                     break;
                 }
                 case MessageId.C2LS_RequestJoinRoom:
@@ -110,6 +117,7 @@ namespace GameServer
                         : room.State == RoomState.RoomState_Playing ? ERR_ROOM_PLAYING : room.Players.Count < 2 ? ERR_ALONE
                         : room.Players.Any(p => p != player && p.State != PlayerState.PlayerState_Ready) ? ERR_NOT_READY : 0;
                     if (refusal != 0) { Error(session, refusal); break; }
+                    if (!payMatch(room)) { Error(session, ERR_NOT_PAID); break; }
                     room.State = RoomState.RoomState_Playing;
                     if (onMatchStart != null) onMatchStart(room);
                     SendRoomInfo(room);

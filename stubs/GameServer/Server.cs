@@ -37,6 +37,8 @@ namespace GameServer
             web = new WebService(this);
             comm.guildOf = web.GuildOf;
             comm.botsOf = web.LeagueFriends;
+            lobby.botsFor = web.BattleBots;
+            lobby.payMatch = web.PayMatch;
         }
 
         public void Start(ServerOptions options)

@@ -31,6 +31,9 @@ namespace GameServer
         /// <summary>The player signed in last; the account is his.</summary>
         public string UserId { get; private set; }
 
+        /// <summary>The shoes a championship start takes (the game's UIStartShoe.SHOE_COST).</summary>
+        const int ShoeCost = 1;
+
         public WebService(Server server_p) { server = server_p; }
 
         public void Start(IPAddress host, int port, string accountFile)
@@ -64,6 +67,37 @@ namespace GameServer
         {
             JsonObject users = account == null ? null : account.Section("league")["users"] as JsonObject;
             return users == null ? new List<string>() : users.Select(u => u.Key).Where(id => id != UserId).ToList();
+        }
+
+        /// <summary>A league user as the Lobby server's bot, run by the Game server; null when there is none of that id.</summary>
+        LobbyPlayer Bot(string id)
+        {
+            JsonNode u = account.Section("league")["users"]?[id];
+            return u == null ? null : new LobbyPlayer { PlayerId = id, NickName = Str(u["nickname"]), GuildName = Str(u["ext"]?["GDNAME"]),
+                Level = Int(u["rank"]), Character = Str(u["character"]), Options = { new KeyValuePair<string, string>("photoUrl", Str(u["picture"])) } };
+        }
+
+        /// <summary>The bots that fill a new room of one of today's special battle types (not the championship's): the league friends.</summary>
+        public IEnumerable<LobbyPlayer> BattleBots(string gameType)
+        {
+            return IsBattle(gameType) ? LeagueFriends().Select(Bot).ToList() : new List<LobbyPlayer>();
+        }
+
+        bool IsBattle(string gameType)
+        {
+            return account != null && (account.Section("special")["todayBattleList"]?.AsArray() ?? new JsonArray()).Any(b => Str(b["battleType"]) == gameType);
+        }
+
+        /// <summary>
+        /// A championship room's match starts: its host pays the shoe that the start shows (the account's
+        /// player; a special battle's room was paid by its play). False when he has none.
+        /// </summary>
+        public bool PayMatch(Room room)
+        {
+            if (IsBattle(room.GameType) || room.Leader.PlayerId != UserId) return true;
+            if (account.Get("SHOE") < ShoeCost) return false;
+            account.Add("SHOE", -ShoeCost);
+            return true;
         }
 
         void Loop()
@@ -180,13 +214,10 @@ namespace GameServer
                     if (room == null) throw new Refusal("No room " + Str(q["roomNumber"]) + ".");
                     if (cmd == "CHAMP_INVITE_GUILD_MEMBER" && a["guild"] == null) throw new Refusal("You are in no guild.");
                     // Invited friends of the league come in, run by the Game server.
-                    JsonObject users = account.Section("league")["users"].AsObject();
                     foreach (JsonNode id in q["inviteList"]?.AsArray() ?? new JsonArray())
                     {
-                        JsonNode u = users[Str(id)];
-                        if (u != null)
-                            server.lobby.AddBot(room, new LobbyPlayer { PlayerId = Str(id), NickName = Str(u["nickname"]), GuildName = Str(u["ext"]?["GDNAME"]),
-                                Level = Int(u["rank"]), Character = Str(u["character"]), Options = { new KeyValuePair<string, string>("photoUrl", Str(u["picture"])) } });
+                        LobbyPlayer bot = Bot(Str(id));
+                        if (bot != null) server.lobby.AddBot(room, bot);
                     }
                     break;
                 }
@@ -366,7 +397,8 @@ namespace GameServer
                     r["termFriendDatas"] = League(userId, false, (id, u) => friends.Contains(id));
                     r["lastTermFriendDatas"] = League(userId, true, (id, u) => friends.Contains(id));
                     r["termGuildMemberDatas"] = GuildInfo(userId)?["members"]?.DeepClone();
-                    // How the last term ended is told once.
+                    // How the last term ended is told once, and its reward given with it.
+                    if (Str(league["tierResult"]) != "") account.Grant(string.Join(",", (league["lastTermReward"]?.AsArray() ?? new JsonArray()).Select(Str)));
                     league["tierResult"] = "";
                     break;
                 }
@@ -397,6 +429,8 @@ namespace GameServer
                     if (settings == null || team < 0 || team >= settings.Count) throw new Refusal("No team " + team + ".");
                     settings[team] = setting.DeepClone();
                     a["selectPlaySetting"] = team;
+                    // A championship play ("NORMAL") takes the shoe its start shows.
+                    if (Str(q["mode"]) == "NORMAL") account.Spend("SHOE:" + ShoeCost);
                     // A special mode's play takes a ticket; without one the paid play costs 10 rubies more each time.
                     if (Str(q["mode"]) == "BATTLE" || Str(q["mode"]) == "THEMA_RUN")
                     {
@@ -560,7 +594,7 @@ namespace GameServer
                 ["nickname"] = Str(player["NICKNAME"]), ["picture"] = Str(player["PHOTO"]), ["rank"] = account.Get("LEVEL"),
                 ["termScore"] = Int(league[last ? "lastTermScore" : "termScore"]),
                 ["termClass"] = Int(league[last ? "lastTermGrade" : "termGrade"]),
-                ["ext"] = new JsonObject { ["GDNAME"] = Str(account.data["guild"]?["guildName"]) },
+                ["ext"] = new JsonObject { ["GDNAME"] = Str(account.data["guild"]?["guildName"]), ["BSTSCR_S1"] = Str(league["bestScores"]?[0]), ["BSTSCR_S2"] = Str(league["bestScores"]?[1]) },
             };
             return list;
         }
