@@ -185,6 +185,7 @@ public class SocketManager : MonoBehaviour
         connectors.Remove(type_p);
         loggedIn.Remove(type_p);
         connector.onDisconnect = null;
+        connector.onException = null;
         connector.isClose = true;
         connector.Destroy();
     }

@@ -242,6 +242,7 @@ public class LobbyTests : ServerTest
 		KakaoManager.instance.Login(null);
 		KakaoManager.instance.SwitchGuestToKakao(null);
 		Lobby lobby = Login();
+		int gold = GameData.gold;
 		bool done = false;
 		WebServer.instance.SendCouponReward(((JObject)account["coupons"]).Properties().First().Name, () => done = true);
 		RunUntil(() => done);
@@ -255,8 +256,9 @@ public class LobbyTests : ServerTest
 		Assert.Equal(0, PlayerPrefs.GetInt(Title.AGREEMENT_KEY));
 		Assert.True(KakaoManager.instance.IsGuest());
 
+		// The file's account again, its login rewards (the last league's) with it, the coupon's gone.
 		Login();
-		Assert.Equal((int)account["player"]["GOLD"], GameData.gold);
+		Assert.Equal(gold, GameData.gold);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
