@@ -14,6 +14,15 @@ public class GuildTests : ServerTest
 		StartServer();
 	}
 
+	/// <summary>The server again, on its account file with from_p changed to to_p.</summary>
+	void RestartServerWith(string from_p, string to_p)
+	{
+		server.Stop();
+		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace(from_p, to_p));
+		server = new GameServer.Server();
+		StartServer();
+	}
+
 	/// <summary>Signs in, loads the lobby (with the Comm link made before, as the title makes it, when
 	/// asked) and opens the guild window.</summary>
 	static UIGuildPanel OpenGuild(bool withComm_p = false)
@@ -165,10 +174,7 @@ public class GuildTests : ServerTest
 	[Fact]
 	public void AFinishedMissionIsReceivedOnceAndItsGxpGoesToTheGuild()
 	{
-		server.Stop();
-		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace("\"prog\": 6,", "\"prog\": 10,"));
-		server = new GameServer.Server();
-		StartServer();
+		RestartServerWith("\"prog\": 6,", "\"prog\": 10,");
 		UIGuildPanel panel = OpenGuild();
 		UICamera.Tap(panel.tabGuildMission.gameObject);
 		EngineLoop.Run(0.1f);
@@ -192,10 +198,7 @@ public class GuildTests : ServerTest
 	[Fact]
 	public void AManagerChangesTheGuildsSettingsAndTheInfoTabShowsThem()
 	{
-		server.Stop();
-		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace("\n \"memberGrade\": \"member\",", "\n \"memberGrade\": \"manager\","));
-		server = new GameServer.Server();
-		StartServer();
+		RestartServerWith("\n \"memberGrade\": \"member\",", "\n \"memberGrade\": \"manager\",");
 		OpenGuild();
 		UIGuildInfo info = UnityEngine.Object.FindObjectOfType<UIGuildInfo>();
 		Assert.True(info.btnGuildSetting.gameObject.activeSelf);
