@@ -36,6 +36,8 @@ public class MultiPlayTests : EngineTest
 		Assert.NotNull(EssentialObjectManager.instance);
 		new GameObject("SocketManager").AddComponent<SocketManager>();
 		WebServer.instance.userID = ME;
+		// The player's own character, as the player data holds it: the HUD shows its face.
+		GameData.characterDataList = new List<CharacterData> { new CharacterData("C001", new P_Character()) };
 		GameData.championshipPartyPlayerDatas.Clear();
 		AddPartyPlayer(ME, "Me", "Night Runners");
 		foreach (string other in others_p)
