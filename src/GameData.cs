@@ -44,7 +44,8 @@ public class GameData
 	public static int bestboxticket;
 	public static int messageCount;
 
-	// What the last reply changed; isChangedCurrency tells whether it changed any currency.
+	// What the last reply that changed the player's data changed; isChangedCurrency tells whether it
+	// changed any currency.
 	public static bool isChangedCurrency;
 	public static int changed_Exp;
 	public static int changed_Gold;
@@ -172,7 +173,13 @@ public class GameData
 	/// </summary>
 	public static void UpdateData(ToC_PACKETBASE data_p)
 	{
-		ResetChangedCurrency();
+		// A reply that changed none of the player's data leaves what the reply before it changed, so
+		// UIPopupLastLeague still counts up the reward of the login's term record after later replies.
+		if (data_p.C_PlayerDatas != null || data_p.C_CharacterDatas != null || data_p.C_RideDatas != null || data_p.C_PetDatas != null
+			|| data_p.C_CapsuleDatas != null || data_p.C_PriceDatas != null || data_p.C_ObjectUnlockMissionDatas != null
+			|| data_p.C_MissionDatas != null || data_p.C_AchievementDatas != null || data_p.C_EventDatas != null) {
+			ResetChangedCurrency();
+		}
 		if (data_p.C_PlayerDatas != null) {
 			UpdatePlayerDatas(data_p.C_PlayerDatas);
 		}

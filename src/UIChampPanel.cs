@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The championship screen: the player's league, best score and the time left in the term, the
 /// warp stage, a play alone (the placement game while not placed, UIPopupChampionshipUnRank) and
-/// the party room (UIPopupChampRoomInfo). A league result not yet told opens UIPopupLastLeague.
+/// the party room (UIPopupChampRoomInfo).
 /// </summary>
 public class UIChampPanel : UIPanelBase
 {
@@ -47,12 +47,6 @@ public class UIChampPanel : UIPanelBase
 		uiStartShoe.RefreshData("CHAMPIONSHIP");
 		btnPlay.SetBtnText(TextDataManager.instance.GetText("TEXT_COMMON_START"));
 		btnParty.SetBtnText(TextDataManager.instance.GetText("UI_CHAMPIONSHIP_PARTY"));
-
-		if (string.IsNullOrEmpty(GameData.championshipTierResult) == false)
-		{
-			UIPopupLastLeague.instance.Open(GameData.championshipLastLeagueUserDatas, GameData.championshipLastLeagueFriendDatas, GameData.championshipTierResult);
-			GameData.championshipTierResult = null;
-		}
 	}
 
 	public bool IsEnoughChampionshipShoe()

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The main screen's championship button with the player's league. At login (isInit_p) the
-/// league standings are asked for first.
+/// league standings are asked for first; a last league's result that they tell, with its reward,
+/// opens UIPopupLastLeague over the lobby.
 /// </summary>
 public class UILobbyButtonChampionship : UILobbyModeButton
 {
@@ -16,7 +17,7 @@ public class UILobbyButtonChampionship : UILobbyModeButton
 
 		if (isInit_p)
 		{
-			WebServer.instance.SendRefreshTermRecord(RefreshLeague);
+			WebServer.instance.SendRefreshTermRecord(OnRefreshTermRecord);
 		}
 		else
 		{
@@ -31,6 +32,17 @@ public class UILobbyButtonChampionship : UILobbyModeButton
 	{
 		RefreshLeague();
 		animatorLeague.Play("UILobby_League_Change");
+	}
+
+	private void OnRefreshTermRecord()
+	{
+		RefreshLeague();
+		if (string.IsNullOrEmpty(GameData.championshipTierResult) == false)
+		{
+			Lobby.instance.RefreshMenuDatas();
+			UIPopupLastLeague.instance.Open(GameData.championshipLastLeagueUserDatas, GameData.championshipLastLeagueFriendDatas, GameData.championshipTierResult);
+			GameData.championshipTierResult = null;
+		}
 	}
 
 	private void RefreshLeague()

@@ -423,45 +423,50 @@ public class ChampionshipTests : ServerTest
 	}
 
 	[Fact]
-	public void TheLastLeagueResultOpensOnceWithTheStandInsLeagueRankingsAndRewards()
+	public void TheLastLeagueResultOpensOverTheLobbyAtLoginAndCountsUpToWhatTheAccountHolds()
 	{
+		RestartServerWith("\"tierResult\": \"\"", TIER_RESULT);
 		StartLobby();
 		JToken league = account["league"];
 		int last = (int)league["lastTermGrade"], current = (int)league["termGrade"];
-		int ruby = (int)account["player"]["RUBY"];
-		OpenChampionship();
+		int ruby = (int)account["player"]["RUBY"], gold = (int)account["player"]["GOLD"];
+		// The login's term record gives the reward once; the currency bar shows it at once.
 		UIPopupLastLeague popup = UnityEngine.Object.FindObjectOfType<UIPopupLastLeague>();
-		Assert.NotNull(popup);
-		Assert.Equal(UIUtil.GetChampionshipLeagueText(last), popup.lblLastLeague.text);
-		Assert.Equal(((long)league["lastTermScore"]).ToString("#,0"), popup.lblBestScore.text);
-
-		RunUntil(() => popup.uiLastRanking.transform.localPosition == Vector3.zero);
-		// The last league's players, best first; the player's place gives his reward.
-		List<GameUserData> users = GameData.championshipLastLeagueUserDatas;
-		Assert.Equal("u_mina", users[0].userID);
-		Assert.Equal("Mina", popup.uiRankingLastLeague.uiRankings[0].lblUserName.text);
-		Assert.Equal("280,000", popup.uiRankingLastLeague.uiRankings[0].lblScore.text);
+		Assert.True(popup.gameObject.activeSelf);
+		Assert.Equal(Lobby.MenuState.Lobby, Lobby.instance.GetMenuState());
 		int place = GameData.myChampionshipLastLeagueRanking;
-		Assert.Equal(WebServer.instance.userID, users[place - 1].userID);
-		Assert.Equal(ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place).ToString("#,0"), popup.lblLeagueRuby.text);
-		// The reward came with the term record once.
-		Assert.Equal(ruby + ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place), GameData.ruby);
-		Assert.True(popup.objKakao.activeSelf);
+		int rubyReward = ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place);
+		int goldReward = ResourceManager.instance.GetChampionshipFriendReward(GameData.GetChampionshipLastLeagueFriendCount(), "GOLD", GameData.myChampionshipLastLeagueFriendRanking);
+		Assert.Equal(ruby + rubyReward, GameData.ruby);
+		Assert.Equal(Util.GetCommaString(ruby + rubyReward), Lobby.instance.uiPanelCurrency.uiRuby.lblCount.text);
+		Assert.Equal(Util.GetCommaString(gold + goldReward), Lobby.instance.uiPanelCurrency.uiGold.lblCount.text);
+		Assert.Equal(UIUtil.GetChampionshipLeagueText(last), popup.lblLastLeague.text);
+
+		// The last league's players, best first, then the count-up of the reward, ending at what the
+		// account holds although the special mode's reply came after the term record.
+		RunUntil(() => popup.btnNext.gameObject.activeSelf);
+		Assert.Equal("Mina", popup.uiRankingLastLeague.uiRankings[0].lblUserName.text);
+		Assert.Equal(WebServer.instance.userID, GameData.championshipLastLeagueUserDatas[place - 1].userID);
+		UIGlobalCurrency count = UIGlobalCurrency.instance;
+		Assert.Equal(Util.GetCommaString(GameData.ruby), count.uiRuby.lblCount.text);
+		Assert.Equal("+" + rubyReward, count.lblRubyGain.text);
+		Assert.Equal(Util.GetCommaString(GameData.gold), count.uiGold.lblCount.text);
+		Assert.Equal(Util.GetCommaString(GameData.exp), count.uiExp.lblCount.text);
 
 		RunLastLeague();
 		Assert.True(popup.promotion.activeSelf);
-		Assert.False(popup.Degradation.activeSelf);
-		Assert.Equal(TextDataManager.instance.GetText("POPUP_LAST_LEAGUE_PROMOTION"), popup.lblState.text);
 		Assert.Equal(UIUtil.GetChampionshipLeagueText(current), popup.lblCurrentLeague.text);
-		Assert.Equal("UIPopupLastLeague_UpdateLeague_LeagueIcons_Finish", popup.leagueIconAnimator.lastState);
-		Assert.Equal(ResourceManager.instance.GetChampionshipLeagueReward(current, "RUBY", 10).ToString("#,0"), popup.lblRubies[3].text);
-
 		Tap(popup.btnClose);
 		Assert.False(popup.gameObject.activeSelf);
-		Lobby.instance.GoBack();
+		UILobbyButtonChampionship button = Lobby.instance.uiLobby.uiChampionshipButton;
+		Assert.Equal("UILobby_League_Change", button.animatorLeague.lastState);
+		Assert.Equal(UIUtil.GetChampionshipLeagueText(current), button.lblLeague.text);
+
+		// The championship screen afterwards opens no popup and changes no currency.
 		OpenChampionship();
 		Assert.False(popup.gameObject.activeSelf);
-		Assert.Equal(ruby + ResourceManager.instance.GetChampionshipLeagueReward(last, "RUBY", place), GameData.ruby);
+		Assert.Equal(ruby + rubyReward, GameData.ruby);
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	[Theory]

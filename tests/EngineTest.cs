@@ -33,15 +33,28 @@ public abstract class ServerTest : EngineTest
     protected GameServer.Server server = new GameServer.Server();
     protected readonly string accountFile = Path.GetTempFileName();
 
+    /// <summary>The account file's last league result, told at the login with its reward and popup.</summary>
+    protected const string TIER_RESULT = "\"tierResult\": \"PROMOTION\"";
+
+    /// <summary>The copy has no last league result waiting, unless a test puts it back (RestartServerWith).</summary>
     protected ServerTest()
     {
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "account.json"), accountFile, true);
+        File.WriteAllText(accountFile, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "account.json")).Replace(TIER_RESULT, "\"tierResult\": \"\""));
     }
 
     protected void StartServer()
     {
         server.Start(new GameServer.ServerOptions { FreePorts = true, AccountFile = accountFile });
         Environment.SetEnvironmentVariable("GAME_SERVER", server.web.Address);
+    }
+
+    /// <summary>The server again, on its account file with from_p changed to to_p.</summary>
+    protected void RestartServerWith(string from_p, string to_p)
+    {
+        server.Stop();
+        File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace(from_p, to_p));
+        server = new GameServer.Server();
+        StartServer();
     }
 
     public override void Dispose()

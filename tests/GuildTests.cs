@@ -14,15 +14,6 @@ public class GuildTests : ServerTest
 		StartServer();
 	}
 
-	/// <summary>The server again, on its account file with from_p changed to to_p.</summary>
-	void RestartServerWith(string from_p, string to_p)
-	{
-		server.Stop();
-		File.WriteAllText(accountFile, File.ReadAllText(accountFile).Replace(from_p, to_p));
-		server = new GameServer.Server();
-		StartServer();
-	}
-
 	/// <summary>Signs in, loads the lobby (with the Comm link made before, as the title makes it, when
 	/// asked) and opens the guild window.</summary>
 	static UIGuildPanel OpenGuild(bool withComm_p = false)

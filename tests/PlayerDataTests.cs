@@ -64,8 +64,11 @@ public class PlayerDataTests : EngineTest
 		Assert.True(GameData.GetCharacterData("C002").isOpen);
 		Assert.Equal(12, GameData.GetCharacterData("C001").cardCount);
 
-		// A reply without player data leaves the currencies unchanged.
+		// A reply that changed nothing leaves what the one before changed; one that changed other
+		// data than the currencies tells no currency change.
 		GameData.UpdateData(new ToC_SHOE_TICK());
+		Assert.Equal(-200, GameData.changed_Crystal);
+		GameData.UpdateData(JsonReader.Deserialize<ToC_PURCHASE_CARD>(@"{""C_CharacterDatas"": {""C002"": {""level"": 2, ""card"": 0}}}"));
 		Assert.False(GameData.isChangedCurrency);
 		Assert.Equal(50, GameData.crystal);
 	}
