@@ -256,7 +256,7 @@ public class LobbyTests : ServerTest
 		Assert.Equal(0, PlayerPrefs.GetInt(Title.AGREEMENT_KEY));
 		Assert.True(KakaoManager.instance.IsGuest());
 
-		// The file's account again, its login rewards (the last league's) with it, the coupon's gone.
+		// The file's account again: the coupon's gold is gone.
 		Login();
 		Assert.Equal(gold, GameData.gold);
 		Assert.Empty(EngineLoop.exceptions);
