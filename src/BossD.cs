@@ -527,6 +527,7 @@ public class BossD : BossCommon
 		
 		isWaitChange = true;
 		
+		SkillEnd ();
 		coSkill = StartCoroutine (StartBerserkProcess ());
 	}
 
