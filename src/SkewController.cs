@@ -26,7 +26,7 @@ public class SkewController : MonoBehaviour {
 	[SerializeField]
 	private MaterialPropertyBlock mb = new MaterialPropertyBlock ();
 
-	SkewController(){
+	void Awake(){
 		if (spriteRenderer != null) {
 			spriteRenderer.GetPropertyBlock (mb);
 			mb.SetFloat ("_XPerspective",		horizontalPerspective);
