@@ -62,6 +62,8 @@ public class UIBossHpGauge : MonoBehaviour
 
 	private float effectEndValue;
 
+	private Coroutine damageEffectCoroutine;
+
 	private void OnDestroy()
 	{
 		pgbHpBar = null;
@@ -108,8 +110,11 @@ public class UIBossHpGauge : MonoBehaviour
 			{
 				// Restart both effects so a new hit replaces the running one instead of two
 				// coroutines writing the same fields.
-				StopCoroutine("StartDamageEffect");
-				StartCoroutine(StartDamageEffect(lastBossHp, bossHp));
+				if (damageEffectCoroutine != null)
+				{
+					StopCoroutine(damageEffectCoroutine);
+				}
+				damageEffectCoroutine = StartCoroutine(StartDamageEffect(lastBossHp, bossHp));
 				StopCoroutine("HitProcess");
 				StartCoroutine("HitProcess");
 			}
@@ -248,7 +253,10 @@ public class UIBossHpGauge : MonoBehaviour
 
 	public void Stop()
 	{
-		StopCoroutine("StartDamageEffect");
+		if (damageEffectCoroutine != null)
+		{
+			StopCoroutine(damageEffectCoroutine);
+		}
 		StopCoroutine("HitProcess");
 	}
 }
