@@ -65,6 +65,8 @@ public class UIDialoguePanel : MonoBehaviour
 		btnSkip = null;
 		btnHistory = null;
 		btnNext = null;
+		ReleaseRenderTexture(renderTexture);
+		ReleaseRenderTexture(renderTextureSecond);
 		renderTexture = null;
 		renderTextureSecond = null;
 		
@@ -303,6 +305,7 @@ public class UIDialoguePanel : MonoBehaviour
 	{
 		dialogueTexture.width = width_p;
 		dialogueTexture.height = height_p;
+		ReleaseRenderTexture(renderTexture);
 		renderTexture = new RenderTexture(width_p, height_p, 0,RenderTextureFormat.ARGB32);
 
 		if(isSecond)
@@ -310,7 +313,17 @@ public class UIDialoguePanel : MonoBehaviour
 			// The second texture is 110 wider than the first. B passes 260, which gives 370x640.
 			dialogueTextureSecond.width = width_p + 110;
 			dialogueTextureSecond.height = height_p;
+			ReleaseRenderTexture(renderTextureSecond);
 			renderTextureSecond = new RenderTexture(width_p + 110, height_p, 0,RenderTextureFormat.ARGB32);
+		}
+	}
+
+	void ReleaseRenderTexture(RenderTexture texture_p)
+	{
+		if(texture_p != null)
+		{
+			texture_p.Release();
+			Destroy(texture_p);
 		}
 	}
 
