@@ -367,9 +367,9 @@ public class UIGameBossFightPhase : MonoBehaviour
             sliderRemainTime.value = (targetTime - GamePlay.time) / 15.0f;
 
             lblBigRemainTime.text = Mathf.FloorToInt(targetTime - GamePlay.time).ToString();
-            // This takes the digits after the separator, which assumes the current culture writes
-            // the decimal part after a '.'.
-            lblSmallRemainTime.text = "." + (targetTime - GamePlay.time).ToString("0.00").Split('.')[1];
+            // This takes the digits after the separator; the invariant culture always writes the
+            // decimal part after a '.'.
+            lblSmallRemainTime.text = "." + (targetTime - GamePlay.time).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Split('.')[1];
 
             yield return null;
         }
