@@ -121,7 +121,7 @@ public class UIGameBossInfoC : MonoBehaviour
         }
 
         lblBossTime1.text = Mathf.FloorToInt(leftSec).ToString();
-        lblBossTime2.text = "." + leftSec.ToString("0.00").Split('.')[1];
+        lblBossTime2.text = "." + leftSec.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Split('.')[1];
 
         // The labels move left as the number gets shorter: by 10 for two digits and by 20 for one
         // digit, so the text stays lined up.
