@@ -107,8 +107,8 @@ public class UIGameEtcText : UIGameObject
 
             case TextType.RELIC004:
                 lblEtcText.trueTypeFont = rixHeadGulimEBFont;
-            // RELIC004 sets only the font, so the label keeps whatever text, gradient and effect
-            // were last assigned to it.
+                lblEtcText.text = string.Format(TextDataManager.instance.GetText("TEXT_GETTING_ITEM_RELIC004"), "1");
+                lblEtcText.applyGradient = false;
             break;
 
             case TextType.RELIC005:
