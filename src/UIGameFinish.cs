@@ -60,6 +60,9 @@ public class UIGameFinish : MonoBehaviour {
 		if (isApproachedWallHurdle) {
 			StopCoroutine("ApproachedWallHurdleProcess");
 		}
+		if (isJumpCheckPlayer) {
+			StopCoroutine("JumpCheckPlayerProcess");
+		}
 
 		// Later calls while the match-end countdown runs are ignored, so the first time and
 		// grayscale choice stand.

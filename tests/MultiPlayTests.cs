@@ -120,6 +120,24 @@ public class MultiPlayTests : EngineTest
 	}
 
 	[Fact]
+	public void TheMatchEndCountdownTakesOverFromTheJumpCheck()
+	{
+		GamePlay game = LoadParty(GamePlay.BATTLE_MODE, "u_a");
+		UIGameFinish gameFinish = game.uiGamePlayBase.uiBattle.uiGameFinish;
+		gameFinish.StartJumpCheckPlayerProcess();
+		Wait(1f);
+		gameFinish.ShowGameFinishCountDown(GamePlay.FINISH_COUNTDOWN_SEC, true);
+		// Past the jump check's five seconds the match-end count goes on, and ends the match.
+		Wait(4.5f);
+		Assert.True(gameFinish.objCountDown.activeSelf);
+		Assert.Equal("5", gameFinish.lblCountDown.text);
+		Wait(6f);
+		Assert.True(gameFinish.objFinish.activeSelf);
+		Assert.Equal("GAME OVER", gameFinish.lblFinish.text);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void ASpeedRunPlacesTheFinishedByTimeThenTheOthersByDistanceAndItsResultShowsEachPlacesReward()
 	{
 		GameData.todayBattleList = new List<P_BattleInfo> { new P_BattleInfo { battleType = "SPEED" } };
