@@ -153,7 +153,7 @@ public class UIGlobalUnLock : UIGlobalBase
             btnStart.gameObject.SetActive(false);
         }
 
-        // Only this open path assigns the callback. Costume opens keep whatever was last assigned.
+        // Only this open path assigns a caller's callback. Costume opens clear it.
         onCompleteUnlock = onCompleteUnlock_p;
 
         // Sprite 0 is the base platform. The extra platform sprites stay hidden for objects and
@@ -191,6 +191,8 @@ public class UIGlobalUnLock : UIGlobalBase
         lblCostumeHelp.text = TextDataManager.instance.GetText("POPUP_UNLOCK_COSTUME_HELP");
 
         btnClose.gameObject.SetActive(true);
+
+        onCompleteUnlock = null;
 
         objPlatform_Sprites[0].spriteName = "UIPopupCardOpen_Image_Platform03";
         for (int i = 1; i < objPlatform_Sprites.Length; i++)
