@@ -144,9 +144,9 @@ public class UIPowerGauge : MonoBehaviour
 		// 0.02 moves power by 5.
 		power += (targetPower - power) * GamePlay.deltaTime * 5f;
 
-		// Values under 1 snap to 0 so the skull state and face mode can be reached instead of
-		// approaching 0 forever.
-		if (power < 1f)
+		// Values under 1 snap to 0 while the target is also under 1, so the skull state and face
+		// mode can be reached instead of approaching 0 forever.
+		if (power < 1f && targetPower < 1f)
 			power = 0f;
 
 		// Clamp so easing never overshoots the target in either direction.
