@@ -188,8 +188,8 @@ public class UIRecycleScroll : MonoBehaviour
 
         // The guides sit one row beyond each clip edge, so a row is recycled only after it is
         // fully out of view.
-        objGuideTop.transform.localPosition = new Vector3(0, transform.position.y + fScrollExposeHeight * 0.5f + contentSizeY, 0);
-        objGuideBottom.transform.localPosition = new Vector3(0, transform.position.y - fScrollExposeHeight * 0.5f - contentSizeY, 0);
+        objGuideTop.transform.localPosition = new Vector3(0, transform.localPosition.y + fScrollExposeHeight * 0.5f + contentSizeY, 0);
+        objGuideBottom.transform.localPosition = new Vector3(0, transform.localPosition.y - fScrollExposeHeight * 0.5f - contentSizeY, 0);
 
         // Rows map to data 0..Count-1 after a reset, and top and bottom start at the first and
         // last row.
