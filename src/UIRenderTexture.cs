@@ -17,6 +17,15 @@ public class UIRenderTexture : MonoBehaviour
 	private void OnDestroy()
 	{
 		uiPreview = null;
+		if(renderTexture != null)
+		{
+			if(textureCamera != null && textureCamera.targetTexture == renderTexture)
+			{
+				textureCamera.targetTexture = null;
+			}
+			renderTexture.Release();
+			Destroy(renderTexture);
+		}
 		textureCamera = null;
 		renderTexture = null;
 	}
