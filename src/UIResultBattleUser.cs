@@ -319,8 +319,9 @@ public class UIResultBattleUser : MonoBehaviour
 			// Splits the time into whole seconds and a two-digit fraction. For example, 12.345
 			// shows "12" and ".35". A whole number shows ".00" because the "#" leaves the integer
 			// part empty.
-			this.lblPlayTimeSec.text = string.Format("{0}", Mathf.Floor(this.battleUserData.playTime));
-			this.lblPlayTimeMilSec.text = string.Format("{0:#.00}", this.battleUserData.playTime - (int)(this.battleUserData.playTime));
+			double playTime = System.Math.Round(this.battleUserData.playTime, 2, System.MidpointRounding.AwayFromZero);
+			this.lblPlayTimeSec.text = string.Format("{0}", System.Math.Floor(playTime));
+			this.lblPlayTimeMilSec.text = string.Format("{0:#.00}", playTime - System.Math.Floor(playTime));
 		}
     }
 

@@ -154,7 +154,7 @@ public class MultiPlayTests : EngineTest
 		game.players[2].SetMultiPlayerPos(160f, 1.6f);
 		game.players[3].SetMultiPlayerPos(50f, 1.6f);
 		party["u_a"].SetState(PLAYER_STATE.FINISH, 9.5f);
-		party["u_b"].SetState(PLAYER_STATE.FINISH, 8f);
+		party["u_b"].SetState(PLAYER_STATE.FINISH, 7.996f);
 		int[] ranks = game.GetRanks();
 		Assert.Equal(new[] { 3, 1, 0, 2 }, ranks);
 
@@ -181,7 +181,9 @@ public class MultiPlayTests : EngineTest
 		Assert.True(rows[0].objUserRank.activeSelf);
 		Assert.True(rows[1].objUserRank2nd.activeSelf);
 		Assert.True(rows[2].objUserRank3rd.activeSelf);
+		// 7.996 s shows as 8.00: the fraction rounds up into the whole seconds.
 		Assert.Equal("8", rows[0].lblPlayTimeSec.text);
+		Assert.Equal(".00", rows[0].lblPlayTimeMilSec.text);
 		Assert.Equal("9", rows[1].lblPlayTimeSec.text);
 		Assert.Equal(".50", rows[1].lblPlayTimeMilSec.text);
 		Assert.Equal(new[] { "1500", "1000", "600", "300" }, System.Array.ConvertAll(rows, r => r.lblGold.text));
