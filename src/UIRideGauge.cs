@@ -92,9 +92,9 @@ public class UIRideGauge : MonoBehaviour {
         // Example: 12.345 shows as "12" and ".35". Formatting as "012.35" gives a fixed width, so
         // Substring(3, 3) takes the point and two decimals. Times of 1000 s or more would shift
         // this cut.
-        string _sec = string.Format("{0:##0}", leftSec);
-        // The whole-second part is rounded by the "##0" format, so 12.6 shows as "13" next to
-        // ".60".
+        string _sec = string.Format("{0:##0}", Mathf.Floor(Mathf.Round(leftSec * 100f) / 100f));
+        // The whole-second part is cut down after rounding to two decimals, so 12.6 shows as "12"
+        // next to ".60".
         string _milisec = string.Format("{0:000.00}", leftSec).Substring(3, 3);
 
         lblLeftTime.text = _sec;

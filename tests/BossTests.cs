@@ -96,6 +96,10 @@ public class BossStageTests : ServerTest
         Run(() => info.bossFBulletGauge.lblBullet.text == "5", 20f);
         Assert.True(info.bossFBulletGauge.gameObject.activeSelf);
         Assert.Equal(5, boss.GetBubbleBullet());
+        // The spin's gauge shows the time left, its whole seconds cut down beside the fraction.
+        Assert.True(info.rideSecGauge.gameObject.activeSelf);
+        Run(() => boss.GetBossLeftSec() % 1f > 0.5f && boss.GetBossLeftSec() % 1f < 0.9f, 1f);
+        Assert.Equal(boss.GetBossLeftSec().ToString("0.00"), info.rideSecGauge.lblLeftTime.text + info.rideSecGauge.lblLeftTime_2.text);
         float gold = game.scoreData.GetTotalGold();
         UICamera.Tap(info.bossFSkill.gameObject);
         Assert.Equal(4, boss.GetBubbleBullet());
