@@ -128,7 +128,7 @@ public class UIShopScrollView : MonoBehaviour
             // release snaps in the drag direction. Otherwise the pages keep spinning.
             if (MathDatas.Abs(_lastDragValue) < 0.3f || (Time.time - _lastDragTime > FIX_POSITION_TIME))
             {
-                page = GetPageByDir(_lastDragValue > 0);
+                page = GetPageByDir(_lastDragValue <= 0);
                 StartCoroutine("SnappingProcess");
             }
             else
