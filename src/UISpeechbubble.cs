@@ -139,7 +139,7 @@ public class UISpeechbubble : UnityEngine.MonoBehaviour
         onCompleteSpeechbubble = onCompleteSpeechbubble_p;
 
         // An unparsable start delay means no wait at all.
-        if (float.TryParse(textBoxData.startDelay, out tmpStartDelay) == false)
+        if (float.TryParse(textBoxData.startDelay, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out tmpStartDelay) == false)
         {
             tmpStartDelay = 0;
         }
@@ -182,11 +182,11 @@ public class UISpeechbubble : UnityEngine.MonoBehaviour
         }
 
         // A text speed of 0 makes StartAlert skip the typewriter and set the label text directly.
-        if (float.TryParse(textBoxData.textSpeed, out tmpTextSpeed) == false)
+        if (float.TryParse(textBoxData.textSpeed, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out tmpTextSpeed) == false)
         {
             tmpTextSpeed = 0;
         }
-        if (float.TryParse(textBoxData.endDelay, out tmpEndDelay) == false)
+        if (float.TryParse(textBoxData.endDelay, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out tmpEndDelay) == false)
         {
             // An unparsable end delay defaults to one second of extra display after typing.
             tmpEndDelay = 1;
@@ -492,8 +492,9 @@ public class UISpeechbubble : UnityEngine.MonoBehaviour
         // For example, time 2 and afterDelay 1 hide the bubble 3 seconds of GamePlay.time after
         // the start.
         endTime = startTime + (time + afterDelay);
+        float alertEndTime = endTime;
 
-        while (GamePlay.time < endTime)
+        while (GamePlay.time < alertEndTime)
         {
             if (type == TARGET.BOSS)
             {
