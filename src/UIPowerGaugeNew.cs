@@ -43,7 +43,7 @@ public class UIPowerGaugeNew : MonoBehaviour
         // Same easing, snap to 0 and overshoot clamp as UIPowerGauge.Refresh.
         power += (targetPower - power) * GamePlay.deltaTime * 5f;
 
-        if (power < 1f)
+        if (power < 1f && targetPower < 1f)
             power = 0f;
 
         if (lastPower < targetPower)
