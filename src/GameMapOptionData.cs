@@ -30,7 +30,7 @@ public class GameMapOptionData
 		if (optionData.ContainsKey("SPEED"))
 		{
 			// A present but unparseable value leaves speed at 0, not the default 30.
-			float.TryParse(optionData["SPEED"], out speed);
+			float.TryParse(optionData["SPEED"], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out speed);
 		}
 		else
 		{
@@ -47,7 +47,7 @@ public class GameMapOptionData
 		}
 		if (optionData.ContainsKey("DPS"))
 		{
-			float.TryParse(optionData["DPS"], out dot);
+			float.TryParse(optionData["DPS"], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out dot);
 		}
 		else
 		{
